@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ImageHolder : MonoBehaviour
+{
+	public Sprite image;
+}

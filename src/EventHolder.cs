@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class EventHolder : MonoBehaviour {
+
+	public EventScript quest;
+	public GameObject mapLocationRef;
+
+
+	public string locationName;
+}
