@@ -27,6 +27,12 @@ public class EventScript
 
     public int duration;
 
+    // the quest's progress has reached what it asks for: its reward can be claimed
+    public bool isFinished
+    {
+        get { return progress >= numberToComplete; }
+    }
+
     public EventScript()
     {
         numberToComplete = 1;

@@ -1554,6 +1554,25 @@ public class GemScript : MonoBehaviour {
 		sprtRenderer.GetComponent<Animation>().Play("Slatkis pad1");
 	}
 	
+	//Shuffle: the gem goes straight to its new cell (column,row), already set in mainMatrix, and leaves movingGems
+	//(where the shuffle may have put it more than once) on arrival; Update's falling code leaves it alone meanwhile
+	public void MoveToAnotherPosition(int column,int row){
+		targetPlaceInMatrix=new Vector2(column,row);
+		moving=false;
+		StopCoroutine("ShuffleMoveToPosition");
+		StartCoroutine("ShuffleMoveToPosition");
+	}
+
+	IEnumerator ShuffleMoveToPosition(){
+		Vector3 novpolozaj=new Vector3(targetPlaceInMatrix.x,targetPlaceInMatrix.y,myTransform.position.z);
+		while(myTransform.position!=novpolozaj){
+			myTransform.position=Vector3.MoveTowards(myTransform.position,novpolozaj,20*Time.deltaTime);
+			yield return null;
+		}
+		placeInMatrix=targetPlaceInMatrix;
+		InGameManager.movingGems.RemoveAll(gem => gem==this);
+	}
+
 	public void BreakStone(){
 		if(SoundManager.SoundOn){
 			_root_.soundDestroyStone.PlayOneShot(_root_.soundDestroyStone.clip);

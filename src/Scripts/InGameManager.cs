@@ -106,7 +106,7 @@ namespace MyNamespace
 			mysteryBoxHolder.GetComponent<Animator>().SetBool("IsOpen", false);
 			yield return new WaitForSeconds(0.7f);
 			mysteryBoxHolder.SetActive(false);
-			StartCoroutine("ShowLevelWinScreen");
+			StartCoroutine("ActivateLevelFinishedHUD");
 		}
 
 		public void ShareButton()

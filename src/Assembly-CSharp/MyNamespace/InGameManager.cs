@@ -1,18 +1,13 @@
 namespace MyNamespace {
-	using Boomlagoon.JSON;
-	using Encryption;
-	using ExitGames.Client.Photon;
 	using Parse;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.Linq;
-	using Tapjoy;
 	using UnityEngine;
 	using UnityEngine.EventSystems;
 	using UnityEngine.SceneManagement;
 	using UnityEngine.UI;
-	using UnityStandardAssets.ImageEffects;
 
 	public partial class InGameManager : MonoBehaviour {
 		private IEnumerator ActivateLevelFinishedHUD() {

@@ -143,38 +143,6 @@ namespace MyNamespace {
 			return false;
 		}
 
-		IEnumerator RestartBoard(){
-			restarting = true;
-			yield return new WaitForSeconds (0.1f);
-			Material material = GameObject.Find ("_Scripts").GetComponent<LevelManager> ().tileMaterial;
-			restarting = true;
-			for(int i = 0;i<numberOfColumns;i++){
-				for(int j=0;j<numberOfRows;j++){
-					if (mainMatrix [i, j]) {
-						Destroy (mainMatrix [i, j].gameObject);
-					}
-				}
-			}
-
-			GameObject gemPrefab = (GameObject) Resources.Load ("Tile");
-			for(int i = 0;i<10;i++){
-				for(int j=0;j<10;j++){
-					Vector2 position = new Vector2(i,j);
-					GameObject gem = Instantiate (gemPrefab, position, Quaternion.identity) as GameObject;
-					mainMatrix [i, j] = gem.GetComponent<GemScript> ();
-					mainMatrix [i, j].gemMatrix = mainMatrix;
-					mainMatrix [i, j].orderInLayer = 10 - j;
-
-					mainMatrix [i, j].enemyGemMaterial = material;
-
-					gem.GetComponent<Animation> ().Stop ();
-					gem.GetComponent<Animation> ().Play ();
-				}
-			}
-			restarting = false;
-			restarting = false;
-		}
-
 		IEnumerator ShuffleBoard(){
 			shuffling = true;
 			yield return new WaitForSeconds (0.1f);

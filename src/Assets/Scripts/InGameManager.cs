@@ -20,7 +20,7 @@ namespace MyNamespace
 			}
 			else if(toBragTo.googleUser)
 			{
-				GoogleManager.activeObject.BragOnFriendsWall(toBragTo.facebookID, LoadLevel.Split(new char[] {'_'})[1]);
+				GoogleManager.activeObject.BragOnFriendsWall(toBragTo.googleID, LoadLevel.Split(new char[] {'_'})[1]);
 			}
 		}
 
@@ -741,7 +741,7 @@ namespace MyNamespace
 			}
 			if(lvlNum < 7 || oldstars == startStars) 
 			{ 
-				StartCoroutine(ShowLevelWinScreen());
+				StartCoroutine(ActivateLevelFinishedHUD());
 			}
 			else
 			{

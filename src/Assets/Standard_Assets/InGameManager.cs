@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SocialPlatforms;
 using Parse;
-using TapjoyUnity;
 
 namespace MyNamespace
 {

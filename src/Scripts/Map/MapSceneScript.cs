@@ -4,8 +4,6 @@ using ArabicSupport;
 using System.Linq;
 using System;
 using System.Runtime.InteropServices;
-using ParseControllerNS;
-using Tapjoy;
 
 public partial class MapSceneScript : MonoBehaviour
 {
@@ -355,32 +353,30 @@ public partial class MapSceneScript : MonoBehaviour
 							if (weekly != null) {
 								if (weekly.id == item.id) {
 									if (!insideCave) {
-										canvasRef.ToCaveOrTeleportOrWeekly (1);
+										PopulateLevelInfoWeeklyFinish ();
 									} else if (insideCave && !PlayerPrefs.HasKey ("WeeklyChestFinishQuest")) {
-										canvasRef.ToCaveOrTeleportOrWeekly (4);
+										canvasRef.ShowMenuWeeklyFinish ();
 									} else {
 										gateToOpen = "WeeklyChestFinish";
 										levelPopUpWeeklyFinish.SetActive (true);
-										canvasRef.OpenGates ();
-										MenuManager.menuController.InventorySwitch (true);
+										canvasRef.ShowMenuWeeklyFinish ();
 									}
 								}
 							}
 							if (daily != null) {
 								if (daily.id == item.id) {
 									if (!insideCave) {
-										canvasRef.ToCaveOrTeleportOrWeekly (2);
+										PopulateLevelInfoDailyFinish ();
 									} else {
 										gateToOpen = "DailyChestFinish";
 										levelPopUpDailyFinish.SetActive (true);
 
-										canvasRef.OpenGates ();
-										MenuManager.menuController.InventorySwitch (true);
+										canvasRef.ShowMenuDailyFinish ();
 									}
 								}
 							}
 							if (insideCave || insideOblivion) {
-								QuestObject.GetComponent<QuestObject> ().CollectReward ();
+								EventManager.activeObject.CompleateEvent (item);
 							}
 
 							return;
@@ -393,17 +389,17 @@ public partial class MapSceneScript : MonoBehaviour
 							     || item.eventType == GameEventTypeEnum.SideSocial
 							     || item.eventType == GameEventTypeEnum.SideStars
 							     || item.eventType == GameEventTypeEnum.Holiday) && !insideCave && !insideOblivion) {
-								foreach (Transform gate in GameObject.Find ("GateHolder").transform) {
+								foreach (Transform gate in GameObject.Find ("Extra_Levels_Gates").transform) {
 									if (gate.name == item.whatsNeeded) {
 										int currency = 0;
 										if (!gate.GetComponent<GateScript> ().IsNeedStarts) {
-											currency = LevelsManager.activeObject.CurrencyTotal (gate.GetComponent<GateScript> ().name, gate.GetComponent<GateScript> ().craneType);
+											currency = ResourcesManager.activeObject.ResourceNumber (gate.GetComponent<GateScript> ().craneType);
 										} else {
-											currency = LevelsManager.activeObject.StarTotal (gate.GetComponent<GateScript> ().name);
+											currency = LevelsManager.totalStars;
 										}
 										if (currency >= gate.GetComponent<GateScript> ().currencyNeeded) {
 											if ((gate.position - Camera.main.transform.position).magnitude > 80) {
-												MapScroll.activeObject.MoveToPositionMap (gate.position);
+												coroutine = StartCoroutine (FocusCameraOnObject (gate.position));
 											}
 											gate.GetComponent<GateScript> ().CheckGate (true);
 											break;
@@ -419,23 +415,23 @@ public partial class MapSceneScript : MonoBehaviour
 							item.eventType == GameEventTypeEnum.Fixed
 						) {
 							if ((temp.GetComponent<EventHolder> ().mapLocationRef.transform.position - Camera.main.transform.position).magnitude > 80) {
-								MapScroll.activeObject.MoveToPositionMap (temp.GetComponent<EventHolder> ().mapLocationRef.transform.position);
+								coroutine = StartCoroutine (FocusCameraOnObject (temp.GetComponent<EventHolder> ().mapLocationRef.transform.position));
 							}
 							levelsIDs q = LevelsManager.activeObject.levelsList [temp.GetComponent<EventHolder> ().mapLocationRef.name];
 							if (q != null) {
 								string thisLevelName = q.levelName;
 								int thisLevelType = q.typeNumber;
 								if (levelPopUp.activeSelf) {
-									CancelLevel (false);
+									ReturnCameraBack ();
 								}
 								selectedLevel = thisLevelName;
 								ButtonQuest.SetActive (false);
-								MenuManager.menuController.ToggleInventoryMap (false);
+								canvasRef.CloseMenu (canvasRef.CurrentMenu);
 
 								StartCoroutine (ShowLevelPopUp (temp.GetComponent<EventHolder> ().mapLocationRef, thisLevelName, thisLevelType));
 							} else if ((int)item.eventType == 5) {
 								targetFocusOnLevel = int.Parse (temp.transform.parent.parent.name.Split ('_') [1]);
-								canvasRef.ToCaveOrTeleportOrWeekly (0);
+								StartFocusToLevel ("Level_" + targetFocusOnLevel);
 							}
 						}
 					});
@@ -456,6 +452,35 @@ public partial class MapSceneScript : MonoBehaviour
 		}
 	}
 	#endregion
+
+	//Opens the level pop-up of a quest's level as a click on the level does (Update in Assets/Scripts/MapSceneScript.cs).
+	//levelType is the level's mission type (levelsIDs.typeNumber); the pop-up reads the level's table itself.
+	System.Collections.IEnumerator ShowLevelPopUp(GameObject mapLocation, string levelName, int levelType){
+		if (LifeManager.lifeLeft <= 0) {
+			canvasRef.ShowMenuBuyLife (watchingVideo);
+			yield break;
+		}
+		GetComponent<Animation> ().Play ("CameraLevelOpen");
+		if (coroutine != null) {
+			StopCoroutine (coroutine);
+		}
+		coroutine = StartCoroutine (FocusCameraOnObject (mapLocation.transform.position));
+		firstClickCameraPosition = transform.position;
+		selectedLevel = levelName;
+		MyNamespace.InGameManager.backgroundType = (int)mapLocation.GetComponent<SingleLevelInfo> ().levelType;
+		PlaySound ("openLevelSound");
+		canvasRef.ShowMenuLevelPopUp ();
+		levelOpen = true;
+		yield return new WaitForSeconds (0.1f);
+		PopulateLevelInfo ();
+	}
+
+	//Opens map gate gateNumber as the gate pop-up's open button does (OpenGate: paid in stars or resources).
+	public void OpenGateFromQuest(string gateNumber){
+		gateToOpen = gateNumber;
+		isGate = true;
+		OpenGate (false);
+	}
 
 	private void PlaceFriends(){
 		try{

@@ -223,6 +223,13 @@ public class GoogleManager : MonoBehaviour
 
     public bool InUsage { get; internal set; }
 
+    // Google Play Games has no wall to post on: the brag ("passed you on level #", the text Facebook posts) goes to
+    // the Android activity with the friend's id, as the game's other native calls do (AndroidExtension).
+    internal void BragOnFriendsWall(string friendID, string loadLevel)
+    {
+        AndroidExtension.CallMethod("BragToFriend", friendID + "|" + LanguageManager.passedAFriendText.Replace("#", loadLevel));
+    }
+
     private void Update()
     {
         if (isGoogleActive)

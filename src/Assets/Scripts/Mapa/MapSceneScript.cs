@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using com.shephertz.app42.paas.sdk.csharp;
 using Facebook.Unity;
-using com.shephertz.app42.paas.sdk.csharp.game;
 public partial class MapSceneScript : MonoBehaviour
 {
 	IEnumerator FocusCaveCameraOnObject(string targetStr)

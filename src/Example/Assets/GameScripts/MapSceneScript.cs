@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.shephertz.app42.paas.sdk.csharp.storage;
 using UIText = UnityEngine.UI.Text;
 
 public partial class MapSceneScript : MonoBehaviour {

@@ -96,27 +96,27 @@ namespace MyNamespace
 
             if (LoadLevel == "Level_6" && !newTutorial)
             {
-                StartCoroutine("ShowNewTutorail");
+                StartCoroutine("ActivateTutorialLabel");
                 return;
             }
             if (LoadLevel == "Level_7" && !newTutorial)
             {
-                StartCoroutine("ShowNewTutorail");
+                StartCoroutine("ActivateTutorialLabel");
                 return;
             }
            if (LoadLevel == "Level_8" && !newTutorial)
             {
-                StartCoroutine("ShowNewTutorail");
+                StartCoroutine("ActivateTutorialLabel");
                 return; 
             }
            if (LevelTypeContains(GameTypes.BringDownTurns) && !newTutorial)
             {
-                StartCoroutine("ShowNewTutorail");
+                StartCoroutine("ActivateTutorialLabel");
                 return;
             }
             if (LoadLevel == "Level_19" && !newTutorial)
             {
-                StartCoroutine("ShowNewTutorail");
+                StartCoroutine("ActivateTutorialLabel");
                 return;
             }
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using UnityEngine.UI ;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using com.shephertz.app42.paas.sdk.csharp;
 namespace MyNamespace
 {
     public partial class InGameManager : MonoBehaviour

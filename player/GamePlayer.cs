@@ -1,0 +1,174 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace FantasyJourney.Player
+{
+    // Runs the game through the engine stand-in and carries out the player's commands.
+    public class GamePlayer
+    {
+        readonly TextWriter output;
+
+        public GamePlayer(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        public void Start(int seed = 0)
+        {
+            Host.Reset();
+            Scenes.Register();
+            Host.Seed(seed);
+            Host.LoadScene(Scenes.First);
+            Host.Frame();
+        }
+
+        static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        // One command; false on quit.
+        public bool Execute(string line)
+        {
+            var parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
+            switch (parts[0])
+            {
+                case "frames": Run(int.Parse(parts[1])); break;
+                case "wait": Wait(F(parts[1])); break;
+                case "click": Click(new Vector3(F(parts[1]), F(parts[2]), 0)); break;
+                case "drag": Drag(new Vector3(F(parts[1]), F(parts[2]), 0), new Vector3(F(parts[3]), F(parts[4]), 0)); break;
+                case "key": Host.KeyPress((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)); Run(2); break;
+                case "button": Button(parts[1], parts[2], parts.Length > 3 ? string.Join(" ", parts.Skip(3)) : null); break;
+                case "screen": Screen(); break;
+                case "prefs": output.WriteLine(parts[1] + " = " + Pref(parts[1])); break;
+                case "quit": return false;
+                default: output.WriteLine("unknown command: " + parts[0]); break;
+            }
+            return !Host.QuitRequested;
+        }
+
+        public void Run(int frames)
+        {
+            for (int i = 0; i < frames; i++) Step();
+        }
+
+        public void Wait(float seconds)
+        {
+            Run(Mathf.CeilToInt(seconds * 60f));
+        }
+
+        void Step()
+        {
+            Host.Frame();
+            Scenes.AfterFrame();
+        }
+
+        static Vector3 ToScreen(Vector3 world)
+        {
+            var cam = Camera.main;
+            return cam != null ? cam.WorldToScreenPoint(world) : world;
+        }
+
+        public void Click(Vector3 world)
+        {
+            var p = ToScreen(world);
+            Host.MouseDown(p);
+            Step();
+            Host.MouseUp(p);
+            Run(2);
+        }
+
+        public void Drag(Vector3 from, Vector3 to)
+        {
+            var a = ToScreen(from);
+            var b = ToScreen(to);
+            Host.MouseDown(a);
+            Step();
+            for (int i = 1; i <= 6; i++)
+            {
+                Host.MouseMove(Vector3.Lerp(a, b, i / 6f));
+                Step();
+            }
+            Host.MouseUp(b);
+            Run(2);
+        }
+
+        // What a UI button wired in the scene does: SendMessage(method, arg) to the named object.
+        public void Button(string objectName, string method, string arg)
+        {
+            var target = Find(objectName);
+            if (target == null) { output.WriteLine("no object " + objectName); return; }
+            if (arg == null) target.SendMessage(method);
+            else if (int.TryParse(arg, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) && HasParameter(target, method, typeof(int))) target.SendMessage(method, i);
+            else if (arg == "true" || arg == "false") target.SendMessage(method, arg == "true");
+            else target.SendMessage(method, arg);
+            Step();
+        }
+
+        static bool HasParameter(GameObject target, string method, Type type)
+        {
+            foreach (var c in target.GetComponents<MonoBehaviour>())
+            {
+                foreach (var m in c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                {
+                    var ps = m.GetParameters();
+                    if (m.Name == method && ps.Length == 1 && ps[0].ParameterType == type) return true;
+                }
+            }
+            return false;
+        }
+
+        // A live object by name or path, searched without making blank objects.
+        public static GameObject Find(string name)
+        {
+            foreach (var root in Host.Roots)
+            {
+                var t = Find(root.transform, name);
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        static Transform Find(Transform t, string name)
+        {
+            if (!t.gameObject.activeSelf) return null;
+            if (t.name == name || Path(t) == name) return t;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                var found = Find(t.GetChild(i), name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+
+        public void Screen()
+        {
+            output.WriteLine("scene: " + Host.SceneName);
+            foreach (var root in Host.Roots) Print(root.transform);
+        }
+
+        void Print(Transform t)
+        {
+            if (!t.gameObject.activeSelf) return;
+            foreach (var c in t.gameObject.GetComponents<Component>())
+            {
+                if (c is UnityEngine.UI.Text text && text.enabled && !string.IsNullOrEmpty(text.text)) output.WriteLine(Path(t) + ": " + text.text);
+                else if (c is TextMesh mesh && !string.IsNullOrEmpty(mesh.text)) output.WriteLine(Path(t) + ": " + mesh.text);
+            }
+            for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i));
+        }
+
+        public static string Pref(string key)
+        {
+            if (!UnityEngine.PlayerPrefs.HasKey(key)) return "(none)";
+            var s = UnityEngine.PlayerPrefs.GetString(key);
+            if (!string.IsNullOrEmpty(s)) return s;
+            int i = UnityEngine.PlayerPrefs.GetInt(key);
+            float f = UnityEngine.PlayerPrefs.GetFloat(key);
+            return i != 0 || f == 0 ? i.ToString(CultureInfo.InvariantCulture) : f.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+}

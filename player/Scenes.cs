@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using MyNamespace;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace FantasyJourney.Player
+{
+    // What the scene and prefab files would hold: each scene's root objects with the scripts that drive it, and the
+    // prefabs that Resources.Load gives by name. Objects that only the code reaches are made blank by the stand-in.
+    public static class Scenes
+    {
+        public const string First = "IntroScene";
+
+        public static void Register()
+        {
+            // build order: IntroScene is 0, MainMenu 1 (MapSceneScript.SkipLevel loads level 1)
+            Host.RegisterScene("IntroScene", IntroScene);
+            Host.RegisterScene("MainMenu", MainMenu);
+            Host.RegisterScene("ExtraIntroScene", ExtraIntroScene);
+            Host.RegisterScene("eMainToMap", () => Camera("Main Camera", typeof(MainToMapScript)));
+            Host.RegisterScene("MapScene", MapScene);
+            Host.RegisterScene("eMapToGame", () => Camera("Main Camera", typeof(MapToGameScript)));
+            Host.RegisterScene("GameScene", GameScene);
+            Host.RegisterScene("eMapToCharacter", () => Camera("Main Camera", typeof(MapToCharacterScript)));
+            Host.RegisterScene("CharacterScreen", CharacterScreen);
+
+            // managers that the scenes instantiate by name when GameObject.Find does not see them
+            Manager<LanguageManager>("LanguageManager");
+            Manager<CoinsManager>("CoinsManager");
+            Manager<ResourcesManager>("ResourcesManager");
+            Manager<LevelsManager>("LevelsManager");
+            Manager<LifeManager>("LifeManager");
+            Manager<SoundManager>("SoundManager");
+            Host.RegisterPrefab("musicToPass", p => p.AddComponent<AudioSource>());
+            Host.RegisterPrefab("Request", p => Child(p.transform, "Text", typeof(TextMesh)));
+            Host.RegisterPrefab("Friend_1", Friend);
+            Host.RegisterPrefab("FriendForLevel", p =>
+            {
+                var holder = Child(p.transform, "Holder");
+                Child(holder.transform, "Name", typeof(TextMesh));
+                Child(holder.transform, "Picture", typeof(SpriteRenderer));
+            });
+            Host.RegisterPrefab("CardForHill", CardForHill);
+            Host.RegisterPrefab("Loptica", Gem);
+        }
+
+        static void Manager<T>(string name) where T : Component => Host.RegisterPrefab(name, p => p.AddComponent<T>());
+
+        // ---- scenes ----
+
+        static void IntroScene()
+        {
+            Camera("Main Camera", typeof(IntroSceneScript));
+            var canvas = Root("Canvas");
+            Child(canvas.transform, "LoadingText", typeof(Text));
+            Root("introSound", typeof(AudioSource));
+            Root("Logo", typeof(Animator));
+            // the light animation's last event loads the main menu (see AfterFrame)
+            Root("LightEffectsHolderAnimEvent", typeof(Animator), typeof(MenuManager));
+        }
+
+        // The services that nothing instantiates: each keeps itself alive with DontDestroyOnLoad.
+        static void ExtraIntroScene()
+        {
+            // the cloud save and the notices first: a remembered Facebook login reaches them from FaceBookManager.Awake
+            foreach (var type in new[] {
+                typeof(ParseManager), typeof(App42Manager), typeof(NotificationManager), typeof(AnalyticsManager),
+                typeof(AdManager), typeof(ZenvirixCMS), typeof(TapjoyManager), typeof(OpenIABGoogleInappManager),
+                typeof(iOSInappManager), typeof(FaceBookManager), typeof(GoogleManager), typeof(GameCentarManager),
+                typeof(GoogleAdMobManager), typeof(FacebookAddManager), typeof(RequestManager), typeof(DailyReward),
+                typeof(EventManager) })
+            {
+                Root(type.Name, type);
+            }
+            var armory = Root("ArmoryScript", typeof(ArmoryScript), typeof(PlayerScript));
+            UnityEngine.Object.DontDestroyOnLoad(armory);
+        }
+
+        static void MainMenu()
+        {
+            var cam = Camera("Main Camera", typeof(MainMenuScript));
+            var canvas = Root("MainCanvas", typeof(MenuManager));
+            Fields(cam.GetComponent<MainMenuScript>(), canvas.transform);
+            Child(canvas.transform, "OptionsButton", typeof(Button));
+            Child(canvas.transform, "SoundToggle", typeof(Toggle));
+            Child(canvas.transform, "MusicToggle", typeof(Toggle));
+            Root("openSound", typeof(AudioSource));
+            TopInterface(canvas.transform);
+            Child(canvas.transform, "FPS", typeof(Text), typeof(HUDFPS));
+        }
+
+        static void MapScene()
+        {
+            var holder = Root("CameraHolder");
+            var cam = Child(holder.transform, "Main Camera", typeof(Camera), typeof(Animation), typeof(ScriptMove), typeof(MapSceneScript));
+            var canvas = Root("Canvas", typeof(MenuManager));
+            Fields(cam.GetComponent<MapSceneScript>(), canvas.transform);
+            TopInterface(canvas.transform);
+            var levels = Root("Levels");
+            for (int i = 1; i <= 19; i++)
+            {
+                var level = Child(levels.transform, "Level_" + i, typeof(SingleLevelInfo), typeof(BoxCollider), typeof(SpriteRenderer));
+                level.layer = 10;
+                level.transform.position = new Vector3((i - 1) * 3f, (i % 2) * 2f, 0);
+            }
+        }
+
+        static void GameScene()
+        {
+            var cam = Camera("Main Camera", typeof(InGameManager), typeof(GameSceneScript));
+            var game = cam.GetComponent<InGameManager>();
+            game.gemObject = (GameObject)Resources.Load("Loptica");
+            Fields(game, Root("Canvas").transform, "gemObject", "chameleonMarkPrefab", "dropDownElement", "frozenLayer",
+                "jumperPrefab", "keyObject", "killerBomb", "medKitObject", "regularBomb", "resourcesNumber", "rocketPrefab",
+                "specialAnimation");
+            Root("Camera", typeof(Camera));
+            Root("gemHolder");
+            Root("scoreText", typeof(TextMesh));
+            foreach (var power in new[] { "ShuffleButton", "KillOneButton", "MakeButton" })
+            {
+                var button = Root(power, typeof(BoxCollider));
+                button.layer = 9;
+            }
+        }
+
+        static void CharacterScreen()
+        {
+            var cam = Camera("Main Camera", typeof(CharacterScreenScript));
+            var canvas = Root("Canvas", typeof(MenuManager));
+            Fields(cam.GetComponent<CharacterScreenScript>(), canvas.transform);
+        }
+
+        // ---- prefabs ----
+
+        static void Gem(GameObject gem)
+        {
+            gem.AddComponent<GemScript>();
+            gem.AddComponent<BoxCollider>();
+            gem.AddComponent<Animation>();
+            Child(gem.transform, "Sprite", typeof(SpriteRenderer), typeof(Animation));
+        }
+
+        static void Friend(GameObject row)
+        {
+            row.AddComponent<Image>();
+            Child(row.transform, "Avatar", typeof(Image));
+            Child(row.transform, "Rank", typeof(Text));
+            Child(row.transform, "Score", typeof(Text));
+            Child(row.transform, "Name", typeof(Text));
+            var button = Child(row.transform, "Button", typeof(Button), typeof(Image));
+            Child(button.transform, "Text", typeof(Text));
+            Child(row.transform, "Animation", typeof(Animation));
+        }
+
+        static void CardForHill(GameObject card)
+        {
+            Child(Child(card.transform, "NameHolder").transform, "Name", typeof(Text));
+            var rank = Child(card.transform, "RankHolder");
+            Child(rank.transform, "Rank", typeof(Text));
+            Child(rank.transform, "Picture", typeof(Image));
+            Child(Child(card.transform, "StarsHolder").transform, "Stars", typeof(Text));
+        }
+
+        // ---- what the scene files would fire ----
+
+        static string lastScene;
+        static float sceneTime;
+
+        // Animation events: the intro's light animation ends by loading the main menu.
+        public static void AfterFrame()
+        {
+            if (Host.SceneName != lastScene) { lastScene = Host.SceneName; sceneTime = Time.time; }
+            if (Host.SceneName == "IntroScene")
+            {
+                var lights = GamePlayer.Find("LightEffectsHolderAnimEvent");
+                if (lights != null && lights.GetComponent<Animator>().GetBool("load"))
+                {
+                    if (sceneTime >= 0) sceneTime = -Time.time;
+                    else if (Time.time + sceneTime >= 2f) { lights.SendMessage("LoadScene", "MainMenu"); sceneTime = float.MaxValue; }
+                }
+            }
+        }
+
+        // ---- helpers ----
+
+        static GameObject Root(string name, params Type[] components) => new GameObject(name, components);
+
+        static GameObject Child(Transform parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name, components);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static GameObject Camera(string name, params Type[] scripts)
+        {
+            var go = Root(name, typeof(Camera));
+            foreach (var s in scripts) go.AddComponent(s);
+            return go;
+        }
+
+        static void TopInterface(Transform canvas)
+        {
+            Host.MarkBlank(Child(canvas, "TopInterface", typeof(TopInterfaceScript)));
+        }
+
+        // The scene's references of a script: each Text and GameObject field left empty becomes an object of the
+        // scene under `parent`, named after the field, so that what the code shows there is on the screen.
+        static void Fields(Component script, Transform parent, params string[] except)
+        {
+            foreach (var f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (Array.IndexOf(except, f.Name) >= 0 || f.GetValue(script) != null) continue;
+                if (f.IsDefined(typeof(HideInInspector), false)) continue;
+                if (f.FieldType == typeof(GameObject)) f.SetValue(script, Host.MarkBlank(Child(parent, f.Name)));
+                else if (f.FieldType == typeof(Text) || f.FieldType == typeof(TextMesh)) f.SetValue(script, Child(parent, f.Name, f.FieldType).GetComponent(f.FieldType));
+            }
+        }
+    }
+}

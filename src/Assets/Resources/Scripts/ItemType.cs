@@ -1,0 +1,7 @@
+public enum ItemType
+{
+	Weapon,
+	Armor,
+	Ring,
+	Pet
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using Xunit;
+
+namespace FantasyJourney.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void IntroLeadsToMainMenuWithItsTextsAndAsksForTheLanguage()
+        {
+            using var game = new Game();
+            Assert.Equal("IntroScene", Host.SceneName);
+            Assert.Contains("LoadingText: Loading", game.Screen());
+            game.ToMainMenu();
+            var screen = game.Screen();
+            Assert.Contains("MainCanvas/optionsText: Options", screen);
+            Assert.Contains("MainCanvas/firstLanguage/Child0/Child0/Child0: Language", screen);
+            Assert.Equal("1", game.Run("prefs FirstLanguages").Trim().Split(" = ")[1]);
+        }
+
+        [Fact]
+        public void FpsDisplayShowsTheRateOfTheFrames()
+        {
+            using var game = new Game();
+            game.ToMainMenu();
+            Assert.Contains("MainCanvas/FPS: 60.00 FPS", game.Run("wait 1", "screen"));
+        }
+    }
+}
