@@ -30,7 +30,9 @@ namespace FantasyJourney.Player
         // One command; false on quit.
         public bool Execute(string line)
         {
-            var parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            // words split at spaces; "a name with spaces" stays one word
+            var parts = System.Text.RegularExpressions.Regex.Matches(line, "\"([^\"]*)\"|\\S+")
+                .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
             if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
             switch (parts[0])
             {

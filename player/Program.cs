@@ -16,6 +16,9 @@ namespace FantasyJourney.Player
                 if (args[i] == "--seed" && i + 1 < args.Length) seed = int.Parse(args[++i]);
                 else file = args[i];
             }
+            // FANTASY_JOURNEY_TRACE=1 prints every exception where it is thrown, also those the game catches itself
+            if (Environment.GetEnvironmentVariable("FANTASY_JOURNEY_TRACE") == "1")
+                AppDomain.CurrentDomain.FirstChanceException += (s, e) => Console.WriteLine("trace: " + e.Exception.GetType().Name + ": " + e.Exception.Message + " " + e.Exception.StackTrace);
             var player = new GamePlayer(Console.Out);
             player.Start(seed);
             TextReader input = file != null ? new StreamReader(file) : Console.In;

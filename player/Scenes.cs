@@ -57,8 +57,9 @@ namespace FantasyJourney.Player
             Child(canvas.transform, "LoadingText", typeof(Text));
             Root("introSound", typeof(AudioSource));
             Root("Logo", typeof(Animator));
-            // the light animation's last event loads the main menu (see AfterFrame)
-            Root("LightEffectsHolderAnimEvent", typeof(Animator), typeof(MenuManager));
+            // the light animation's last event loads the main menu
+            var lights = Root("LightEffectsHolderAnimEvent", typeof(Animator), typeof(MenuManager));
+            AfterParameter(lights, "load", 2f, () => lights.SendMessage("LoadScene", "MainMenu"));
         }
 
         // The services that nothing instantiates: each keeps itself alive with DontDestroyOnLoad.
@@ -96,8 +97,13 @@ namespace FantasyJourney.Player
             var holder = Root("CameraHolder");
             var cam = Child(holder.transform, "Main Camera", typeof(Camera), typeof(Animation), typeof(ScriptMove), typeof(MapSceneScript));
             var canvas = Root("Canvas", typeof(MenuManager));
-            Fields(cam.GetComponent<MapSceneScript>(), canvas.transform);
+            var map = cam.GetComponent<MapSceneScript>();
+            // the first visit's story ends with the camera's story animation
+            AtClipEnd(cam, "KameraMapStory", () => cam.SendMessage("StoryFinished"));
+            map.QuestsListHolder = Path(canvas.transform, "QuestLog/Window/Scroll/QuestsListHolder");
+            Fields(map, canvas.transform, "levelInfo", "flagPrefab", "questPrefab");
             TopInterface(canvas.transform);
+            Root("LevelInfoPool", typeof(LevelInfoPoolManager));
             var levels = Root("Levels");
             for (int i = 1; i <= 19; i++)
             {
@@ -165,21 +171,35 @@ namespace FantasyJourney.Player
 
         // ---- what the scene files would fire ----
 
-        static string lastScene;
-        static float sceneTime;
+        // An animation event: `fire` runs when the clip, having played, stops (Animation), or `after` seconds after the
+        // Animator's bool or trigger is set.
+        class AnimationEvent
+        {
+            public Animation animation; public string clip; public bool playing;
+            public Animator animator; public string parameter; public float after; public float since = -1;
+            public Action fire;
+        }
+        static readonly List<AnimationEvent> events = new List<AnimationEvent>();
 
-        // Animation events: the intro's light animation ends by loading the main menu.
+        static void AtClipEnd(GameObject go, string clip, Action fire) =>
+            events.Add(new AnimationEvent { animation = go.GetComponent<Animation>(), clip = clip, fire = fire });
+
+        static void AfterParameter(GameObject go, string parameter, float after, Action fire) =>
+            events.Add(new AnimationEvent { animator = go.GetComponent<Animator>(), parameter = parameter, after = after, fire = fire });
+
         public static void AfterFrame()
         {
-            if (Host.SceneName != lastScene) { lastScene = Host.SceneName; sceneTime = Time.time; }
-            if (Host.SceneName == "IntroScene")
+            events.RemoveAll(e => (e.animation == null && e.animator == null));
+            foreach (var e in events.ToArray())
             {
-                var lights = GamePlayer.Find("LightEffectsHolderAnimEvent");
-                if (lights != null && lights.GetComponent<Animator>().GetBool("load"))
+                if (e.animation != null)
                 {
-                    if (sceneTime >= 0) sceneTime = -Time.time;
-                    else if (Time.time + sceneTime >= 2f) { lights.SendMessage("LoadScene", "MainMenu"); sceneTime = float.MaxValue; }
+                    bool now = e.animation.IsPlaying(e.clip);
+                    if (e.playing && !now) e.fire();
+                    e.playing = now;
                 }
+                else if (e.since < 0 && e.animator.GetBool(e.parameter)) e.since = Time.time;
+                else if (e.since >= 0 && Time.time - e.since >= e.after) { events.Remove(e); e.fire(); }
             }
         }
 
@@ -192,6 +212,13 @@ namespace FantasyJourney.Player
             var go = new GameObject(name, components);
             go.transform.SetParent(parent, false);
             return go;
+        }
+
+        // A chain of blank objects under `parent`, for a reference that the code reaches through its parents.
+        static GameObject Path(Transform parent, string path)
+        {
+            foreach (var part in path.Split('/')) parent = Host.MarkBlank(Child(parent, part)).transform;
+            return parent.gameObject;
         }
 
         static GameObject Camera(string name, params Type[] scripts)

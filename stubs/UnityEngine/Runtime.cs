@@ -129,6 +129,7 @@ namespace UnityEngine
             comp.blank = blank;
             go.components.Add(comp);
             if (comp is MonoBehaviour bmb && blank && fillDepth == 0) Guard(() => FillFields(bmb));
+            if (comp is SpriteRenderer sr && blank) sr.sprite = (Sprite)BlankAsset(typeof(Sprite), go.name);   // a scene's renderer shows a sprite
             if (comp is MonoBehaviour mb && !blank)
             {
                 behaviours.Add(mb);
@@ -156,7 +157,7 @@ namespace UnityEngine
         {
             if (mb.awoken || mb.blank || mb.held || mb.destroyed || mb.m_gameObject == null || !mb.m_gameObject.activeInHierarchy) return;
             mb.awoken = true;
-            if (mb.fill) Guard(() => FillFields(mb));
+            if (mb.fill) { mb.fill = false; Guard(() => FillFields(mb)); }
             Call(mb, "Awake");
         }
 
@@ -165,6 +166,9 @@ namespace UnityEngine
         {
             var list = held.Pop();
             foreach (var mb in list) mb.held = false;
+            // a scene file is read whole before any Awake: every script's references are there first
+            foreach (var mb in list)
+                if (mb.fill && !mb.destroyed) { mb.fill = false; Guard(() => FillFields(mb)); }
             foreach (var mb in list) TryAwake(mb);
         }
 
@@ -482,7 +486,11 @@ namespace UnityEngine
             var mbs = pairs.Select(p => p.Value).OfType<MonoBehaviour>().Where(mb => !mb.blank).ToList();
             foreach (var mb in mbs) { mb.fill = true; behaviours.Add(mb); }
             if (held.Count > 0) foreach (var mb in mbs) { mb.held = true; held.Peek().Add(mb); }
-            else foreach (var mb in mbs) TryAwake(mb);
+            else
+            {
+                foreach (var mb in mbs) { mb.fill = false; Guard(() => FillFields(mb)); }
+                foreach (var mb in mbs) TryAwake(mb);
+            }
             return root;
         }
 
@@ -589,7 +597,8 @@ namespace UnityEngine
                     else if (ft.IsArray)
                     {
                         var et = ft.GetElementType();
-                        var arr = Array.CreateInstance(et, typeof(Object).IsAssignableFrom(et) ? 64 : 0);
+                        // art is indexed far (GemScript: colour + 6 * type), objects less so
+                        var arr = Array.CreateInstance(et, !typeof(Object).IsAssignableFrom(et) ? 0 : typeof(Component).IsAssignableFrom(et) || et == typeof(GameObject) ? 64 : 256);
                         for (int i = 0; i < arr.Length; i++) arr.SetValue(Blank(et, f.Name + i), i);
                         v = arr;
                     }

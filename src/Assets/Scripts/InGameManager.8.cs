@@ -267,7 +267,16 @@ namespace MyNamespace
 					}
 					while (sameColorCount >= 2);
 					mainMatrix[column, row] = gem;
-					gem.OfarbajSe(color, text[column].ToString());
+					if (text[column] == 'N')
+					{
+						// an empty slot, where fireballs appear: a type and a colour, nothing to show
+						gem.SetType(color, "N");
+						gem.sprtRenderer.enabled = false;
+					}
+					else
+					{
+						gem.OfarbajSe(color, text[column].ToString());
+					}
 					if (gem.typeOfGem.GemType == GemTypeEnum.Contagious)
 					{
 						foundContagious = true;
@@ -529,6 +538,11 @@ namespace MyNamespace
 				string entry = entries[i].Trim();
 				targets[i] = new CandyForCollecting();
 				targets[i].tip = Gem.ReverseTypeFromToChar(entry[0].ToString());
+				if (targets[i].tip == CollectTypeEnum.All)
+				{
+					// 'A', any gem of the colour: the collect code calls that kind Color
+					targets[i].tip = CollectTypeEnum.Color;
+				}
 				targets[i].boja = (GemColorEnum)Gem.ConvertCharColorToNumber(entry[1]);
 				targets[i].number = targets[i].startNumber = int.Parse(entry.Split(':')[1]);
 			}

@@ -105,7 +105,7 @@ namespace MyNamespace
 		private float chameleonRate;
 		private float gemFallProbability;
 		private int levelScoreCap;
-		public static string LoadLevel;
+		public static string LoadLevel = "Level_1";
 		private int lvlNum;
 		private float medKitDropRate;
 		private static int movesRemaining;
