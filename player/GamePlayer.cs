@@ -18,11 +18,26 @@ namespace FantasyJourney.Player
 
         public void Start(int seed = 0)
         {
+            ResetStatics(typeof(MyNamespace.InGameManager).Assembly);
             Host.Reset();
             Scenes.Register();
             Host.Seed(seed);
             Host.LoadScene(Scenes.First);
             Host.Frame();
+        }
+
+        // A start is a new process: the game's static fields go back to their first values (a no-op on the first start;
+        // tests start the game many times in one process).
+        static void ResetStatics(System.Reflection.Assembly game)
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+            foreach (var type in game.GetTypes())
+            {
+                if (type.ContainsGenericParameters) continue;
+                foreach (var f in type.GetFields(flags))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                type.TypeInitializer?.Invoke(null, null);
+            }
         }
 
         static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
