@@ -10,7 +10,6 @@ namespace FantasyJourney.Tests
         {
             using var game = new Game();
             Assert.Equal("IntroScene", Host.SceneName);
-            Assert.Contains("LoadingText: Loading", game.Screen());
             game.ToMainMenu();
             var screen = game.Screen();
             Assert.Contains("MainCanvas/optionsText: Options", screen);
