@@ -36,7 +36,13 @@ namespace FantasyJourney.Player
                 if (type.ContainsGenericParameters) continue;
                 foreach (var f in type.GetFields(flags))
                     if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                type.TypeInitializer?.Invoke(null, null);
+                if (type.TypeInitializer == null) continue;
+                // ConstructorInfo.Invoke does not run a static constructor again; a call from IL does
+                var run = new System.Reflection.Emit.DynamicMethod("reset", null, Type.EmptyTypes, type.Module, true);
+                var il = run.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                ((Action)run.CreateDelegate(typeof(Action)))();
             }
         }
 
