@@ -122,11 +122,16 @@ namespace FantasyJourney.Player
         {
             var target = Find(objectName);
             if (target == null) { output.WriteLine("no object " + objectName); return; }
+            Host.Run(() => Send(target, method, arg));
+            Step();
+        }
+
+        static void Send(GameObject target, string method, string arg)
+        {
             if (arg == null) target.SendMessage(method);
             else if (int.TryParse(arg, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) && HasParameter(target, method, typeof(int))) target.SendMessage(method, i);
             else if (arg == "true" || arg == "false") target.SendMessage(method, arg == "true");
             else target.SendMessage(method, arg);
-            Step();
         }
 
         static bool HasParameter(GameObject target, string method, Type type)

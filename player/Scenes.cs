@@ -9,7 +9,7 @@ namespace FantasyJourney.Player
 {
     // What the scene and prefab files would hold: each scene's root objects with the scripts that drive it, and the
     // prefabs that Resources.Load gives by name. Objects that only the code reaches are made blank by the stand-in.
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string First = "IntroScene";
 
@@ -67,7 +67,7 @@ namespace FantasyJourney.Player
         {
             // the cloud save and the notices first: a remembered Facebook login reaches them from FaceBookManager.Awake
             foreach (var type in new[] {
-                typeof(ParseManager), typeof(App42Manager), typeof(NotificationManager), typeof(AnalyticsManager),
+                typeof(ParseManager), typeof(App42Manager), typeof(SoundManager), typeof(NotificationManager), typeof(AnalyticsManager),
                 typeof(AdManager), typeof(ZenvirixCMS), typeof(TapjoyManager), typeof(OpenIABGoogleInappManager),
                 typeof(iOSInappManager), typeof(FaceBookManager), typeof(GoogleManager), typeof(GameCentarManager),
                 typeof(GoogleAdMobManager), typeof(FacebookAddManager), typeof(RequestManager), typeof(DailyReward),
@@ -92,61 +92,7 @@ namespace FantasyJourney.Player
             Child(canvas.transform, "FPS", typeof(Text), typeof(HUDFPS));
         }
 
-        static void MapScene()
-        {
-            var holder = Root("CameraHolder");
-            var cam = Child(holder.transform, "Main Camera", typeof(Camera), typeof(Animation), typeof(ScriptMove), typeof(MapSceneScript));
-            var canvas = Root("Canvas", typeof(MenuManager));
-            var map = cam.GetComponent<MapSceneScript>();
-            // the first visit's story ends with the camera's story animation
-            AtClipEnd(cam, "KameraMapStory", () => cam.SendMessage("StoryFinished"));
-            map.QuestsListHolder = Path(canvas.transform, "QuestLog/Window/Scroll/QuestsListHolder");
-            Fields(map, canvas.transform, "levelInfo", "flagPrefab", "questPrefab");
-            TopInterface(canvas.transform);
-            Root("LevelInfoPool", typeof(LevelInfoPoolManager));
-            var levels = Root("Levels");
-            for (int i = 1; i <= 19; i++)
-            {
-                var level = Child(levels.transform, "Level_" + i, typeof(SingleLevelInfo), typeof(BoxCollider), typeof(SpriteRenderer));
-                level.layer = 10;
-                level.transform.position = new Vector3((i - 1) * 3f, (i % 2) * 2f, 0);
-            }
-        }
-
-        static void GameScene()
-        {
-            var cam = Camera("Main Camera", typeof(InGameManager), typeof(GameSceneScript));
-            var game = cam.GetComponent<InGameManager>();
-            game.gemObject = (GameObject)Resources.Load("Loptica");
-            Fields(game, Root("Canvas").transform, "gemObject", "chameleonMarkPrefab", "dropDownElement", "frozenLayer",
-                "jumperPrefab", "keyObject", "killerBomb", "medKitObject", "regularBomb", "resourcesNumber", "rocketPrefab",
-                "specialAnimation");
-            Root("Camera", typeof(Camera));
-            Root("gemHolder");
-            Root("scoreText", typeof(TextMesh));
-            foreach (var power in new[] { "ShuffleButton", "KillOneButton", "MakeButton" })
-            {
-                var button = Root(power, typeof(BoxCollider));
-                button.layer = 9;
-            }
-        }
-
-        static void CharacterScreen()
-        {
-            var cam = Camera("Main Camera", typeof(CharacterScreenScript));
-            var canvas = Root("Canvas", typeof(MenuManager));
-            Fields(cam.GetComponent<CharacterScreenScript>(), canvas.transform);
-        }
-
         // ---- prefabs ----
-
-        static void Gem(GameObject gem)
-        {
-            gem.AddComponent<GemScript>();
-            gem.AddComponent<BoxCollider>();
-            gem.AddComponent<Animation>();
-            Child(gem.transform, "Sprite", typeof(SpriteRenderer), typeof(Animation));
-        }
 
         static void Friend(GameObject row)
         {

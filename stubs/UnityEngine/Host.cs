@@ -34,7 +34,10 @@ namespace UnityEngine
         public static GameObject MarkBlank(GameObject go) { go.blank = true; return go; }
 
         // A single load, now (the first scene).
-        public static void LoadScene(string name) => Runtime.LoadNow(name, false);
+        public static void LoadScene(string name) => Runtime.OnMain(() => Runtime.LoadNow(name, false));
+
+        // Runs `action` as the scripts' main thread does: task continuations it starts run before this returns.
+        public static void Run(Action action) => Runtime.OnMain(action);
 
         public static void Frame() => Runtime.Frame();
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Runtime.Frame(); }

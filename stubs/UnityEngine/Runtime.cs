@@ -674,7 +674,36 @@ namespace UnityEngine
         }
 
         // ---- the frame ----
-        internal static void Frame()
+        // The main thread: what the scripts do runs as a task on this scheduler, so that task continuations they ask for
+        // (ContinueWith, e.g. on the Parse stand-in's tasks) run here too, in order, before the call returns.
+        sealed class MainScheduler : System.Threading.Tasks.TaskScheduler
+        {
+            readonly Queue<System.Threading.Tasks.Task> queue = new Queue<System.Threading.Tasks.Task>();
+            protected override void QueueTask(System.Threading.Tasks.Task task) { lock (queue) queue.Enqueue(task); }
+            protected override bool TryExecuteTaskInline(System.Threading.Tasks.Task task, bool queued) => false;
+            protected override IEnumerable<System.Threading.Tasks.Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
+            public void Run(Action action)
+            {
+                new System.Threading.Tasks.Task(action).Start(this);
+                while (true)
+                {
+                    System.Threading.Tasks.Task next;
+                    lock (queue) { if (queue.Count == 0) return; next = queue.Dequeue(); }
+                    TryExecuteTask(next);
+                }
+            }
+        }
+        static readonly MainScheduler main = new MainScheduler();
+
+        internal static void OnMain(Action action)
+        {
+            if (System.Threading.Tasks.TaskScheduler.Current == main) action();
+            else main.Run(() => { try { action(); } catch (Exception e) { LogException(e); } });
+        }
+
+        internal static void Frame() => OnMain(FrameBody);
+
+        static void FrameBody()
         {
             frameCount++;
             time += FrameTime * timeScale;

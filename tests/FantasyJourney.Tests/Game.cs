@@ -43,6 +43,26 @@ namespace FantasyJourney.Tests
             return this;
         }
 
+        // Main menu, then its Play button (wired in the scene to MenuManager.LoadScene), through eMainToMap to the map;
+        // the first visit's story is let to end.
+        public Game ToMap()
+        {
+            if (Host.SceneName != "MainMenu") ToMainMenu();
+            Run("button MainCanvas LoadScene eMainToMap", "wait 4");
+            Assert.Equal("MapScene", Host.SceneName);
+            return this;
+        }
+
+        // From the map: the level's pop-up and its Play button, through eMapToGame to the level.
+        public Game StartLevel(int level)
+        {
+            if (Host.SceneName != "MapScene") ToMap();
+            var where = GameObject.Find("Level_" + level).transform.position;
+            Run($"click {where.x} {where.y}", "wait 1", "button \"Main Camera\" LoadNewLevel", "wait 4");
+            Assert.Equal("GameScene", Host.SceneName);
+            return this;
+        }
+
         public void Dispose()
         {
             Host.LogHook = null;

@@ -24,5 +24,14 @@ namespace FantasyJourney.Tests
             game.ToMainMenu();
             Assert.Contains("MainCanvas/FPS: 60.00 FPS", game.Run("wait 1", "screen"));
         }
+    
+        [Fact]
+        public void MapLevelPopUpLeadsToTheLevel()
+        {
+            using var game = new Game();
+            game.StartLevel(1);
+            Assert.Equal("Level_1", MyNamespace.InGameManager.LoadLevel);
+            Assert.Contains("Canvas/movesText: 5", game.Screen());
+        }
     }
 }

@@ -1,0 +1,31 @@
+using System;
+using MyNamespace;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace FantasyJourney.Player
+{
+    public static partial class Scenes
+    {
+        static void MapScene()
+        {
+            var holder = Root("CameraHolder");
+            var cam = Child(holder.transform, "Main Camera", typeof(Camera), typeof(Animation), typeof(ScriptMove), typeof(MapSceneScript));
+            var canvas = Root("Canvas", typeof(MenuManager));
+            var map = cam.GetComponent<MapSceneScript>();
+            // the first visit's story ends with the camera's story animation
+            AtClipEnd(cam, "KameraMapStory", () => cam.SendMessage("StoryFinished"));
+            map.QuestsListHolder = Path(canvas.transform, "QuestLog/Window/Scroll/QuestsListHolder");
+            Fields(map, canvas.transform, "levelInfo", "flagPrefab", "questPrefab");
+            TopInterface(canvas.transform);
+            Root("LevelInfoPool", typeof(LevelInfoPoolManager));
+            var levels = Root("Levels");
+            for (int i = 1; i <= 19; i++)
+            {
+                var level = Child(levels.transform, "Level_" + i, typeof(SingleLevelInfo), typeof(BoxCollider), typeof(SpriteRenderer));
+                level.layer = 10;
+                level.transform.position = new Vector3((i - 1) * 3f, (i % 2) * 2f, 0);
+            }
+        }
+    }
+}
