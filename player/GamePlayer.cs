@@ -64,6 +64,7 @@ namespace FantasyJourney.Player
                 case "key": Host.KeyPress((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)); Run(2); break;
                 case "button": Button(parts[1], parts[2], parts.Length > 3 ? string.Join(" ", parts.Skip(3)) : null); break;
                 case "screen": Screen(); break;
+                case "board": Scenes.Board(output); break;
                 case "prefs": output.WriteLine(parts[1] + " = " + Pref(parts[1])); break;
                 case "quit": return false;
                 default: output.WriteLine("unknown command: " + parts[0]); break;

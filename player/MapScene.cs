@@ -13,6 +13,13 @@ namespace FantasyJourney.Player
             var cam = Child(holder.transform, "Main Camera", typeof(Camera), typeof(Animation), typeof(ScriptMove), typeof(MapSceneScript));
             var canvas = Root("Canvas", typeof(MenuManager));
             var map = cam.GetComponent<MapSceneScript>();
+            // the map's edges, beyond which ScriptMove does not drag the camera: around the levels
+            var move = cam.GetComponent<ScriptMove>();
+            var edges = Root("MapEdges");
+            move.ivicaLevo = Edge(edges, "ivicaLevo", -10f, 0f);
+            move.ivicaDesno = Edge(edges, "ivicaDesno", 64f, 0f);
+            move.ivicaGore = Edge(edges, "ivicaGore", 0f, 12f);
+            move.ivicaDole = Edge(edges, "ivicaDole", 0f, -10f);
             // the first visit's story ends with the camera's story animation
             AtClipEnd(cam, "KameraMapStory", () => cam.SendMessage("StoryFinished"));
             map.QuestsListHolder = Path(canvas.transform, "QuestLog/Window/Scroll/QuestsListHolder");
@@ -26,6 +33,14 @@ namespace FantasyJourney.Player
                 level.layer = 10;
                 level.transform.position = new Vector3((i - 1) * 3f, (i % 2) * 2f, 0);
             }
+            MapFeatures(levels.transform);
+        }
+
+        static Transform Edge(GameObject edges, string name, float x, float y)
+        {
+            var edge = Child(edges.transform, name);
+            edge.transform.position = new Vector3(x, y, 0);
+            return edge.transform;
         }
     }
 }

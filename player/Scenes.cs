@@ -33,7 +33,7 @@ namespace FantasyJourney.Player
             Manager<LevelsManager>("LevelsManager");
             Manager<LifeManager>("LifeManager");
             Manager<SoundManager>("SoundManager");
-            Host.RegisterPrefab("musicToPass", p => p.AddComponent<AudioSource>());
+            Host.RegisterPrefab("musicToPass", p => p.AddComponent<AudioSource>().loop = true);
             Host.RegisterPrefab("Request", p => Child(p.transform, "Text", typeof(TextMesh)));
             Host.RegisterPrefab("Friend_1", Friend);
             Host.RegisterPrefab("FriendForLevel", p =>
@@ -44,6 +44,8 @@ namespace FantasyJourney.Player
             });
             Host.RegisterPrefab("CardForHill", CardForHill);
             Host.RegisterPrefab("Loptica", Gem);
+            Host.RegisterPrefab("ScoreText", ScoreText);
+            Items();
         }
 
         static void Manager<T>(string name) where T : Component => Host.RegisterPrefab(name, p => p.AddComponent<T>());
@@ -81,14 +83,30 @@ namespace FantasyJourney.Player
 
         static void MainMenu()
         {
-            var cam = Camera("Main Camera", typeof(MainMenuScript));
-            var canvas = Root("MainCanvas", typeof(MenuManager));
-            Fields(cam.GetComponent<MainMenuScript>(), canvas.transform);
-            Child(canvas.transform, "OptionsButton", typeof(Button));
-            Child(canvas.transform, "SoundToggle", typeof(Toggle));
-            Child(canvas.transform, "MusicToggle", typeof(Toggle));
-            Root("openSound", typeof(AudioSource));
+            // the top bar comes alive before the menu's script, whose LifeManager shows the lives there in its Awake
+            var canvas = Root("MainCanvas");
             TopInterface(canvas.transform);
+            var cam = Camera("Main Camera", typeof(MainMenuScript));
+            var menu = cam.GetComponent<MainMenuScript>();
+            canvas.AddComponent<MenuManager>();
+            // the first start's language panel, hidden until the code shows it: its window's title and OK texts are
+            // the script's firstLanguageText/firstOkText; the flags are the window's children named "_en", "_ar", ...
+            var firstLanguage = Host.MarkBlank(Child(canvas.transform, "firstLanguage", typeof(Animator)));
+            var window = firstLanguage.transform.GetChild(0);
+            menu.firstLanguageText = window.GetChild(0).GetChild(0).GetComponent<Text>();
+            menu.firstOkText = window.GetChild(18).GetChild(0).GetComponent<Text>();
+            menu.firstLanguage = firstLanguage;
+            firstLanguage.SetActive(false);
+            // its close animation (CloseFirstLanguage sets "close") ends by hiding the panel
+            AfterParameter(firstLanguage, "close", 1f, () => canvas.SendMessage("DisableObject", firstLanguage));
+            Fields(menu, canvas.transform);
+            menu.inappHolder.SetActive(false);
+            // the Options button opens the options panel; the code adds its first-click listener (FirstSetSound)
+            var options = Child(canvas.transform, "OptionsButton", typeof(Button), typeof(Clickable));
+            options.GetComponent<Button>().onClick.AddListener(() => cam.SendMessage("OpenOptions"));
+            foreach (var name in new[] { "SoundToggle", "MusicToggle" })
+                Child(canvas.transform, name, typeof(Toggle), typeof(Clickable)).GetComponent<Toggle>().isOn = true;
+            Root("openSound", typeof(AudioSource));
             Child(canvas.transform, "FPS", typeof(Text), typeof(HUDFPS));
         }
 
@@ -116,6 +134,18 @@ namespace FantasyJourney.Player
         }
 
         // ---- what the scene files would fire ----
+
+        // A UI control as the player presses it ("button OptionsButton Click"): a Button calls its onClick listeners,
+        // a Toggle turns over and tells its listeners.
+        class Clickable : MonoBehaviour
+        {
+            void Click()
+            {
+                var toggle = GetComponent<Toggle>();
+                if (toggle != null) toggle.isOn = !toggle.isOn;
+                else GetComponent<Button>().onClick.Invoke();
+            }
+        }
 
         // An animation event: `fire` runs when the clip, having played, stops (Animation), or `after` seconds after the
         // Animator's bool or trigger is set.

@@ -74,8 +74,15 @@ namespace UnityEngine
 
     public sealed class TextMesh : Component
     {
+        Color m_color = Color.white;
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
+        // kept as Unity keeps it, 8 bits a channel (a Color32): a fade that steps the alpha down reaches 0 exactly
+        public Color color
+        {
+            get => m_color;
+            set => m_color = new Color(Q(value.r), Q(value.g), Q(value.b), Q(value.a));
+        }
+        static float Q(float f) => Mathf.Round(Mathf.Clamp01(f) * 255f) / 255f;
         public float characterSize { get; set; } = 1f;
     }
 

@@ -15,6 +15,12 @@ namespace FantasyJourney.Tests
             Assert.Contains("MainCanvas/optionsText: Options", screen);
             Assert.Contains("MainCanvas/firstLanguage/Child0/Child0/Child0: Language", screen);
             Assert.Equal("1", game.Run("prefs FirstLanguages").Trim().Split(" = ")[1]);
+
+            // a later start does not ask again
+            using var again = new Game(game.DataFolder);
+            again.ToMainMenu();
+            Assert.Contains("MainCanvas/optionsText: Options", again.Screen());
+            Assert.DoesNotContain("firstLanguage/", again.Screen());
         }
 
         [Fact]

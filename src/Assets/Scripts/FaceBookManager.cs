@@ -245,7 +245,7 @@ public class FaceBookManager : MonoBehaviour
         var all = string.Empty;
         for (var i = 0; i < invitedFriends.Count; i++)
         {
-            if (i + 1 < invitedFriends.Count && i != 0)
+            if (i != 0)
                 all += "#";
             all += invitedFriends[i];
         }
@@ -296,7 +296,7 @@ public class FaceBookManager : MonoBehaviour
         var all = PlayerPrefs.GetString("invitedFriendsForUnlock");
         for (var i = 0; i < invitedFriends.Count; i++)
         {
-            if (i + 1 < invitedFriends.Count && i != 0)
+            if (i != 0)
                 all += "#";
             if (all != string.Empty && i == 0)
                 all += "#";

@@ -252,13 +252,13 @@ namespace MyNamespace
 			{
 				if(!endOfGame)
 				{
-					PlayerPrefs.SetInt("TakeLife",1);
+					PlayerPrefs.SetInt("TakeLife_ignore_",1);
 					PlayerPrefs.Save();
 				}
 			}
 			else
 			{
-				PlayerPrefs.DeleteKey("TakeLife");
+				PlayerPrefs.DeleteKey("TakeLife_ignore_");
 				PlayerPrefs.Save();
 			}
 		}

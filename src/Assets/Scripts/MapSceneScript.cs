@@ -679,7 +679,7 @@ public partial class MapSceneScript : MonoBehaviour
 							if(GoogleManager.activeObject.sheepNumber < 100)
 							{
 								GoogleManager.activeObject.sheepNumber ++;
-								PlayerPrefs.SetInt("sheepNumber",sheepNumber);
+								PlayerPrefs.SetInt("sheepNumber",GoogleManager.activeObject.sheepNumber);
 								GoogleManager.activeObject.IncrementProgress(GlobalVariables.googleSheepString,1);
 							}
 						}

@@ -318,10 +318,10 @@ public class LifeManager: MonoBehaviour
 					
 					int dodaj = (int)(razlika / lifeCoolDown);
 					startCount = PlayerPrefs.GetInt ("count_ignore_");
-					if (startCount < razlika)
+					if (startCount < razlika % lifeCoolDown)
 					{
 						dodaj++;
-						startCount =lifeCoolDown + (startCount - (int)razlika);
+						startCount =lifeCoolDown + (startCount - (int)razlika % lifeCoolDown);
 						razlika = 0;
 					}
 				

@@ -1,0 +1,248 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace FantasyJourney.Tests
+{
+    // The map's features (issue 9): gates, caves and portals, teleports, chests, quests and events, fixed events,
+    // buildings, the king of the hill and the first visit's story, each from the player on the map.
+    public class MapFeatureTests
+    {
+        // Gates: each opening condition opens the gate and its first level when met, and is refused when not.
+        [Fact]
+        public void GatesOpenOnlyWhenTheirConditionIsMet()
+        {
+            using var game = With(Stars(3, "1", "2", "3", "4").Append(("breadNumber", (object)10)).Append(("coins_fast_", 500)).ToArray());
+            game.ToMap();
+            Assert.Equal(12, LevelsManager.totalStars);
+
+            Click(game, "Extra_Level_9#Gate");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            Assert.True(Gate("9"));
+            Assert.True(Level("9_1").unlocked);
+            Assert.Contains("Gate_9|Open", Pref(game, "unlockedGates"));
+            Assert.False(GameObject.Find("Extra_Level_9#Gate") != null);
+
+            Click(game, "Extra_Level_11#Gate");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            Assert.False(Gate("11"));
+            Assert.Equal("10", Pref(game, "breadNumber"));
+
+            // 500 coins do not buy a 600-coin gate; without a Facebook login the login gate stays shut
+            Click(game, "Extra_Level_11#Gate");
+            game.Run("button \"Main Camera\" OpenGate true", "wait 2");
+            Assert.False(Gate("11"));
+            Assert.Equal(500, CoinsManager.Coins);
+            Click(game, "Extra_Level_15#Gate");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            Assert.False(Gate("15"));
+        }
+
+        [Fact]
+        public void GatesOpenWithResourcesDailyPlaysOrCoinsAndNotWithTooFewStars()
+        {
+            using var game = With(("breadNumber", 25), ("coins_fast_", 1000), ("Gate_31playedNumber", 5), ("levelData_StarsLevel_1", 3));
+            game.ToMap();
+
+            Click(game, "Extra_Level_9#Gate");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            Assert.False(Gate("9"));
+
+            Click(game, "Extra_Level_11#Gate");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            Assert.True(Gate("11"));
+            Assert.Equal("5", Pref(game, "breadNumber"));
+
+            Click(game, "Extra_Level_31#Gate");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            Assert.True(Gate("31"));
+
+            // a social gate (login, invite) costs 300 coins, any other 600
+            Click(game, "Extra_Level_15#Gate");
+            game.Run("button \"Main Camera\" OpenGate true", "wait 2");
+            Assert.True(Gate("15"));
+            Assert.Equal(700, CoinsManager.Coins);
+            Click(game, "Extra_Level_36#Gate");
+            game.Run("button \"Main Camera\" OpenGate true", "wait 2");
+            Assert.True(Gate("36"));
+            Assert.Equal(100, CoinsManager.Coins);
+        }
+
+        // A daily gate played fewer times than its price takes the player to its level instead.
+        [Fact]
+        public void DailyGateNotYetPlayedEnoughLeadsToItsLevel()
+        {
+            using var game = With(("Gate_31playedNumber", 4));
+            game.ToMap();
+            Click(game, "Extra_Level_31#Gate");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 4");
+            Assert.False(Gate("31"));
+            Assert.Equal("Gate_31", MyNamespace.InGameManager.LoadLevel);
+        }
+
+        // Opening the cave's gate takes the player inside: the cave camera, the cave's first level unlocked; the cave
+        // entered again later focuses the cave camera on its last unlocked level.
+        [Fact]
+        public void OpeningTheCaveGoesInsideAndUnlocksItsLevels()
+        {
+            using var game = With(("breadNumber", 30));
+            game.ToMap();
+            Click(game, "Extra_Level_16#Cave");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 3");
+            Assert.True(Gate("16"));
+            Assert.True(Level("16_1").unlocked);
+            Assert.Equal("16", CaveEvents.caveLevel);
+            Assert.False(GameObject.Find("Main Camera").GetComponent<ScriptMove>().enabled);
+            Assert.Equal("up16", GameObject.Find("CaveKameraH").GetComponent<ScriptMove>().ivicaGore.name);
+            Assert.True(GameObject.Find("ButtonEXIT").activeSelf);
+        }
+
+        // A teleport bought for 900 coins opens the next teleport's level and the camera goes there; 800 coins do not.
+        [Fact]
+        public void TeleportBoughtOpensTheNextTeleportsLevel()
+        {
+            using var game = With(("levelData_StarsLevel_20", 1), ("coins_fast_", 1000));
+            game.ToMap();
+            Assert.False(Level("39").unlocked);
+            Click(game, "Teleport_20");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 3");
+            Assert.True(Level("39").unlocked);
+            Assert.Equal(100, CoinsManager.Coins);
+            Assert.Contains("Teleport_20|Open", Pref(game, "unlockedTeleports"));
+            Assert.False(GameObject.Find("Teleport_20").GetComponent<Collider>().enabled);
+            game.Run("wait 7");
+            var camera = GameObject.Find("Main Camera").transform.position;
+            Assert.Equal(GameObject.Find("Level_39").transform.position.x, camera.x, 0.01);
+        }
+
+        [Fact]
+        public void TeleportIsNotBoughtWithTooFewCoins()
+        {
+            using var game = With(("levelData_StarsLevel_20", 1), ("coins_fast_", 800));
+            game.ToMap();
+            Click(game, "Teleport_20");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 3");
+            Assert.False(Level("39").unlocked);
+            Assert.Equal(800, CoinsManager.Coins);
+        }
+
+        // A chest of a passed side level gives its reward once and stays opened after a restart.
+        [Fact]
+        public void ChestGivesItsRewardOnceAndStaysOpened()
+        {
+            var game = With(("sideReward", "Level_9_2"), ("levelData_StarsLevel_9_2", 1), ("coins_fast_", 500));
+            game.ToMap();
+            Assert.True(GameObject.Find("Chest#9_2").GetComponent<Collider>().enabled);
+            Click(game, "Chest#9_2");
+            Assert.Equal(600, CoinsManager.Coins);
+            Assert.Contains("Level_9_2", Pref(game, "passedSideReward"));
+            Assert.False(GameObject.Find("Chest#9_2").GetComponent<Collider>().enabled);
+            Click(game, "Chest#9_2");
+            Assert.Equal(600, CoinsManager.Coins);
+            game.Dispose();
+
+            using var again = new Game(game.DataFolder);
+            again.ToMap();
+            Assert.False(GameObject.Find("Chest#9_2").GetComponent<Collider>().enabled);
+            Click(again, "Chest#9_2");
+            Assert.Equal(600, CoinsManager.Coins);
+        }
+
+        // A fixed event after its level: accepting it pays its reward, and it is passed for good.
+        [Fact]
+        public void FixedEventPaysItsRewardAndIsSavedAsPassed()
+        {
+            using var game = With(("levelData_StarsLevel_13", 1), ("coins_fast_", 500));
+            game.ToMap();
+            Assert.Equal("1", Pref(game, "unlockedFixed_13"));
+            Click(game, "Fixed_13");
+            game.Run("button \"Main Camera\" FixedEventYes", "wait 1");
+            Assert.Equal(600, CoinsManager.Coins);
+            Assert.Equal("1", Pref(game, "passedFixed_13"));
+            Assert.False(GameObject.Find("Fixed_13").GetComponent<Collider>().enabled);
+        }
+
+        // A building opens with its level's stars and is built with its resource, only when there is enough of it.
+        [Fact]
+        public void BuildingIsUnlockedByStarsAndUpgradedWithResources()
+        {
+            using var game = With(("levelData_StarsLevel_5", 1), ("breadNumber", 60));
+            game.ToMap();
+            Assert.Equal("1", Pref(game, "unlockedBusiness_5"));
+            Click(game, "Business_5");
+            game.Run("button Canvas UpgradeBusiness", "wait 1");
+            Assert.NotEqual("1", Pref(game, "activatedBusiness_5"));
+            Assert.Equal("60", Pref(game, "breadNumber"));
+            Host.Run(() => ResourcesManager.activeObject.AddResources("Bread", 40));
+            game.Run("button Canvas UpgradeBusiness", "wait 1");
+            Assert.Equal("1", Pref(game, "activatedBusiness_5"));
+            Assert.Equal("0", Pref(game, "breadNumber"));
+            Assert.False(GameObject.Find("Business_5").GetComponent<BusinessSingleScript>().collectReady);
+        }
+
+        // A built building whose time is up is ready at the start and pays its income when collected.
+        [Fact]
+        public void BuildingIncomeIsCollectedWhenReady()
+        {
+            using var game = With(("levelData_StarsLevel_5", 1), ("unlockedBusiness_5", 1), ("activatedBusiness_5", 1), ("currentStepBusiness_5", 1),
+                ("timeBusiness_5", DateTime.Now.AddMinutes(-1).Ticks.ToString()), ("coins_fast_", 500));
+            game.ToMap();
+            Assert.True(GameObject.Find("Business_5").GetComponent<BusinessSingleScript>().collectReady);
+            Click(game, "Business_5");
+            game.Run("button Canvas CollectBusiness", "wait 1");
+            Assert.Equal(510, CoinsManager.Coins);
+            Assert.False(GameObject.Find("Business_5").GetComponent<BusinessSingleScript>().collectReady);
+        }
+
+        // The hill ranks by the number of its levels whose best score each one holds: the player's six over the
+        // enemy sheep's four.
+        [Fact]
+        public void KingOfTheHillRanksThePlayerAndTheEnemySheep()
+        {
+            using var game = With(Enumerable.Range(1, 6).Select(i => ("levelData_HighScoreLevel_" + i, (object)20000))
+                .Concat(Stars(1, "1", "2", "3", "4", "5", "6", "7", "8", "9", "10")).ToArray());
+            game.ToMap();
+            Click(game, "KingOfTheHill_1");
+            var screen = game.Screen();
+            Assert.Contains("Cards/Card/NameHolder/Name: User", screen);
+            Assert.Contains("Cards/Card/StarsHolder/Stars: 6/10", screen);
+            Assert.Contains("Cards/CardForHill(Clone)/NameHolder/Name: Gary", screen);
+            Assert.Contains("Cards/CardForHill(Clone)/StarsHolder/Stars: 4/10", screen);
+            Assert.Contains("6/10", screen);
+            Assert.Contains("4/10", screen);
+        }
+
+        // A new game whose saved progress is written at the intro, before the managers of the main menu read it; the
+        // first visit's story is behind it.
+        static Game With(params (string key, object value)[] prefs)
+        {
+            var game = new Game();
+            Host.Run(() =>
+            {
+                PlayerPrefs.SetInt("Story", 1);
+                foreach (var (key, value) in prefs)
+                {
+                    if (value is int i) PlayerPrefs.SetInt(key, i);
+                    else PlayerPrefs.SetString(key, value.ToString());
+                }
+                PlayerPrefs.Save();
+            });
+            return game;
+        }
+
+        static (string, object)[] Stars(int stars, params string[] levels) => levels.Select(l => ("levelData_StarsLevel_" + l, (object)stars)).ToArray();
+
+        static string Pref(Game game, string key) => game.Run("prefs " + key).Trim().Split(" = ", 2)[1];
+
+        static string Click(Game game, string name)
+        {
+            var p = GameObject.Find(name).transform.position;
+            return game.Run($"click {p.x} {p.y}", "wait 1");
+        }
+
+        static bool Gate(string gate) => LevelsManager.activeObject.unlockedGates["Gate_" + gate];
+
+        static LevelInfo Level(string level) => LevelsManager.activeObject.levelsList["Level_" + level];
+    }
+}
