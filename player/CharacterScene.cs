@@ -30,6 +30,7 @@ namespace FantasyJourney.Player
             screen.scorllContentWeapons = Cards(view.transform, "Weapons");
             screen.scorllContentShields = Cards(view.transform, "Shields");
             Fields(screen, canvas.transform);
+            Fields(canvas.GetComponent<MenuManager>(), canvas.transform);
             TopInterface(canvas.transform);
         }
 

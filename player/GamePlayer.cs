@@ -182,6 +182,9 @@ namespace FantasyJourney.Player
         void Print(Transform t)
         {
             if (!t.gameObject.activeSelf) return;
+            // a panel whose animator was told to close has played its closing animation: nothing of it is seen
+            foreach (var animator in t.gameObject.GetComponents<Animator>())
+                if (Host.AnimatorParameter(animator, "IsOpen") is false) return;
             foreach (var c in t.gameObject.GetComponents<Component>())
             {
                 if (c is UnityEngine.UI.Text text && text.enabled && !string.IsNullOrEmpty(text.text)) output.WriteLine(Path(t) + ": " + text.text);

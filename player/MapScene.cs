@@ -24,6 +24,7 @@ namespace FantasyJourney.Player
             AtClipEnd(cam, "KameraMapStory", () => cam.SendMessage("StoryFinished"));
             map.QuestsListHolder = Path(canvas.transform, "QuestLog/Window/Scroll/QuestsListHolder");
             Fields(map, canvas.transform, "levelInfo", "flagPrefab", "questPrefab");
+            Fields(canvas.GetComponent<MenuManager>(), canvas.transform);
             TopInterface(canvas.transform);
             Root("LevelInfoPool", typeof(LevelInfoPoolManager));
             var levels = Root("Levels");

@@ -88,7 +88,7 @@ namespace FantasyJourney.Player
             TopInterface(canvas.transform);
             var cam = Camera("Main Camera", typeof(MainMenuScript));
             var menu = cam.GetComponent<MainMenuScript>();
-            canvas.AddComponent<MenuManager>();
+            Fields(canvas.AddComponent<MenuManager>(), canvas.transform);
             // the first start's language panel, hidden until the code shows it: its window's title and OK texts are
             // the script's firstLanguageText/firstOkText; the flags are the window's children named "_en", "_ar", ...
             var firstLanguage = Host.MarkBlank(Child(canvas.transform, "firstLanguage", typeof(Animator)));
@@ -210,7 +210,8 @@ namespace FantasyJourney.Player
         }
 
         // The scene's references of a script: each Text and GameObject field left empty becomes an object of the
-        // scene under `parent`, named after the field, so that what the code shows there is on the screen.
+        // scene under `parent`, named after the field, so that what the code shows there is on the screen; a GameObject[]
+        // field (MenuManager.disabledObjects: the pop-ups) becomes 40 blank objects named "<field><i>".
         static void Fields(Component script, Transform parent, params string[] except)
         {
             foreach (var f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -219,6 +220,12 @@ namespace FantasyJourney.Player
                 if (f.IsDefined(typeof(HideInInspector), false)) continue;
                 if (f.FieldType == typeof(GameObject)) f.SetValue(script, Host.MarkBlank(Child(parent, f.Name)));
                 else if (f.FieldType == typeof(Text) || f.FieldType == typeof(TextMesh)) f.SetValue(script, Child(parent, f.Name, f.FieldType).GetComponent(f.FieldType));
+                else if (f.FieldType == typeof(GameObject[]))
+                {
+                    var objects = new GameObject[40];
+                    for (int i = 0; i < objects.Length; i++) objects[i] = Host.MarkBlank(Child(parent, f.Name + i));
+                    f.SetValue(script, objects);
+                }
             }
         }
     }

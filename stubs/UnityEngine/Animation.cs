@@ -103,6 +103,7 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         // A trigger stays set (no state machine consumes it here); GetBool reads it back.
         public void SetTrigger(string name) => parameters[name] = true;
+        internal object Parameter(string name) => parameters.TryGetValue(name, out var v) ? v : null;
 
         internal override void CopiedFrom(Component original)
         {

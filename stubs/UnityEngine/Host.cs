@@ -54,6 +54,8 @@ namespace UnityEngine
         }
 
         public static IEnumerable<GameObject> Roots => Runtime.Roots;
+        // An Animator parameter as the code set it; null when never set.
+        public static object AnimatorParameter(Animator animator, string name) => animator.Parameter(name);
         public static string SceneName => Runtime.sceneName;
         public static bool QuitRequested => Runtime.quitRequested;
         public static void Seed(int seed) => Random.InitState(seed);

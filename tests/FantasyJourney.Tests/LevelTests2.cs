@@ -1,31 +1,27 @@
-using System;
-using MyNamespace;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace FantasyJourney.Tests
 {
+    // Choosing a level with no life left (issue 6, job 6's last part).
     public class LevelTests2
     {
-        readonly ITestOutputHelper log;
-        public LevelTests2(ITestOutputHelper log) { this.log = log; }
-
         [Fact]
-        public void Probe()
+        public void WithNoLifeLeftLevelOneShowsTheBuyLifePopUpUntilALifeIsBought()
         {
             using var game = new Game();
             Play.Pref("tutorijalNivoLevel_1", 1);
             Play.Pref("LIVES_ignore_", 0);
-            game.ToMap();
-            var o = game.Run("click 0 2", "wait 1");
-            log.WriteLine(o);
-            Host.Run(() => {
-                var m = GameObject.Find("Canvas").GetComponent<MenuManager>();
-                log.WriteLine("lives " + LifeManager.lifeLeft + " cur " + (m.CurrentMenu == null ? "null" : m.CurrentMenu.name) + " n " + (m.disabledObjects == null ? -1 : m.disabledObjects.Length));
-                var map = MapSceneScript.activeObject;
-                log.WriteLine("zoom " + MapSceneScript.zoomOutBool + " anim " + map.GetComponent<Animation>().isPlaying + " pos " + map.transform.position);
-            });
+            var screen = game.ToMap().Run("click 0 2", "wait 1", "screen");
+            var popUp = "Canvas/disabledObjects4/Child1/Child0/Child0/Child";
+            Assert.Contains(popUp + "2: Out of lives", screen);
+            Assert.Contains(popUp + "4/Child0: Get", screen);
+            Assert.DoesNotContain("Canvas/levelPopUp/", screen);
+
+            // its Get button buys a life for coins; then Level_1 opens its own pop-up
+            screen = game.Run("button \"Main Camera\" BuyLife", "wait 2", "click 0 2", "wait 1", "screen");
+            Assert.Contains("Canvas/TopInterface/Child0/Child0: 1", screen);
+            Assert.Contains("Canvas/levelPopUp/Child1/Child1/Child0: Score 60 points in 5 moves", screen);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace FantasyJourney.Tests
             typeof(Social).GetField("active", flags).SetValue(null, null);
         }
 
-        static void Reset()
+        internal static void Reset()
         {
             SignOut();
             FB.SentRequests.Clear();

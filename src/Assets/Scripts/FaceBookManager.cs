@@ -313,6 +313,7 @@ public class FaceBookManager : MonoBehaviour
         {
             var dict = result.ResultDictionary as Dictionary<string, object>;
             var friends = (List<object>) dict["data"];
+            this.friends = new List<FriendsInfo>();
             foreach (var friend in friends)
             {
                 var tmpFriend = new FriendsInfo();
@@ -332,7 +333,9 @@ public class FaceBookManager : MonoBehaviour
                             "InviteFriend:Facebook");
                     }
                 CheckFriendInviteUnlock(tmpFriend.id);
+                this.friends.Add(tmpFriend);
             }
+            ParseManager.activeObject.AddFriendsFromFacebook(this.friends);
         }
         friendsReady = true;
     }

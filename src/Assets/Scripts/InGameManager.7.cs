@@ -446,7 +446,7 @@ namespace MyNamespace
 									if (this.mainMatrix[deadColumn, deadRow] != null && this.mainMatrix[deadColumn, deadRow].typeOfGem.IsDead())
 									{
 										UnityEngine.Object.Destroy(this.mainMatrix[deadColumn, deadRow].gameObject);
-										this.mainMatrix[x, y] = null;
+										this.mainMatrix[deadColumn, deadRow] = null;
 									}
 								}
 							}

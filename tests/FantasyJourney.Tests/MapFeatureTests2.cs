@@ -1,0 +1,145 @@
+using System;
+using System.Linq;
+using MyNamespace;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace FantasyJourney.Tests
+{
+    // The rest of the map's features (issue 9): the daily and weekly events with their quests, the first visit's story
+    // and tutorial, and the SkipLevel button, each from the player on the map.
+    public class MapFeatureTests2
+    {
+        readonly ITestOutputHelper log;
+        public MapFeatureTests2(ITestOutputHelper log) { this.log = log; }
+
+        // The boss (Level_19) won for the first time opens Level_20 and starts a daily event: replay the level after a
+        // one-star level within 24 h for 50 coins. It shows in the quest log; winning that level pays, counts the daily
+        // and clears the quest; the 20th daily offers the super ring, which the claim button gives and equips.
+        [Fact]
+        public void DailyEventIsGeneratedAfterTheBossAndPaysWhenItsLevelIsWon()
+        {
+            using var game = With(("levelData_StarsLevel_1", 1), ("levelData_MoreStarsLevel_1", 1), ("levelData_StarsLevel_2", 0),
+                ("levelData_StarsLevel_19", 0), ("tutorijalNivoLevel_2", 1), ("DailyLevelsNumber", 19));
+            game.ToMap();
+            Assert.Null(EventManager.activeObject.activeEvents?.FirstOrDefault(e => e.eventType == GameEventTypeEnum.Daily));
+            SkipLevel(game, "Level_19");
+            var daily = EventManager.activeObject.activeEvents.Single(e => e.eventType == GameEventTypeEnum.Daily);
+            Assert.Equal("Level_2", daily.whatsNeeded);
+            Assert.Equal(("Coins", 50, 86400), (daily.rewardType, daily.rewardNumber, daily.duration));
+            Assert.NotEqual("(none)", Pref(game, "DailyEventStart"));
+            Assert.Contains("QuestsListHolder/questPrefab(Clone)/Child2: Pass level 2", game.Screen());
+
+            var coins = CoinsManager.Coins;
+            game.StartLevel(2);
+            for (int i = 0; i < 6 && !InGameManager.win; i++) PlayAMove(game);
+            game.Run("wait 30");
+            Assert.True(InGameManager.win);
+            game.Run("button \"Main Camera\" LoadNextScene", "wait 6");
+            Assert.Equal(coins + 50, CoinsManager.Coins);
+            Assert.Equal("20", Pref(game, "DailyLevelsNumber"));
+            Assert.DoesNotContain(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Daily);
+            var screen = game.Screen();
+            Assert.DoesNotContain("questPrefab(Clone)", screen);
+            Assert.Contains("levelPopUpDailyFinish/Child1/Child0/Child0/Child3: 20/20", screen);
+            Assert.Contains("levelPopUpDailyFinish/Child1/Child0/Child1/Child1/Child1: Claim", screen);
+
+            Assert.False(ArmoryScript.activeObject.items["MakeOneRing"].unlocked);
+            game.Run("button \"Main Camera\" ClaimDailySupperRing", "wait 1");
+            Assert.True(ArmoryScript.activeObject.items["MakeOneRing"].unlocked);
+            Assert.Equal(("1", "0"), (Pref(game, "MakeOneRingunlocked"), Pref(game, "MakeOneRinghidden")));
+        }
+
+        // The weekly event is started with the daily only once its saved start is a week old; the two are then set on
+        // different levels (the level after each one-star level), the weekly a battle with a rat for 250 coins.
+        [Fact]
+        public void WeeklyEventStartsAWeekAfterTheLastOneOnAnotherLevelThanTheDaily()
+        {
+            var oneStarLevels = new (string, object)[] { ("levelData_StarsLevel_1", 1), ("levelData_MoreStarsLevel_1", 1), ("levelData_StarsLevel_2", 1),
+                ("levelData_MoreStarsLevel_2", 1), ("levelData_StarsLevel_3", 0), ("levelData_StarsLevel_19", 0) };
+            using (var early = With(oneStarLevels))
+            {
+                early.ToMap();
+                Host.Run(() => PlayerPrefs.SetString("WeeklyEventStart", DateTime.Now.AddDays(-6).Ticks.ToString()));
+                SkipLevel(early, "Level_19");
+                Assert.DoesNotContain(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Weekly);
+                Assert.Single(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Daily);
+            }
+
+            using var game = With(oneStarLevels);
+            game.ToMap();
+            var start = DateTime.Now.AddDays(-8).Ticks;
+            Host.Run(() => PlayerPrefs.SetString("WeeklyEventStart", start.ToString()));
+            SkipLevel(game, "Level_19");
+            var weekly = EventManager.activeObject.activeEvents.Single(e => e.eventType == GameEventTypeEnum.Weekly);
+            var daily = EventManager.activeObject.activeEvents.Single(e => e.eventType == GameEventTypeEnum.Daily);
+            Assert.Equal(new[] { "Level_2", "Level_3" }, new[] { weekly.objectName, daily.objectName }.OrderBy(n => n));
+            Assert.StartsWith("EnemyRat ", weekly.whatsNeeded);
+            Assert.Equal(("Coins", 250, 7 * 86400), (weekly.rewardType, weekly.rewardNumber, weekly.duration));
+            Assert.True(long.Parse(Pref(game, "WeeklyEventStart")) > start);
+        }
+
+        [Fact]
+        public void Probe()
+        {
+            using var game = new Game();
+            game.ToMainMenu();
+            log.WriteLine(game.Run("button MainCanvas LoadScene eMainToMap", "wait 1"));
+            log.WriteLine(Host.SceneName);
+            var cam = GameObject.Find("Main Camera");
+            log.WriteLine("speed " + cam.GetComponent<Animation>()["KameraMapStory"].speed + " playing " + cam.GetComponent<Animation>().IsPlaying("KameraMapStory"));
+            log.WriteLine(game.Screen());
+            log.WriteLine(game.Run("button \"Main Camera\" SpeedUpStory", "frames 1"));
+            log.WriteLine("speed " + cam.GetComponent<Animation>()["KameraMapStory"].speed + " playing " + cam.GetComponent<Animation>().IsPlaying("KameraMapStory"));
+            log.WriteLine(game.Run("wait 3"));
+            log.WriteLine("speed " + cam.GetComponent<Animation>()["KameraMapStory"].speed + " playing " + cam.GetComponent<Animation>().IsPlaying("KameraMapStory"));
+            log.WriteLine(game.Screen());
+            foreach (var e in EventManager.activeObject.activeEvents ?? new()) log.WriteLine(e.ToString());
+            void Walk(Transform t, string path) { var a = t.GetComponent<ArabicText>(); if (a != null) log.WriteLine(path + " " + t.gameObject.activeInHierarchy + " " + a.text); foreach (Transform c in t) Walk(c, path + "/" + c.name); }
+            foreach (var r in Host.Roots) Walk(r.transform, r.name);
+            log.WriteLine(game.Run("prefs Story", "prefs tutorialFirstLevel"));
+        }
+
+        // SkipLevel (the debug button of a level's pop-up): one star on the selected level, the next one opened, and the
+        // game reloaded through the main menu (build index 1), which leads back to the map.
+        static void SkipLevel(Game game, string level)
+        {
+            Click(game, level);
+            game.Run("button \"Main Camera\" SkipLevel", "wait 4");
+            Assert.Equal("MapScene", Host.SceneName);
+        }
+
+        static void PlayAMove(Game game)
+        {
+            var s = Play.Swap(true);
+            game.Run($"drag {s[0]} {s[1]} {s[2]} {s[3]}", "wait 2");
+        }
+
+        // A new game whose saved progress is written at the intro, before the managers of the main menu read it; the
+        // first visit's story is behind it.
+        static Game With(params (string key, object value)[] prefs)
+        {
+            var game = new Game();
+            Host.Run(() =>
+            {
+                PlayerPrefs.SetInt("Story", 1);
+                foreach (var (key, value) in prefs)
+                {
+                    if (value is int i) PlayerPrefs.SetInt(key, i);
+                    else PlayerPrefs.SetString(key, value.ToString());
+                }
+                PlayerPrefs.Save();
+            });
+            return game;
+        }
+
+        static string Pref(Game game, string key) => game.Run("prefs " + key).Trim().Split(" = ", 2)[1];
+
+        static string Click(Game game, string name)
+        {
+            var p = GameObject.Find(name).transform.position;
+            return game.Run($"click {p.x} {p.y}", "wait 1");
+        }
+    }
+}

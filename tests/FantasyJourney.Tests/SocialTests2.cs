@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace FantasyJourney.Tests
+{
+    // The rest of issue 10: brag and share, cloud save of what was set before sign-in, achievements after a win.
+    // Each test begins signed out with the stand-ins' kept requests, shares and cloud store emptied (SocialTests.Reset).
+    public class SocialTests2 : IDisposable
+    {
+        public SocialTests2() => SocialTests.Reset();
+        public void Dispose() => SocialTests.Reset();
+
+        // one swap that makes a line: level 1 (60 points in 5 moves) is won, and the end screen is let to open
+        static string WinLevelOne(Game game)
+        {
+            var s = Play.Swap(true);
+            return game.Run($"drag {s[0]} {s[1]} {s[2]} {s[3]}", "wait 30");
+        }
+
+        // a friend saved in the cloud as ParseManager reads one: a user row and its level table
+        static void SaveFriend(string facebookId, int levelOneScore)
+        {
+            var user = new Parse.ParseObject("UserInfo");
+            user["faceBookID"] = facebookId;
+            user.SaveAsync().Wait();
+            var levels = new Parse.ParseObject("LevelDataTable");
+            levels["key"] = user.ObjectId;
+            levels["levelData_StarsLevel_1"] = 1;
+            levels["levelData_HighScoreLevel_1"] = levelOneScore;
+            levels.SaveAsync().Wait();
+        }
+
+        // The brag opens only for the friend just passed: one whose score lies above the player's old high score.
+        [Theory]
+        [InlineData(0, true)]
+        [InlineData(50, false)]
+        public void AWinThatPassesAFriendOffersTheBragWhichIsPostedOnTheFriendsWall(int oldHighScore, bool passed)
+        {
+            SaveFriend("100002", 10);
+            using var game = new Game(signIn: true);
+            Play.Pref("tutorijalNivoLevel_1", 1);
+            if (oldHighScore > 0) Play.Pref("levelData_HighScoreLevel_1", oldHighScore);
+            game.ToMainMenu().Run("button \"Main Camera\" FacebookLogin", "wait 2");
+            game.StartLevel(1).Run("wait 1");
+            // the sheep's score for the level, drawn at random in 5000-10000, below the player's
+            Host.Run(() => LevelsManager.activeObject.enemyScores[0] = 100);
+            WinLevelOne(game);
+            var screen = game.Screen();
+            Assert.Contains("Friend_1(Clone)/Name: Ana", screen);
+            Assert.Equal(passed, screen.Contains("Canvas/bragToFriendHolder/Child1/Child0/Child0/Child2/Child0/Child1: Ana"));
+            if (!passed) return;
+
+            int coins = CoinsManager.Coins;
+            game.Run("button \"Main Camera\" PublishBrag", "wait 1");
+            var brag = FB.Shares.Single();
+            Assert.Equal("100002", brag.ToId);
+            Assert.Equal("I passed you on level 1 in Fantasy Journey", brag.LinkDescription);
+            Assert.Equal(coins + GlobalVariables.shareOnFacebookReward, CoinsManager.Coins);
+            // the Share button posts the new score on the player's own wall
+            game.Run("button \"Main Camera\" ShareButton");
+            var share = FB.Shares.Last();
+            Assert.Equal("", share.ToId);
+            Assert.Equal("I got new score of " + Play.Shown(game, "scoreText") + " on level 1 on Fantasy Match 3", share.LinkDescription);
+        }
+
+        [Fact]
+        public void ValuesSetBeforeSignInReachTheCloudOnceSignedIn()
+        {
+            using var game = new Game();
+            game.ToMainMenu();
+            Host.Run(() => { PlayerPrefs.SetInt("sheepNumber", 4); PlayerPrefs.SetString("note_ignore_", "x"); });
+            // now the device has an account: Google Play Games' login button
+            Environment.SetEnvironmentVariable("FANTASY_JOURNEY_SIGNIN", null);
+            game.Run("button \"Main Camera\" GoogleLogin", "wait 3");
+            game.ToMap();
+            var user = Parse.ParseObject.GetQuery("UserInfo").WhereEqualTo("googleId", "100001").FindAsync().Result.Single();
+            System.IO.File.WriteAllText("/tmp/s2/log.txt", game.Output.ToString());
+            System.IO.File.WriteAllText("/tmp/s2/user.txt", string.Join(",", user.Select(k => k.Key + "=" + k.Value)));
+            Assert.Equal(4L, user["sheepNumber"]);
+            Assert.False(user.ContainsKey("note_ignore_"));
+        }
+
+        // Back on the map after a win: the first-ten-levels stars achievement and the leaderboard get the new stars.
+        [Fact]
+        public void AWinReportsTheStarsAchievementAndTheLeaderboardOnReturnToTheMap()
+        {
+            using var game = new Game(signIn: true);
+            Play.Pref("tutorijalNivoLevel_1", 1);
+            game.StartLevel(1).Run("wait 1");
+            WinLevelOne(game);
+            var map = game.Run("button \"Main Camera\" LoadNextScene", "wait 4");
+            Assert.Equal("MapScene", Host.SceneName);
+            Assert.Contains("Google Play Games: achievement " + GlobalVariables.googleStarsString + " at 3%", map);
+            Assert.Contains("Google Play Games: score 1 on " + GlobalVariables.googleLeaderboardString, map);
+            Assert.Equal("1", game.Run("prefs firstStars").Trim().Split(" = ")[1]);
+        }
+    }
+}
