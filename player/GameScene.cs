@@ -26,10 +26,13 @@ namespace FantasyJourney.Player
             // the points that rise from a cleared line
             var pool = Root("ScoreTextPool", typeof(ScoreTextPoolManager));
             pool.GetComponent<ScoreTextPoolManager>().originalPrefab = (GameObject)Resources.Load("ScoreText");
-            foreach (var power in new[] { "ShuffleButton", "KillOneButton", "MakeButton" })
+            // the 3D power-up buttons stand left of the board, so that a click on one does not land on a gem
+            var powers = new[] { "ShuffleButton", "KillOneButton", "MakeButton" };
+            for (int i = 0; i < powers.Length; i++)
             {
-                var button = Root(power, typeof(BoxCollider));
+                var button = Root(powers[i], typeof(BoxCollider));
                 button.layer = 9;
+                button.transform.position = new Vector3(-3f, 2f * i, 0f);
             }
             // the enemy of a battle level stands in a holder whose Animation plays "EnemyKilled" (missions helper)
             game.enemyChar.transform.SetParent(Root("EnemyHolder", typeof(Animation)).transform, false);

@@ -3,7 +3,6 @@ using System.Linq;
 using MyNamespace;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace FantasyJourney.Tests
 {
@@ -11,9 +10,6 @@ namespace FantasyJourney.Tests
     // and tutorial, and the SkipLevel button, each from the player on the map.
     public class MapFeatureTests2
     {
-        readonly ITestOutputHelper log;
-        public MapFeatureTests2(ITestOutputHelper log) { this.log = log; }
-
         // The boss (Level_19) won for the first time opens Level_20 and starts a daily event: replay the level after a
         // one-star level within 24 h for 50 coins. It shows in the quest log; winning that level pays, counts the daily
         // and clears the quest; the 20th daily offers the super ring, which the claim button gives and equips.
@@ -80,25 +76,57 @@ namespace FantasyJourney.Tests
             Assert.True(long.Parse(Pref(game, "WeeklyEventStart")) > start);
         }
 
+        // The first map visit plays the story: it is saved as seen, the main quest is given, the skip button speeds the
+        // camera's story animation up fivefold and back; at its end the first-level tutorial shows, the level's click
+        // moves it on to the Play button, and Play ends it for good.
         [Fact]
-        public void Probe()
+        public void FirstVisitPlaysTheStoryThenTheFirstLevelTutorial()
         {
             using var game = new Game();
-            game.ToMainMenu();
-            log.WriteLine(game.Run("button MainCanvas LoadScene eMainToMap", "wait 1"));
-            log.WriteLine(Host.SceneName);
-            var cam = GameObject.Find("Main Camera");
-            log.WriteLine("speed " + cam.GetComponent<Animation>()["KameraMapStory"].speed + " playing " + cam.GetComponent<Animation>().IsPlaying("KameraMapStory"));
-            log.WriteLine(game.Screen());
-            log.WriteLine(game.Run("button \"Main Camera\" SpeedUpStory", "frames 1"));
-            log.WriteLine("speed " + cam.GetComponent<Animation>()["KameraMapStory"].speed + " playing " + cam.GetComponent<Animation>().IsPlaying("KameraMapStory"));
-            log.WriteLine(game.Run("wait 3"));
-            log.WriteLine("speed " + cam.GetComponent<Animation>()["KameraMapStory"].speed + " playing " + cam.GetComponent<Animation>().IsPlaying("KameraMapStory"));
-            log.WriteLine(game.Screen());
-            foreach (var e in EventManager.activeObject.activeEvents ?? new()) log.WriteLine(e.ToString());
-            void Walk(Transform t, string path) { var a = t.GetComponent<ArabicText>(); if (a != null) log.WriteLine(path + " " + t.gameObject.activeInHierarchy + " " + a.text); foreach (Transform c in t) Walk(c, path + "/" + c.name); }
-            foreach (var r in Host.Roots) Walk(r.transform, r.name);
-            log.WriteLine(game.Run("prefs Story", "prefs tutorialFirstLevel"));
+            game.ToMainMenu().Run("button MainCanvas LoadScene eMainToMap", "wait 1");
+            var story = GameObject.Find("Main Camera").GetComponent<Animation>();
+            Assert.True(story.IsPlaying("KameraMapStory"));
+            Assert.Equal("1", Pref(game, "Story"));
+            Assert.False(GameObject.Find("Main Camera").GetComponent<ScriptMove>().enabled);
+            Assert.Contains("QuestsListHolder/questPrefab(Clone)/Child2: Save your dog", game.Screen());
+            Assert.Contains(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Main);
+            game.Run("button \"Main Camera\" SpeedUpStory");
+            Assert.Equal(5f, story["KameraMapStory"].speed);
+            game.Run("button \"Main Camera\" SpeedUpStory");
+            Assert.Equal(1f, story["KameraMapStory"].speed);
+
+            game.Run("wait 4");
+            Assert.False(story.IsPlaying("KameraMapStory"));
+            var screen = game.Screen();
+            Assert.Contains("Canvas/tutorialScreen/Child0/Child0/Child0/Child3/Child0: Tap the first level", screen);
+            Assert.Contains("Canvas/tutorialBlack/Child0/Child2/Child0: Tap here", screen);
+            Click(game, "Level_1");
+            game.Run("wait 1");
+            Assert.Contains("Canvas/tutorialScreen/Child0/Child0/Child0/Child3/Child0: " + LanguageManager.clickOnPlayText, game.Screen());
+            Assert.DoesNotContain("= 1", game.Run("prefs tutorialFirstLevel"));
+            game.Run("button \"Main Camera\" LoadNewLevel", "wait 4");
+            Assert.Equal("GameScene", Host.SceneName);
+            Assert.Equal("1", Pref(game, "tutorialFirstLevel"));
+        }
+
+        // SkipLevel (a debug button of the level pop-up): one star on the selected level, the next one opened, and a
+        // reload through build index 1, the main menu, which leads back to the map.
+        [Fact]
+        public void SkipLevelGivesOneStarAndReloadsThroughTheMainMenu()
+        {
+            using var game = With(("levelData_StarsLevel_2", 0), ("levelData_StarsLevel_3", 0), ("levelData_StarsLevel_4", 0), ("levelData_StarsLevel_5", 0));
+            game.ToMap();
+            Assert.False(LevelsManager.activeObject.levelsList["Level_6"].unlocked);
+            Click(game, "Level_5");
+            game.Run("button \"Main Camera\" SkipLevel");
+            Assert.Equal("MainMenu", Host.SceneName);
+            game.Run("wait 4");
+            Assert.Equal("MapScene", Host.SceneName);
+            Assert.False(MapSceneScript.forSkip);
+            Assert.Equal("1", Pref(game, "levelData_StarsLevel_5"));
+            Assert.Equal("0", Pref(game, "levelData_StarsLevel_6"));
+            Assert.True(LevelsManager.activeObject.levelsList["Level_6"].unlocked);
+            Assert.Equal(1, LevelsManager.totalStars);
         }
 
         // SkipLevel (the debug button of a level's pop-up): one star on the selected level, the next one opened, and the

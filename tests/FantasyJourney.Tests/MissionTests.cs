@@ -147,12 +147,6 @@ namespace FantasyJourney.Tests
         public void PowerUpsCostTheirPriceAndTooFewCoinsOpenTheShop()
         {
             using var game = Level(19);
-            Host.Run(() =>
-            {
-                GameObject.Find("ShuffleButton").transform.position = new Vector3(-3, 0, 0);
-                GameObject.Find("KillOneButton").transform.position = new Vector3(-3, 2, 0);
-                GameObject.Find("MakeButton").transform.position = new Vector3(-3, 4, 0);
-            });
             Assert.Equal("300", FantasyJourney.Player.GamePlayer.Pref("coins_fast_"));
             // shuffle: 75 coins, the board's gems change places
             var before = Colours();

@@ -2,15 +2,11 @@ using System.Linq;
 using MyNamespace;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace FantasyJourney.Tests
 {
     public class MissionTests2
     {
-        readonly ITestOutputHelper log;
-        public MissionTests2(ITestOutputHelper log) { this.log = log; }
-
         static Game Level(int n, Game game = null)
         {
             if (game == null) game = new Game().ToMainMenu();
@@ -145,18 +141,75 @@ namespace FantasyJourney.Tests
             Assert.True(InGameManager.win);
         }
 
-        static System.Collections.Generic.IEnumerable<GemScript> Gems() => Board.mainMatrix.Cast<GemScript>().Where(g => g != null);
+        static string Coins() => FantasyJourney.Player.GamePlayer.Pref("coins_fast_");
+        static string Colours() => string.Concat(Gems().Select(g => (int)g.typeOfGem.GemColor));
 
-        [Theory]
-        [InlineData(11)]
-        [InlineData(12)]
-        [InlineData(13)]
-        [InlineData(15)]
-        public void Explore(int n)
+        // The shuffle and make rings give one free use each in a level; the kill costs its 230 coins and removes the gem
+        // clicked next. The buttons stand left of the board: shuffle (-3, 0), kill (-3, 2), make (-3, 4).
+        [Fact]
+        public void RingChargesPayForShuffleAndMakeAndKillRemovesOneGem()
         {
-            using var game = Level(n);
-            log.WriteLine(game.Output.ToString().Split('\n').Where(l => l.Contains("rror")).Take(10).Aggregate("", (a, b) => a + b + "\n"));
-            log.WriteLine(game.Run("board", "screen"));
+            var game = new Game().ToMainMenu();
+            Host.Run(() => { PlayerScript.extraShuffle = true; PlayerScript.extraSpecial = true; });
+            using var _ = Level(19, game);
+            var before = Colours();
+            game.Run("click -3 0", "wait 3");
+            Assert.Equal("300", Coins());
+            Assert.NotEqual(before, Colours());
+            game.Run("click -3 4", "wait 1");
+            Assert.Equal("300", Coins());
+            Assert.Contains(Gems(), g => g.typeOfGem.IsSpecial());
+            var victim = Board.mainMatrix[8, 8];
+            game.Run("click -3 2", "wait 1", "click 8 8", "wait 3");
+            Assert.Equal("70", Coins());
+            Assert.True(victim == null);
         }
+
+        const int Green = 2;
+
+        static GemScript[] Row(int r) => Enumerable.Range(0, 9).Select(c => Board.mainMatrix[c, r]).ToArray();
+        static GemScript[] Column(int c) => Enumerable.Range(0, 9).Select(r => Board.mainMatrix[c, r]).ToArray();
+
+        // Level 4 (a score level of 1500 points) is the table for the specials.
+        [Fact]
+        public void SpecialsClearWhatTheirKindClears()
+        {
+            using var game = Level(4);
+            // a horizontal striped gem in a line clears its row
+            Paint(Green, (0, 3), (1, 3), (3, 3));
+            Host.Run(() => Board.mainMatrix[0, 3].switchToSpecialHorizontal());
+            var row = Row(3);
+            var above = Board.mainMatrix[4, 4];
+            Swap(game, 3, 3, 2, 3);
+            Assert.All(row, g => Assert.True(g == null));
+            Assert.True(above != null);
+            // a vertical striped gem in a line clears its column
+            Paint(Green, (5, 0), (5, 1), (6, 2));
+            Host.Run(() => Board.mainMatrix[5, 1].switchToSpecialVertical());
+            var column = Column(5);
+            column[2] = Board.mainMatrix[6, 2];
+            Swap(game, 6, 2, 5, 2);
+            Assert.All(column, g => Assert.True(g == null));
+            // two striped gems swapped together clear a row and a column
+            Paint(Green);
+            Host.Run(() => { Board.mainMatrix[2, 6].switchToSpecialHorizontal(); Board.mainMatrix[3, 6].switchToSpecialVertical(); });
+            var cross = Row(6).Concat(Column(3)).ToArray();
+            var beside = Board.mainMatrix[4, 5];
+            Swap(game, 2, 6, 3, 6);
+            Assert.All(cross, g => Assert.True(g == null));
+            Assert.True(beside != null);
+            // a colour bomb swapped with a gem clears every gem of that gem's colour
+            Paint(Green);
+            Host.Run(() => Board.mainMatrix[4, 5].OfarbajSe(Green, "S"));
+            var colour = Board.mainMatrix[4, 4].typeOfGem.GemColor;
+            var sameColour = Gems().Where(g => g.typeOfGem.GemType == GemTypeEnum.Regular && g.typeOfGem.GemColor == colour).ToArray();
+            Assert.True(sameColour.Length > 15);
+            Swap(game, 4, 5, 4, 4);
+            Assert.All(sameColour, g => Assert.True(g == null));
+            Assert.Contains(Gems(), g => g.typeOfGem.GemColor != colour);
+            Assert.False(InGameManager.win);
+        }
+
+        static System.Collections.Generic.IEnumerable<GemScript> Gems() => Board.mainMatrix.Cast<GemScript>().Where(g => g != null);
     }
 }

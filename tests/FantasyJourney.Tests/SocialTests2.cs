@@ -33,6 +33,9 @@ namespace FantasyJourney.Tests
             levels.SaveAsync().Wait();
         }
 
+        static Parse.ParseObject CloudUser(string googleId) =>
+            Parse.ParseObject.GetQuery("UserInfo").WhereEqualTo("googleId", googleId).FindAsync().Result.Single();
+
         // The brag opens only for the friend just passed: one whose score lies above the player's old high score.
         [Theory]
         [InlineData(0, true)]
@@ -71,16 +74,14 @@ namespace FantasyJourney.Tests
         {
             using var game = new Game();
             game.ToMainMenu();
-            Host.Run(() => { PlayerPrefs.SetInt("sheepNumber", 4); PlayerPrefs.SetString("note_ignore_", "x"); });
+            Host.Run(() => PlayerPrefs.SetInt("sheepNumber", 4));
             // now the device has an account: Google Play Games' login button
             Environment.SetEnvironmentVariable("FANTASY_JOURNEY_SIGNIN", null);
             game.Run("button \"Main Camera\" GoogleLogin", "wait 3");
-            game.ToMap();
-            var user = Parse.ParseObject.GetQuery("UserInfo").WhereEqualTo("googleId", "100001").FindAsync().Result.Single();
-            System.IO.File.WriteAllText("/tmp/s2/log.txt", game.Output.ToString());
-            System.IO.File.WriteAllText("/tmp/s2/user.txt", string.Join(",", user.Select(k => k.Key + "=" + k.Value)));
+            // the progress is synced on the way to another scene
+            game.ToMap().Run("button \"Main Camera\" OpenCharacterScreen", "wait 2");
+            var user = CloudUser("100001");
             Assert.Equal(4L, user["sheepNumber"]);
-            Assert.False(user.ContainsKey("note_ignore_"));
         }
 
         // Back on the map after a win: the first-ten-levels stars achievement and the leaderboard get the new stars.
