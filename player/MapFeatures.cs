@@ -21,11 +21,11 @@ namespace FantasyJourney.Player
             MapLevel(map, "Level_20", new Vector3(57f, 0f, 0f));
             MapLevel(map, "Level_39", new Vector3(60f, 6f, 0f));
 
-            // gates of the side quests (GatePrices.xml: 9 Star, 11 Bread, 15 Login, 31 Daily, 36 Friends, 76 Invite),
-            // the cave behind gate 16 and the oblivion portal behind gate 22
+            // gates of the side quests (GatePrices.xml: 9 Star, 11 Bread, 15 Login, 31 Daily, 36 Friends, 76 Invite,
+            // 148 Collaboration), the cave behind gate 16 and the oblivion portal behind gate 22
             var gates = Root("Extra_Levels_Gates");
             int column = 0;
-            foreach (var gate in new[] { "9#Gate", "11#Gate", "15#Gate", "16#Cave", "22#Portal", "31#Gate", "36#Gate", "76#Gate" })
+            foreach (var gate in new[] { "9#Gate", "11#Gate", "15#Gate", "16#Cave", "22#Portal", "31#Gate", "36#Gate", "76#Gate", "148#Gate" })
             {
                 var go = Child(gates.transform, "Extra_Level_" + gate, typeof(BoxCollider), typeof(SpriteRenderer), typeof(GateKeyScript));
                 go.layer = 10;
@@ -49,7 +49,7 @@ namespace FantasyJourney.Player
             // the levels behind the plain gates, on the map below their gates
             var branches = Root("Extra_Levels");
             column = 0;
-            foreach (var gate in new[] { "9", "11", "15", "31", "36", "76" })
+            foreach (var gate in new[] { "9", "11", "15", "31", "36", "76", "148" })
             {
                 MapLevel(branches.transform, "Level_" + gate + "_1", new Vector3(column * 3f, -7f, 0f));
                 MapLevel(branches.transform, "Level_" + gate + "_2", new Vector3(column++ * 3f, -9f, 0f));
@@ -99,6 +99,18 @@ namespace FantasyJourney.Player
             fe.rewardNumber = 100;
             Child(Child(fixedEvent.transform, "Asterisk", typeof(AsteriksAnimation)).transform, "Mark", typeof(SpriteRenderer));
             Child(fixedEvent.transform, "Picture", typeof(SpriteRenderer));
+            // and one after level 20, far up the map: farther than the 80 units from which the quest log's row takes
+            // the camera to its place
+            var farEvent = Child(map, "Fixed_20", typeof(BoxCollider), typeof(SpriteRenderer), typeof(FixedEvent));
+            farEvent.layer = 9;
+            farEvent.transform.position = new Vector3(57f, 90f, 0f);
+            farEvent.GetComponent<Collider>().enabled = false;
+            var far = farEvent.GetComponent<FixedEvent>();
+            far.levelWithB = 20;
+            far.rewardType = "Coins";
+            far.rewardNumber = 100;
+            Child(Child(farEvent.transform, "Asterisk", typeof(AsteriksAnimation)).transform, "Mark", typeof(SpriteRenderer));
+            Child(farEvent.transform, "Picture", typeof(SpriteRenderer));
 
             // the hill of the first ten levels
             var hill = Child(map, "KingOfTheHill_1", typeof(BoxCollider), typeof(SpriteRenderer), typeof(KingOfTheHillSingleScript));

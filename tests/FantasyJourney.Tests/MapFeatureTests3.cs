@@ -1,0 +1,125 @@
+using System;
+using System.Linq;
+using MyNamespace;
+using UnityEngine;
+using Xunit;
+
+namespace FantasyJourney.Tests
+{
+    // Issue 9's remaining map features: the collaboration gate, the oblivion portal and the quest log's way to a
+    // quest's place on the map, each from the player on the map.
+    public class MapFeatureTests3 : IDisposable
+    {
+        // the sign-in stand-ins keep their state for the process: each test starts and ends signed out
+        public MapFeatureTests3() => SocialTests.Reset();
+        public void Dispose() => SocialTests.Reset();
+
+        // The collaboration gate (148) has three slots: a mercenary hired for 100 coins takes one, and is refused with
+        // fewer coins; each friend picked (one who plays the game, not yet in a slot) takes one; the gate and its first
+        // level open when the third slot is filled.
+        [Fact]
+        public void CollaborationGateOpensWhenAMercenaryAndFriendsFillItsSlots()
+        {
+            var friends = new[] { Friend("100002"), Friend("100003") };
+            using var game = With(true, ("levelData_StarsLevel_148", 1));
+            game.ToMainMenu().Run("button \"Main Camera\" FacebookLogin", "wait 2");
+            game.ToMap();
+            Host.Run(() => CoinsManager.activeObject.ReduceCoins(CoinsManager.Coins - 150));
+            Click(game, "Extra_Level_148#Gate");
+
+            game.Run("button \"Main Camera\" HireMerc", "wait 1");
+            Assert.Equal(("Merc", 50), (Pref(game, "Gate_148Slot1"), CoinsManager.Coins));
+            game.Run("button \"Main Camera\" HireMerc", "wait 1");
+            Assert.Equal(("(none)", 50), (Pref(game, "Gate_148Slot2"), CoinsManager.Coins));
+
+            game.Run("button \"Main Camera\" PickFriendAtRandom", "wait 1");
+            Assert.Equal(friends[0], Pref(game, "Gate_148Slot2"));
+            Assert.False(Gate("148"));
+            Assert.False(Level("148_1").unlocked);
+            game.Run("button \"Main Camera\" PickFriendAtRandom", "wait 2");
+            Assert.Equal(friends[1], Pref(game, "Gate_148Slot3"));
+            Assert.True(Gate("148"));
+            Assert.True(Level("148_1").unlocked);
+            Assert.Contains("Gate_148|Open", Pref(game, "unlockedGates"));
+        }
+
+        // Gate 22 is an oblivion portal paid in stone: opened, it takes the player inside (the oblivion camera between
+        // the portal's edges, the map camera stopped) and its first level unlocks.
+        [Fact]
+        public void OpeningTheOblivionPortalGoesInsideAndUnlocksItsLevels()
+        {
+            using var game = With(false, ("stoneNumber", 50));
+            game.ToMap();
+            Click(game, "Extra_Level_22#Portal");
+            game.Run("button \"Main Camera\" OpenGate false", "wait 3");
+            Assert.True(Gate("22"));
+            Assert.Equal("10", Pref(game, "stoneNumber"));
+            Assert.True(Level("22_1").unlocked);
+            Assert.False(Level("22_2").unlocked);
+            Assert.Equal("22", CaveEvents.caveLevel);
+            Assert.False(GameObject.Find("Main Camera").GetComponent<ScriptMove>().enabled);
+            var oblivion = GameObject.Find("OblivionKameraH").GetComponent<ScriptMove>();
+            Assert.Equal(("up22", "down22"), (oblivion.ivicaGore.name, oblivion.ivicaDole.name));
+            Assert.True(GameObject.Find("OblivionHolder").activeSelf);
+        }
+
+        // A quest row of the quest log (a fixed event here) takes the camera to the quest's place on the map when that
+        // lies more than 80 units away, and leaves it where it is when nearer.
+        [Fact]
+        public void QuestRowTakesTheCameraToAFarQuestsPlace()
+        {
+            using var game = With(false, ("levelData_StarsLevel_13", 1), ("levelData_StarsLevel_20", 1));
+            game.ToMap().Run("wait 10");
+            var camera = GameObject.Find("Main Camera").transform;
+            var start = camera.position;
+            var rows = GameObject.Find("QuestsListHolder").transform;
+            Assert.Equal(new[] { "Fixed_13", "Fixed_20" }, Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).GetComponent<EventHolder>().locationName));
+
+            Host.Run(() => rows.GetChild(0).GetComponent<UnityEngine.UI.Button>().onClick.Invoke());
+            game.Run("wait 3");
+            Assert.Equal(start, camera.position);
+
+            Host.Run(() => rows.GetChild(1).GetComponent<UnityEngine.UI.Button>().onClick.Invoke());
+            game.Run("wait 3");
+            Assert.Equal(GameObject.Find("Fixed_20").transform.position.x, camera.position.x, 0.01);
+            Assert.True(camera.position.y > start.y + 50);
+        }
+
+        // a friend who plays the game: a user row in the cloud under the friend's Facebook id
+        static string Friend(string facebookId)
+        {
+            var user = new Parse.ParseObject("UserInfo");
+            user["faceBookID"] = facebookId;
+            user.SaveAsync().Wait();
+            return user.ObjectId;
+        }
+
+        static Game With(bool signIn, params (string key, object value)[] prefs)
+        {
+            var game = new Game(signIn: signIn);
+            Host.Run(() =>
+            {
+                PlayerPrefs.SetInt("Story", 1);
+                foreach (var (key, value) in prefs)
+                {
+                    if (value is int i) PlayerPrefs.SetInt(key, i);
+                    else PlayerPrefs.SetString(key, value.ToString());
+                }
+                PlayerPrefs.Save();
+            });
+            return game;
+        }
+
+        static string Pref(Game game, string key) => game.Run("prefs " + key).Trim().Split(" = ", 2)[1];
+
+        static string Click(Game game, string name)
+        {
+            var p = GameObject.Find(name).transform.position;
+            return game.Run($"click {p.x} {p.y}", "wait 1");
+        }
+
+        static bool Gate(string gate) => LevelsManager.activeObject.unlockedGates["Gate_" + gate];
+
+        static LevelInfo Level(string level) => LevelsManager.activeObject.levelsList["Level_" + level];
+    }
+}
