@@ -3,13 +3,12 @@ using MyNamespace;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static FantasyJourney.Tests.MissionTests;
 
 namespace FantasyJourney.Tests
 {
     public class BattleTests
     {
-        static InGameManager Board => InGameManager.activeObject;
-
         static int Hp(int holder) => int.Parse(Board.battleInfo.transform.GetChild(holder).GetChild(2).GetComponent<Text>().text);
 
         // The enemy's HP bar in HP: the fill is set at once when a hit lands and slides up after a heal.
@@ -45,15 +44,7 @@ namespace FantasyJourney.Tests
             int heals = 0, freezes = 0, stones = 0;
             for (int turn = 0; turn < 12 && Hp(3) > 0 && (heals == 0 || freezes == 0 || stones == 0); turn++)
             {
-                Host.Run(() =>
-                {
-                    var g = Board;
-                    for (int c = 0; c < g.numberOfColumns; c++)
-                        for (int r = 0; r < g.numberOfRows; r++)
-                            if (g.mainMatrix[c, r].typeOfGem.GemType == GemTypeEnum.Regular)
-                                g.mainMatrix[c, r].OfarbajSe(2 + (c + 2 * r) % 4, "R");
-                    foreach (var c in new[] { 0, 1, 3 }) g.mainMatrix[c, 0].OfarbajSe(0, "R");
-                });
+                Paint(RedLine(0, 0));
                 int frozen = Count(GemTypeEnum.Frozen), stone = Count(GemTypeEnum.Stone), playerHp = Hp(2);
                 var a = Board.mainMatrix[2, 0].transform.position;
                 var b = Board.mainMatrix[3, 0].transform.position;

@@ -29,7 +29,6 @@ namespace FantasyJourney.Tests
             ("hours" + prefix + "_ignore_", t.Hour), ("minutes" + prefix + "_ignore_", t.Minute), ("seconds" + prefix + "_ignore_", t.Second),
         };
 
-        static string Pref(Game game, string key) => game.Run("prefs " + key).Trim().Split(" = ")[1];
 
         static string Lives(Game game, string canvas = "Canvas") =>
             game.Screen().Split('\n').First(l => l.StartsWith(canvas + "/TopInterface/Child0/Child0: ")).Split(": ")[1].Trim();
@@ -49,7 +48,7 @@ namespace FantasyJourney.Tests
             game.Run("button \"Main Camera\" PauseButton", "button \"Main Camera\" BackButton", "wait 5");
             Assert.Equal("MapScene", Host.SceneName);
             Assert.Equal("4", Lives(game));
-            Assert.Equal("4", Pref(game, "LIVES_ignore_"));
+            Assert.Equal("4", game.Pref("LIVES_ignore_"));
             Assert.Matches("^29:5[0-9]$", Countdown(game));
         }
 
@@ -69,7 +68,7 @@ namespace FantasyJourney.Tests
             {
                 Assert.Equal("4", Lives(game, "MainCanvas"));
                 Assert.Matches("^2[89]:[0-9][0-9]$", Countdown(game, "MainCanvas"));
-                Assert.Equal("4", Pref(game, "LIVES_ignore_"));
+                Assert.Equal("4", game.Pref("LIVES_ignore_"));
             }
         }
 
@@ -80,11 +79,11 @@ namespace FantasyJourney.Tests
             game.Run("button \"Main Camera\" BuyLife", "wait 1");
             Assert.Equal("4", Lives(game));
             Assert.Equal("30", Coins(game));
-            Assert.Equal("30", Pref(game, "coins_fast_"));
+            Assert.Equal("30", game.Pref("coins_fast_"));
 
             game.Run("button \"Main Camera\" BuyLife", "wait 1");
             Assert.Equal("4", Lives(game));
-            Assert.Equal("30", Pref(game, "coins_fast_"));
+            Assert.Equal("30", game.Pref("coins_fast_"));
             Assert.Contains("Canvas/inappHolder/Child1/Child0/Child0: Shop", game.Screen());   // the shop opens instead
 
             var log = game.Run("button \"Main Camera\" WatchForLife", "wait 1");
@@ -100,13 +99,13 @@ namespace FantasyJourney.Tests
         {
             using (var game = new Game().ToMainMenu())
             {
-                Assert.Equal("300", Pref(game, "coins_fast_"));
+                Assert.Equal("300", game.Pref("coins_fast_"));
                 Assert.Equal("300", Coins(game, "MainCanvas"));
             }
             using (var game = StartWith(("coins", 1234)).ToMainMenu())
             {
-                Assert.Equal("1234", Pref(game, "coins_fast_"));
-                Assert.Equal("(none)", Pref(game, "coins"));
+                Assert.Equal("1234", game.Pref("coins_fast_"));
+                Assert.Equal("(none)", game.Pref("coins"));
                 Assert.Equal("1234", Coins(game, "MainCanvas"));
             }
         }
@@ -123,19 +122,19 @@ namespace FantasyJourney.Tests
             Host.Run(() => OpenIABGoogleInappManager.activeObject.CompletePurchase("smallcoinpack"));
             game.Run("wait 2");
             Assert.Equal("900", Coins(game));
-            Assert.Equal("900", Pref(game, "coins_fast_"));
-            Assert.Equal("(none)", Pref(game, "RemoveAds"));
+            Assert.Equal("900", game.Pref("coins_fast_"));
+            Assert.Equal("(none)", game.Pref("RemoveAds"));
 
             // with the discount ring a pack gives 10 % more: 1800 + 180
             Host.Run(() => { PlayerScript.discountRing = true; OpenIABGoogleInappManager.activeObject.CompletePurchase("mediumcoinpack"); });
             game.Run("wait 2");
-            Assert.Equal("2880", Pref(game, "coins_fast_"));
+            Assert.Equal("2880", game.Pref("coins_fast_"));
             Assert.False(AdManager.removeAds);
 
             Host.Run(() => { PlayerScript.discountRing = false; OpenIABGoogleInappManager.activeObject.CompletePurchase("largecoinpack"); });
             game.Run("wait 2");
             Assert.Equal("7080", Coins(game));
-            Assert.Equal("1", Pref(game, "RemoveAds"));
+            Assert.Equal("1", game.Pref("RemoveAds"));
             Assert.True(AdManager.removeAds);
         }
 
@@ -151,23 +150,23 @@ namespace FantasyJourney.Tests
             {
                 game.Run("button \"Main Camera\" CollectDaily", "wait 2");
                 Assert.Equal("355", Coins(game));
-                Assert.Equal("4", Pref(game, "dailyStep"));
+                Assert.Equal("4", game.Pref("dailyStep"));
             }
             using (var game = StartWith(Daily(86410, 7)).ToMap())
             {
                 game.Run("button \"Main Camera\" CollectDaily", "wait 2");
                 Assert.Equal("300", Coins(game));
-                Assert.Equal("1", Pref(game, "ShuffleRing"));
-                Assert.Contains("ShuffleRing", Pref(game, "EquippedItems"));
+                Assert.Equal("1", game.Pref("ShuffleRing"));
+                Assert.Contains("ShuffleRing", game.Pref("EquippedItems"));
                 Assert.True(PlayerScript.extraShuffle);
-                Assert.Equal("1", Pref(game, "dailyStep"));
+                Assert.Equal("1", game.Pref("dailyStep"));
             }
             // a day missed: the steps start again
             using (var game = StartWith(Daily(2 * 86401 + 60, 5)).ToMap())
             {
                 game.Run("button \"Main Camera\" CollectDaily", "wait 2");
                 Assert.Equal("330", Coins(game));
-                Assert.Equal("2", Pref(game, "dailyStep"));
+                Assert.Equal("2", game.Pref("dailyStep"));
             }
         }
 
@@ -177,8 +176,8 @@ namespace FantasyJourney.Tests
             using var game = new Game().ToMap();
             Host.Run(() => { ResourcesManager.activeObject.AddResources("Bread", 3); ResourcesManager.activeObject.AddResources("Skull", 2); });
             Host.Run(() => ResourcesManager.activeObject.AddResources("Bread", 4));
-            Assert.Equal("7", Pref(game, "breadNumber"));
-            Assert.Equal("2", Pref(game, "skullNumber"));
+            Assert.Equal("7", game.Pref("breadNumber"));
+            Assert.Equal("2", game.Pref("skullNumber"));
             var screen = game.Run("button \"Main Camera\" OpenResources", "wait 1", "screen");
             Assert.Contains("Bread/Child0: 7", screen);
             Assert.Contains("Skull/Child0: 2", screen);

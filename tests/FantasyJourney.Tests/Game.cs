@@ -35,6 +35,29 @@ namespace FantasyJourney.Tests
 
         public string Screen() => Run("screen");
 
+        // A saved value as the `prefs` command prints it.
+        public string Pref(string key) => Run("prefs " + key).Trim().Split(" = ", 2)[1];
+
+        // A new game whose saved progress is written at the intro, before the main menu's managers read it; the first
+        // map visit's story is behind it.
+        public static Game With(params (string key, object value)[] prefs) => With(false, prefs);
+
+        public static Game With(bool signIn, params (string key, object value)[] prefs)
+        {
+            var game = new Game(signIn: signIn);
+            Host.Run(() =>
+            {
+                PlayerPrefs.SetInt("Story", 1);
+                foreach (var (key, value) in prefs)
+                {
+                    if (value is int i) PlayerPrefs.SetInt(key, i);
+                    else PlayerPrefs.SetString(key, value.ToString());
+                }
+                PlayerPrefs.Save();
+            });
+            return game;
+        }
+
         // From the start to the main menu: the intro loads its services, then its light animation leads on.
         public Game ToMainMenu()
         {

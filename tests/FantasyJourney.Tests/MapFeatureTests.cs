@@ -13,7 +13,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void GatesOpenOnlyWhenTheirConditionIsMet()
         {
-            using var game = With(Stars(3, "1", "2", "3", "4").Append(("breadNumber", (object)10)).Append(("coins_fast_", 500)).ToArray());
+            using var game = Game.With(Stars(3, "1", "2", "3", "4").Append(("breadNumber", (object)10)).Append(("coins_fast_", 500)).ToArray());
             game.ToMap();
             Assert.Equal(12, LevelsManager.totalStars);
 
@@ -21,13 +21,13 @@ namespace FantasyJourney.Tests
             game.Run("button \"Main Camera\" OpenGate false", "wait 2");
             Assert.True(Gate("9"));
             Assert.True(Level("9_1").unlocked);
-            Assert.Contains("Gate_9|Open", Pref(game, "unlockedGates"));
+            Assert.Contains("Gate_9|Open", game.Pref("unlockedGates"));
             Assert.False(GameObject.Find("Extra_Level_9#Gate") != null);
 
             Click(game, "Extra_Level_11#Gate");
             game.Run("button \"Main Camera\" OpenGate false", "wait 2");
             Assert.False(Gate("11"));
-            Assert.Equal("10", Pref(game, "breadNumber"));
+            Assert.Equal("10", game.Pref("breadNumber"));
 
             // 500 coins do not buy a 600-coin gate; without a Facebook login the login gate stays shut
             Click(game, "Extra_Level_11#Gate");
@@ -42,7 +42,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void GatesOpenWithResourcesDailyPlaysOrCoinsAndNotWithTooFewStars()
         {
-            using var game = With(("breadNumber", 25), ("coins_fast_", 1000), ("Gate_31playedNumber", 5), ("levelData_StarsLevel_1", 3));
+            using var game = Game.With(("breadNumber", 25), ("coins_fast_", 1000), ("Gate_31playedNumber", 5), ("levelData_StarsLevel_1", 3));
             game.ToMap();
 
             Click(game, "Extra_Level_9#Gate");
@@ -52,7 +52,7 @@ namespace FantasyJourney.Tests
             Click(game, "Extra_Level_11#Gate");
             game.Run("button \"Main Camera\" OpenGate false", "wait 2");
             Assert.True(Gate("11"));
-            Assert.Equal("5", Pref(game, "breadNumber"));
+            Assert.Equal("5", game.Pref("breadNumber"));
 
             Click(game, "Extra_Level_31#Gate");
             game.Run("button \"Main Camera\" OpenGate false", "wait 2");
@@ -73,7 +73,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void DailyGateNotYetPlayedEnoughLeadsToItsLevel()
         {
-            using var game = With(("Gate_31playedNumber", 4));
+            using var game = Game.With(("Gate_31playedNumber", 4));
             game.ToMap();
             Click(game, "Extra_Level_31#Gate");
             game.Run("button \"Main Camera\" OpenGate false", "wait 4");
@@ -86,7 +86,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void OpeningTheCaveGoesInsideAndUnlocksItsLevels()
         {
-            using var game = With(("breadNumber", 30));
+            using var game = Game.With(("breadNumber", 30));
             game.ToMap();
             Click(game, "Extra_Level_16#Cave");
             game.Run("button \"Main Camera\" OpenGate false", "wait 3");
@@ -102,14 +102,14 @@ namespace FantasyJourney.Tests
         [Fact]
         public void TeleportBoughtOpensTheNextTeleportsLevel()
         {
-            using var game = With(("levelData_StarsLevel_20", 1), ("coins_fast_", 1000));
+            using var game = Game.With(("levelData_StarsLevel_20", 1), ("coins_fast_", 1000));
             game.ToMap();
             Assert.False(Level("39").unlocked);
             Click(game, "Teleport_20");
             game.Run("button \"Main Camera\" OpenGate false", "wait 3");
             Assert.True(Level("39").unlocked);
             Assert.Equal(100, CoinsManager.Coins);
-            Assert.Contains("Teleport_20|Open", Pref(game, "unlockedTeleports"));
+            Assert.Contains("Teleport_20|Open", game.Pref("unlockedTeleports"));
             Assert.False(GameObject.Find("Teleport_20").GetComponent<Collider>().enabled);
             game.Run("wait 7");
             var camera = GameObject.Find("Main Camera").transform.position;
@@ -119,7 +119,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void TeleportIsNotBoughtWithTooFewCoins()
         {
-            using var game = With(("levelData_StarsLevel_20", 1), ("coins_fast_", 800));
+            using var game = Game.With(("levelData_StarsLevel_20", 1), ("coins_fast_", 800));
             game.ToMap();
             Click(game, "Teleport_20");
             game.Run("button \"Main Camera\" OpenGate false", "wait 3");
@@ -131,12 +131,12 @@ namespace FantasyJourney.Tests
         [Fact]
         public void ChestGivesItsRewardOnceAndStaysOpened()
         {
-            var game = With(("sideReward", "Level_9_2"), ("levelData_StarsLevel_9_2", 1), ("coins_fast_", 500));
+            var game = Game.With(("sideReward", "Level_9_2"), ("levelData_StarsLevel_9_2", 1), ("coins_fast_", 500));
             game.ToMap();
             Assert.True(GameObject.Find("Chest#9_2").GetComponent<Collider>().enabled);
             Click(game, "Chest#9_2");
             Assert.Equal(600, CoinsManager.Coins);
-            Assert.Contains("Level_9_2", Pref(game, "passedSideReward"));
+            Assert.Contains("Level_9_2", game.Pref("passedSideReward"));
             Assert.False(GameObject.Find("Chest#9_2").GetComponent<Collider>().enabled);
             Click(game, "Chest#9_2");
             Assert.Equal(600, CoinsManager.Coins);
@@ -153,13 +153,13 @@ namespace FantasyJourney.Tests
         [Fact]
         public void FixedEventPaysItsRewardAndIsSavedAsPassed()
         {
-            using var game = With(("levelData_StarsLevel_13", 1), ("coins_fast_", 500));
+            using var game = Game.With(("levelData_StarsLevel_13", 1), ("coins_fast_", 500));
             game.ToMap();
-            Assert.Equal("1", Pref(game, "unlockedFixed_13"));
+            Assert.Equal("1", game.Pref("unlockedFixed_13"));
             Click(game, "Fixed_13");
             game.Run("button \"Main Camera\" FixedEventYes", "wait 1");
             Assert.Equal(600, CoinsManager.Coins);
-            Assert.Equal("1", Pref(game, "passedFixed_13"));
+            Assert.Equal("1", game.Pref("passedFixed_13"));
             Assert.False(GameObject.Find("Fixed_13").GetComponent<Collider>().enabled);
         }
 
@@ -167,17 +167,17 @@ namespace FantasyJourney.Tests
         [Fact]
         public void BuildingIsUnlockedByStarsAndUpgradedWithResources()
         {
-            using var game = With(("levelData_StarsLevel_5", 1), ("breadNumber", 60));
+            using var game = Game.With(("levelData_StarsLevel_5", 1), ("breadNumber", 60));
             game.ToMap();
-            Assert.Equal("1", Pref(game, "unlockedBusiness_5"));
+            Assert.Equal("1", game.Pref("unlockedBusiness_5"));
             Click(game, "Business_5");
             game.Run("button Canvas UpgradeBusiness", "wait 1");
-            Assert.NotEqual("1", Pref(game, "activatedBusiness_5"));
-            Assert.Equal("60", Pref(game, "breadNumber"));
+            Assert.NotEqual("1", game.Pref("activatedBusiness_5"));
+            Assert.Equal("60", game.Pref("breadNumber"));
             Host.Run(() => ResourcesManager.activeObject.AddResources("Bread", 40));
             game.Run("button Canvas UpgradeBusiness", "wait 1");
-            Assert.Equal("1", Pref(game, "activatedBusiness_5"));
-            Assert.Equal("0", Pref(game, "breadNumber"));
+            Assert.Equal("1", game.Pref("activatedBusiness_5"));
+            Assert.Equal("0", game.Pref("breadNumber"));
             Assert.False(GameObject.Find("Business_5").GetComponent<BusinessSingleScript>().collectReady);
         }
 
@@ -185,7 +185,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void BuildingIncomeIsCollectedWhenReady()
         {
-            using var game = With(("levelData_StarsLevel_5", 1), ("unlockedBusiness_5", 1), ("activatedBusiness_5", 1), ("currentStepBusiness_5", 1),
+            using var game = Game.With(("levelData_StarsLevel_5", 1), ("unlockedBusiness_5", 1), ("activatedBusiness_5", 1), ("currentStepBusiness_5", 1),
                 ("timeBusiness_5", DateTime.Now.AddMinutes(-1).Ticks.ToString()), ("coins_fast_", 500));
             game.ToMap();
             Assert.True(GameObject.Find("Business_5").GetComponent<BusinessSingleScript>().collectReady);
@@ -200,7 +200,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void KingOfTheHillRanksThePlayerAndTheEnemySheep()
         {
-            using var game = With(Enumerable.Range(1, 6).Select(i => ("levelData_HighScoreLevel_" + i, (object)20000))
+            using var game = Game.With(Enumerable.Range(1, 6).Select(i => ("levelData_HighScoreLevel_" + i, (object)20000))
                 .Concat(Stars(1, "1", "2", "3", "4", "5", "6", "7", "8", "9", "10")).ToArray());
             game.ToMap();
             Click(game, "KingOfTheHill_1");
@@ -213,27 +213,7 @@ namespace FantasyJourney.Tests
             Assert.Contains("4/10", screen);
         }
 
-        // A new game whose saved progress is written at the intro, before the managers of the main menu read it; the
-        // first visit's story is behind it.
-        static Game With(params (string key, object value)[] prefs)
-        {
-            var game = new Game();
-            Host.Run(() =>
-            {
-                PlayerPrefs.SetInt("Story", 1);
-                foreach (var (key, value) in prefs)
-                {
-                    if (value is int i) PlayerPrefs.SetInt(key, i);
-                    else PlayerPrefs.SetString(key, value.ToString());
-                }
-                PlayerPrefs.Save();
-            });
-            return game;
-        }
-
         static (string, object)[] Stars(int stars, params string[] levels) => levels.Select(l => ("levelData_StarsLevel_" + l, (object)stars)).ToArray();
-
-        static string Pref(Game game, string key) => game.Run("prefs " + key).Trim().Split(" = ", 2)[1];
 
         static string Click(Game game, string name)
         {

@@ -16,7 +16,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void DailyEventIsGeneratedAfterTheBossAndPaysWhenItsLevelIsWon()
         {
-            using var game = With(("levelData_StarsLevel_1", 1), ("levelData_MoreStarsLevel_1", 1), ("levelData_StarsLevel_2", 0),
+            using var game = Game.With(("levelData_StarsLevel_1", 1), ("levelData_MoreStarsLevel_1", 1), ("levelData_StarsLevel_2", 0),
                 ("levelData_StarsLevel_19", 0), ("tutorijalNivoLevel_2", 1), ("DailyLevelsNumber", 19));
             game.ToMap();
             Assert.Null(EventManager.activeObject.activeEvents?.FirstOrDefault(e => e.eventType == GameEventTypeEnum.Daily));
@@ -24,7 +24,7 @@ namespace FantasyJourney.Tests
             var daily = EventManager.activeObject.activeEvents.Single(e => e.eventType == GameEventTypeEnum.Daily);
             Assert.Equal("Level_2", daily.whatsNeeded);
             Assert.Equal(("Coins", 50, 86400), (daily.rewardType, daily.rewardNumber, daily.duration));
-            Assert.NotEqual("(none)", Pref(game, "DailyEventStart"));
+            Assert.NotEqual("(none)", game.Pref("DailyEventStart"));
             Assert.Contains("QuestsListHolder/questPrefab(Clone)/Child2: Pass level 2", game.Screen());
 
             var coins = CoinsManager.Coins;
@@ -34,7 +34,7 @@ namespace FantasyJourney.Tests
             Assert.True(InGameManager.win);
             game.Run("button \"Main Camera\" LoadNextScene", "wait 6");
             Assert.Equal(coins + 50, CoinsManager.Coins);
-            Assert.Equal("20", Pref(game, "DailyLevelsNumber"));
+            Assert.Equal("20", game.Pref("DailyLevelsNumber"));
             Assert.DoesNotContain(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Daily);
             var screen = game.Screen();
             Assert.DoesNotContain("questPrefab(Clone)", screen);
@@ -44,7 +44,7 @@ namespace FantasyJourney.Tests
             Assert.False(ArmoryScript.activeObject.items["MakeOneRing"].unlocked);
             game.Run("button \"Main Camera\" ClaimDailySupperRing", "wait 1");
             Assert.True(ArmoryScript.activeObject.items["MakeOneRing"].unlocked);
-            Assert.Equal(("1", "0"), (Pref(game, "MakeOneRingunlocked"), Pref(game, "MakeOneRinghidden")));
+            Assert.Equal(("1", "0"), (game.Pref("MakeOneRingunlocked"), game.Pref("MakeOneRinghidden")));
         }
 
         // The weekly event is started with the daily only once its saved start is a week old; the two are then set on
@@ -54,7 +54,7 @@ namespace FantasyJourney.Tests
         {
             var oneStarLevels = new (string, object)[] { ("levelData_StarsLevel_1", 1), ("levelData_MoreStarsLevel_1", 1), ("levelData_StarsLevel_2", 1),
                 ("levelData_MoreStarsLevel_2", 1), ("levelData_StarsLevel_3", 0), ("levelData_StarsLevel_19", 0) };
-            using (var early = With(oneStarLevels))
+            using (var early = Game.With(oneStarLevels))
             {
                 early.ToMap();
                 Host.Run(() => PlayerPrefs.SetString("WeeklyEventStart", DateTime.Now.AddDays(-6).Ticks.ToString()));
@@ -63,7 +63,7 @@ namespace FantasyJourney.Tests
                 Assert.Single(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Daily);
             }
 
-            using var game = With(oneStarLevels);
+            using var game = Game.With(oneStarLevels);
             game.ToMap();
             var start = DateTime.Now.AddDays(-8).Ticks;
             Host.Run(() => PlayerPrefs.SetString("WeeklyEventStart", start.ToString()));
@@ -73,7 +73,7 @@ namespace FantasyJourney.Tests
             Assert.Equal(new[] { "Level_2", "Level_3" }, new[] { weekly.objectName, daily.objectName }.OrderBy(n => n));
             Assert.StartsWith("EnemyRat ", weekly.whatsNeeded);
             Assert.Equal(("Coins", 250, 7 * 86400), (weekly.rewardType, weekly.rewardNumber, weekly.duration));
-            Assert.True(long.Parse(Pref(game, "WeeklyEventStart")) > start);
+            Assert.True(long.Parse(game.Pref("WeeklyEventStart")) > start);
         }
 
         // The first map visit plays the story: it is saved as seen, the main quest is given, the skip button speeds the
@@ -86,7 +86,7 @@ namespace FantasyJourney.Tests
             game.ToMainMenu().Run("button MainCanvas LoadScene eMainToMap", "wait 1");
             var story = GameObject.Find("Main Camera").GetComponent<Animation>();
             Assert.True(story.IsPlaying("KameraMapStory"));
-            Assert.Equal("1", Pref(game, "Story"));
+            Assert.Equal("1", game.Pref("Story"));
             Assert.False(GameObject.Find("Main Camera").GetComponent<ScriptMove>().enabled);
             Assert.Contains("QuestsListHolder/questPrefab(Clone)/Child2: Save your dog", game.Screen());
             Assert.Contains(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Main);
@@ -106,7 +106,7 @@ namespace FantasyJourney.Tests
             Assert.DoesNotContain("= 1", game.Run("prefs tutorialFirstLevel"));
             game.Run("button \"Main Camera\" LoadNewLevel", "wait 4");
             Assert.Equal("GameScene", Host.SceneName);
-            Assert.Equal("1", Pref(game, "tutorialFirstLevel"));
+            Assert.Equal("1", game.Pref("tutorialFirstLevel"));
         }
 
         // SkipLevel (a debug button of the level pop-up): one star on the selected level, the next one opened, and a
@@ -114,7 +114,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void SkipLevelGivesOneStarAndReloadsThroughTheMainMenu()
         {
-            using var game = With(("levelData_StarsLevel_2", 0), ("levelData_StarsLevel_3", 0), ("levelData_StarsLevel_4", 0), ("levelData_StarsLevel_5", 0));
+            using var game = Game.With(("levelData_StarsLevel_2", 0), ("levelData_StarsLevel_3", 0), ("levelData_StarsLevel_4", 0), ("levelData_StarsLevel_5", 0));
             game.ToMap();
             Assert.False(LevelsManager.activeObject.levelsList["Level_6"].unlocked);
             Click(game, "Level_5");
@@ -123,8 +123,8 @@ namespace FantasyJourney.Tests
             game.Run("wait 4");
             Assert.Equal("MapScene", Host.SceneName);
             Assert.False(MapSceneScript.forSkip);
-            Assert.Equal("1", Pref(game, "levelData_StarsLevel_5"));
-            Assert.Equal("0", Pref(game, "levelData_StarsLevel_6"));
+            Assert.Equal("1", game.Pref("levelData_StarsLevel_5"));
+            Assert.Equal("0", game.Pref("levelData_StarsLevel_6"));
             Assert.True(LevelsManager.activeObject.levelsList["Level_6"].unlocked);
             Assert.Equal(1, LevelsManager.totalStars);
         }
@@ -144,25 +144,7 @@ namespace FantasyJourney.Tests
             game.Run($"drag {s[0]} {s[1]} {s[2]} {s[3]}", "wait 2");
         }
 
-        // A new game whose saved progress is written at the intro, before the managers of the main menu read it; the
-        // first visit's story is behind it.
-        static Game With(params (string key, object value)[] prefs)
-        {
-            var game = new Game();
-            Host.Run(() =>
-            {
-                PlayerPrefs.SetInt("Story", 1);
-                foreach (var (key, value) in prefs)
-                {
-                    if (value is int i) PlayerPrefs.SetInt(key, i);
-                    else PlayerPrefs.SetString(key, value.ToString());
-                }
-                PlayerPrefs.Save();
-            });
-            return game;
-        }
 
-        static string Pref(Game game, string key) => game.Run("prefs " + key).Trim().Split(" = ", 2)[1];
 
         static string Click(Game game, string name)
         {

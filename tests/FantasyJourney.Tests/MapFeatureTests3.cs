@@ -21,26 +21,26 @@ namespace FantasyJourney.Tests
         public void CollaborationGateOpensWhenAMercenaryAndFriendsFillItsSlots()
         {
             var friends = new[] { Friend("100002"), Friend("100003") };
-            using var game = With(true, ("levelData_StarsLevel_148", 1));
+            using var game = Game.With(true, ("levelData_StarsLevel_148", 1));
             game.ToMainMenu().Run("button \"Main Camera\" FacebookLogin", "wait 2");
             game.ToMap();
             Host.Run(() => CoinsManager.activeObject.ReduceCoins(CoinsManager.Coins - 150));
             Click(game, "Extra_Level_148#Gate");
 
             game.Run("button \"Main Camera\" HireMerc", "wait 1");
-            Assert.Equal(("Merc", 50), (Pref(game, "Gate_148Slot1"), CoinsManager.Coins));
+            Assert.Equal(("Merc", 50), (game.Pref("Gate_148Slot1"), CoinsManager.Coins));
             game.Run("button \"Main Camera\" HireMerc", "wait 1");
-            Assert.Equal(("(none)", 50), (Pref(game, "Gate_148Slot2"), CoinsManager.Coins));
+            Assert.Equal(("(none)", 50), (game.Pref("Gate_148Slot2"), CoinsManager.Coins));
 
             game.Run("button \"Main Camera\" PickFriendAtRandom", "wait 1");
-            Assert.Equal(friends[0], Pref(game, "Gate_148Slot2"));
+            Assert.Equal(friends[0], game.Pref("Gate_148Slot2"));
             Assert.False(Gate("148"));
             Assert.False(Level("148_1").unlocked);
             game.Run("button \"Main Camera\" PickFriendAtRandom", "wait 2");
-            Assert.Equal(friends[1], Pref(game, "Gate_148Slot3"));
+            Assert.Equal(friends[1], game.Pref("Gate_148Slot3"));
             Assert.True(Gate("148"));
             Assert.True(Level("148_1").unlocked);
-            Assert.Contains("Gate_148|Open", Pref(game, "unlockedGates"));
+            Assert.Contains("Gate_148|Open", game.Pref("unlockedGates"));
         }
 
         // Gate 22 is an oblivion portal paid in stone: opened, it takes the player inside (the oblivion camera between
@@ -48,12 +48,12 @@ namespace FantasyJourney.Tests
         [Fact]
         public void OpeningTheOblivionPortalGoesInsideAndUnlocksItsLevels()
         {
-            using var game = With(false, ("stoneNumber", 50));
+            using var game = Game.With(false, ("stoneNumber", 50));
             game.ToMap();
             Click(game, "Extra_Level_22#Portal");
             game.Run("button \"Main Camera\" OpenGate false", "wait 3");
             Assert.True(Gate("22"));
-            Assert.Equal("10", Pref(game, "stoneNumber"));
+            Assert.Equal("10", game.Pref("stoneNumber"));
             Assert.True(Level("22_1").unlocked);
             Assert.False(Level("22_2").unlocked);
             Assert.Equal("22", CaveEvents.caveLevel);
@@ -68,7 +68,7 @@ namespace FantasyJourney.Tests
         [Fact]
         public void QuestRowTakesTheCameraToAFarQuestsPlace()
         {
-            using var game = With(false, ("levelData_StarsLevel_13", 1), ("levelData_StarsLevel_20", 1));
+            using var game = Game.With(false, ("levelData_StarsLevel_13", 1), ("levelData_StarsLevel_20", 1));
             game.ToMap().Run("wait 10");
             var camera = GameObject.Find("Main Camera").transform;
             var start = camera.position;
@@ -94,23 +94,7 @@ namespace FantasyJourney.Tests
             return user.ObjectId;
         }
 
-        static Game With(bool signIn, params (string key, object value)[] prefs)
-        {
-            var game = new Game(signIn: signIn);
-            Host.Run(() =>
-            {
-                PlayerPrefs.SetInt("Story", 1);
-                foreach (var (key, value) in prefs)
-                {
-                    if (value is int i) PlayerPrefs.SetInt(key, i);
-                    else PlayerPrefs.SetString(key, value.ToString());
-                }
-                PlayerPrefs.Save();
-            });
-            return game;
-        }
 
-        static string Pref(Game game, string key) => game.Run("prefs " + key).Trim().Split(" = ", 2)[1];
 
         static string Click(Game game, string name)
         {

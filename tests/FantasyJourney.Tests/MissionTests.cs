@@ -12,7 +12,7 @@ namespace FantasyJourney.Tests
         // The saved progress of a player who has won the levels before n (and so seen their tutorials and been given
         // the power-ups they bring) and seen level n's own tutorial; then the level through the map's pop-up, and the
         // board settles for a moment.
-        static Game Level(int n, Game game = null)
+        internal static Game Level(int n, Game game = null)
         {
             if (game == null) game = new Game().ToMainMenu();
             Host.Run(() =>
@@ -27,10 +27,10 @@ namespace FantasyJourney.Tests
             return game;
         }
 
-        static InGameManager Board => InGameManager.activeObject;
+        internal static InGameManager Board => InGameManager.activeObject;
 
         // The board in colours 2-5 with no line of three (no red, no blue), then the given cells in their colours.
-        static void Paint(params (int c, int r, int colour)[] cells)
+        internal static void Paint(params (int c, int r, int colour)[] cells)
         {
             Host.Run(() =>
             {
@@ -44,9 +44,9 @@ namespace FantasyJourney.Tests
         }
 
         // Reds at columns c..c+1 and c+3 of row r: swapping c+2 with c+3 makes a line of three at c..c+2.
-        static (int, int, int)[] RedLine(int c, int r) => new[] { (c, r, Red), (c + 1, r, Red), (c + 3, r, Red) };
+        internal static (int, int, int)[] RedLine(int c, int r) => new[] { (c, r, Red), (c + 1, r, Red), (c + 3, r, Red) };
 
-        static string Swap(Game game, int c1, int r1, int c2, int r2)
+        internal static string Swap(Game game, int c1, int r1, int c2, int r2)
         {
             var a = Board.mainMatrix[c1, r1].transform.position;
             var b = Board.mainMatrix[c2, r2].transform.position;

@@ -2,27 +2,12 @@ using System.Linq;
 using MyNamespace;
 using UnityEngine;
 using Xunit;
+using static FantasyJourney.Tests.MissionTests;
 
 namespace FantasyJourney.Tests
 {
     public class MissionTests2
     {
-        static Game Level(int n, Game game = null)
-        {
-            if (game == null) game = new Game().ToMainMenu();
-            Host.Run(() =>
-            {
-                for (int i = 1; i < n; i++) PlayerPrefs.SetInt("levelData_StarsLevel_" + i, 1);
-                PlayerPrefs.SetInt("levelData_StarsLevel_" + n, 0);
-                PlayerPrefs.SetInt("tutorijalNivoLevel_" + n, 1);
-                LevelsManager.activeObject.ReloadObjects();
-            });
-            game.StartLevel(n);
-            game.Run("wait 1");
-            return game;
-        }
-
-        static InGameManager Board => InGameManager.activeObject;
         const int Red = 0, Blue = 1;
 
         // The regular gems in a pattern of four colours other than `line` with no line of three, then the given cells in `line`.
@@ -43,15 +28,6 @@ namespace FantasyJourney.Tests
         static void Paint(params (int c, int r, int colour)[] cells)
         {
             Paint(Red, cells.Select(x => (x.c, x.r)).ToArray());
-        }
-
-        static (int, int, int)[] RedLine(int c, int r) => new[] { (c, r, Red), (c + 1, r, Red), (c + 3, r, Red) };
-
-        static string Swap(Game game, int c1, int r1, int c2, int r2)
-        {
-            var a = Board.mainMatrix[c1, r1].transform.position;
-            var b = Board.mainMatrix[c2, r2].transform.position;
-            return game.Run($"drag {a.x} {a.y} {b.x} {b.y}", "wait 3");
         }
 
         // Level 11: two items (A) above row 0, whose exits (E) are the bottom row; a line under one lets it fall out.

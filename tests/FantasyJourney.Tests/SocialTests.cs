@@ -36,7 +36,6 @@ namespace FantasyJourney.Tests
         static Parse.ParseObject Cloud(string table, string key, string id) =>
             Parse.ParseObject.GetQuery(table).WhereEqualTo(key, id).FindAsync().Result.SingleOrDefault();
 
-        static string Pref(Game game, string key) => game.Run("prefs " + key).Trim().Split(" = ")[1];
 
         [Fact]
         public void SignInGivesEachLoginRewardOnceWithTheNameAndFriends()
@@ -69,8 +68,8 @@ namespace FantasyJourney.Tests
             Assert.False(FB.IsLoggedIn);
             Assert.Null(FaceBookManager.userName);
             Assert.Equal(300, CoinsManager.Coins);
-            Assert.Equal("(none)", Pref(game, "autoLogin"));
-            Assert.Equal("(none)", Pref(game, "FacebookLoginReward"));
+            Assert.Equal("(none)", game.Pref("autoLogin"));
+            Assert.Equal("(none)", game.Pref("FacebookLoginReward"));
         }
 
         [Fact]
@@ -91,7 +90,7 @@ namespace FantasyJourney.Tests
             game.Run("button \"Main Camera\" InviteFacebook");
             var invite = FB.SentRequests.Single();
             Assert.Equal(new[] { "100002", "100003" }, invite.To);
-            Assert.Equal("100002#100003", Pref(game, "invitedFriends"));
+            Assert.Equal("100002#100003", game.Pref("invitedFriends"));
             // the invited friends are found playing: their reward once
             Host.Run(() => FaceBookManager.activeObject.GetFriends());
             game.Run("wait 3");
@@ -120,7 +119,7 @@ namespace FantasyJourney.Tests
             {
                 other.ToMap();
                 Assert.Equal(540, CoinsManager.Coins);
-                Assert.Equal("7", Pref(other, "sheepNumber"));
+                Assert.Equal("7", other.Pref("sheepNumber"));
             }
         }
 
@@ -176,7 +175,7 @@ namespace FantasyJourney.Tests
             });
             var tap = game.Run("click 1.5 -3");
             Assert.Equal(1, GoogleManager.activeObject.sheepNumber);
-            Assert.Equal("1", Pref(game, "sheepNumber"));
+            Assert.Equal("1", game.Pref("sheepNumber"));
             Assert.Contains(GlobalVariables.googleSheepString, tap);
         }
     }
