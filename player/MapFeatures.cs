@@ -88,29 +88,10 @@ namespace FantasyJourney.Player
             var asterisk = Child(business.transform, "Asterisk", typeof(AsteriksAnimation));
             Child(asterisk.transform, "Mark", typeof(SpriteRenderer));
 
-            // a fixed event (a curiosity on the map) after level 13, paying coins
-            var fixedEvent = Child(map, "Fixed_13", typeof(BoxCollider), typeof(SpriteRenderer), typeof(FixedEvent));
-            fixedEvent.layer = 9;
-            fixedEvent.transform.position = new Vector3(36f, 4f, 0f);
-            fixedEvent.GetComponent<Collider>().enabled = false;
-            var fe = fixedEvent.GetComponent<FixedEvent>();
-            fe.levelWithB = 13;
-            fe.rewardType = "Coins";
-            fe.rewardNumber = 100;
-            Child(Child(fixedEvent.transform, "Asterisk", typeof(AsteriksAnimation)).transform, "Mark", typeof(SpriteRenderer));
-            Child(fixedEvent.transform, "Picture", typeof(SpriteRenderer));
-            // and one after level 20, far up the map: farther than the 80 units from which the quest log's row takes
-            // the camera to its place
-            var farEvent = Child(map, "Fixed_20", typeof(BoxCollider), typeof(SpriteRenderer), typeof(FixedEvent));
-            farEvent.layer = 9;
-            farEvent.transform.position = new Vector3(57f, 90f, 0f);
-            farEvent.GetComponent<Collider>().enabled = false;
-            var far = farEvent.GetComponent<FixedEvent>();
-            far.levelWithB = 20;
-            far.rewardType = "Coins";
-            far.rewardNumber = 100;
-            Child(Child(farEvent.transform, "Asterisk", typeof(AsteriksAnimation)).transform, "Mark", typeof(SpriteRenderer));
-            Child(farEvent.transform, "Picture", typeof(SpriteRenderer));
+            // a fixed event (a curiosity on the map) after level 13, paying coins, and one after level 20, far up the
+            // map: farther than the 80 units from which the quest log's row takes the camera to its place
+            MapFixedEvent(map, 13, new Vector3(36f, 4f, 0f));
+            MapFixedEvent(map, 20, new Vector3(57f, 90f, 0f));
 
             // the hill of the first ten levels
             var hill = Child(map, "KingOfTheHill_1", typeof(BoxCollider), typeof(SpriteRenderer), typeof(KingOfTheHillSingleScript));
@@ -163,6 +144,20 @@ namespace FantasyJourney.Player
             cam.transform.position = place + new Vector3(0f, 0f, -10f);
             camera = cam.GetComponent<Camera>();
             return holder;
+        }
+
+        static void MapFixedEvent(Transform map, int level, Vector3 position)
+        {
+            var fixedEvent = Child(map, "Fixed_" + level, typeof(BoxCollider), typeof(SpriteRenderer), typeof(FixedEvent));
+            fixedEvent.layer = 9;
+            fixedEvent.transform.position = position;
+            fixedEvent.GetComponent<Collider>().enabled = false;
+            var fe = fixedEvent.GetComponent<FixedEvent>();
+            fe.levelWithB = level;
+            fe.rewardType = "Coins";
+            fe.rewardNumber = 100;
+            Child(Child(fixedEvent.transform, "Asterisk", typeof(AsteriksAnimation)).transform, "Mark", typeof(SpriteRenderer));
+            Child(fixedEvent.transform, "Picture", typeof(SpriteRenderer));
         }
     }
 }
