@@ -17,25 +17,21 @@ namespace FantasyJourney.Tests
             game.ToMap();
             Assert.Equal(12, LevelsManager.totalStars);
 
-            Click(game, "Extra_Level_9#Gate");
-            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            OpenGate(game, "Extra_Level_9#Gate", false);
             Assert.True(Gate("9"));
             Assert.True(Level("9_1").unlocked);
             Assert.Contains("Gate_9|Open", game.Pref("unlockedGates"));
             Assert.False(GameObject.Find("Extra_Level_9#Gate") != null);
 
-            Click(game, "Extra_Level_11#Gate");
-            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            OpenGate(game, "Extra_Level_11#Gate", false);
             Assert.False(Gate("11"));
             Assert.Equal("10", game.Pref("breadNumber"));
 
             // 500 coins do not buy a 600-coin gate; without a Facebook login the login gate stays shut
-            Click(game, "Extra_Level_11#Gate");
-            game.Run("button \"Main Camera\" OpenGate true", "wait 2");
+            OpenGate(game, "Extra_Level_11#Gate", true);
             Assert.False(Gate("11"));
             Assert.Equal(500, CoinsManager.Coins);
-            Click(game, "Extra_Level_15#Gate");
-            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            OpenGate(game, "Extra_Level_15#Gate", false);
             Assert.False(Gate("15"));
         }
 
@@ -45,26 +41,21 @@ namespace FantasyJourney.Tests
             using var game = Game.With(("breadNumber", 25), ("coins_fast_", 1000), ("Gate_31playedNumber", 5), ("levelData_StarsLevel_1", 3));
             game.ToMap();
 
-            Click(game, "Extra_Level_9#Gate");
-            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            OpenGate(game, "Extra_Level_9#Gate", false);
             Assert.False(Gate("9"));
 
-            Click(game, "Extra_Level_11#Gate");
-            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            OpenGate(game, "Extra_Level_11#Gate", false);
             Assert.True(Gate("11"));
             Assert.Equal("5", game.Pref("breadNumber"));
 
-            Click(game, "Extra_Level_31#Gate");
-            game.Run("button \"Main Camera\" OpenGate false", "wait 2");
+            OpenGate(game, "Extra_Level_31#Gate", false);
             Assert.True(Gate("31"));
 
             // a social gate (login, invite) costs 300 coins, any other 600
-            Click(game, "Extra_Level_15#Gate");
-            game.Run("button \"Main Camera\" OpenGate true", "wait 2");
+            OpenGate(game, "Extra_Level_15#Gate", true);
             Assert.True(Gate("15"));
             Assert.Equal(700, CoinsManager.Coins);
-            Click(game, "Extra_Level_36#Gate");
-            game.Run("button \"Main Camera\" OpenGate true", "wait 2");
+            OpenGate(game, "Extra_Level_36#Gate", true);
             Assert.True(Gate("36"));
             Assert.Equal(100, CoinsManager.Coins);
         }
@@ -214,6 +205,13 @@ namespace FantasyJourney.Tests
         }
 
         static (string, object)[] Stars(int stars, params string[] levels) => levels.Select(l => ("levelData_StarsLevel_" + l, (object)stars)).ToArray();
+
+        // The gate's pop-up, then its open button: paid with its own condition, or with coins.
+        static void OpenGate(Game game, string gate, bool coins)
+        {
+            Click(game, gate);
+            game.Run("button \"Main Camera\" OpenGate " + (coins ? "true" : "false"), "wait 2");
+        }
 
         static string Click(Game game, string name)
         {
