@@ -123,6 +123,9 @@ namespace FantasyJourney.Player
         {
             var target = Find(objectName);
             if (target == null) { output.WriteLine("no object " + objectName); return; }
+            // a scene's button is wired to that scene's objects; the services kept from another scene (the billing,
+            // offer wall and ZenvirixCMS, which the device's callbacks reach) are wired to none
+            if (Host.IsKept(target)) { output.WriteLine(objectName + " is kept from another scene: no button reaches it"); return; }
             Host.Run(() => Send(target, method, arg));
             Step();
         }

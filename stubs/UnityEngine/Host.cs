@@ -54,6 +54,8 @@ namespace UnityEngine
         }
 
         public static IEnumerable<GameObject> Roots => Runtime.Roots;
+        // Kept by DontDestroyOnLoad (it or its root): it stands in no scene that is loaded.
+        public static bool IsKept(GameObject go) => go.transform.root.gameObject.ddol;
         // An Animator parameter as the code set it; null when never set.
         public static object AnimatorParameter(Animator animator, string name) => animator.Parameter(name);
         public static string SceneName => Runtime.sceneName;

@@ -138,6 +138,18 @@ namespace FantasyJourney.Tests
             Assert.True(AdManager.removeAds);
         }
 
+        // The player's buttons reach neither the stand-ins' paid hooks nor the device's callbacks that ZenvirixCMS takes.
+        [Fact]
+        public void NoButtonMarksAPurchasePaid()
+        {
+            using var game = new Game().ToMap();
+            var log = game.Run("button OpenIABGoogleInappManager CompletePurchase smallcoinpack", "button TapjoyManager CompleteOffer 500",
+                "button ZenvirixCMS InAppPurchased largecoinpack", "wait 2");
+            Assert.Equal(3, log.Split("no button reaches it").Length - 1);
+            Assert.Equal("300", game.Pref("coins_fast_"));
+            Assert.Equal("(none)", game.Pref("RemoveAds"));
+        }
+
         static (string, object)[] Daily(double secondsAgo, int step) => new (string, object)[]
         {
             ("dailyStart_ignore_", DateTime.Now.AddSeconds(-secondsAgo).Ticks.ToString()), ("dailyStep", step),
