@@ -10,6 +10,17 @@ namespace MyNamespace
 	{
 		public void ContinueWin(int boxNumber)
 		{
+			OpenBox(boxNumber, mysteryBoxHolder, LanguageManager.openBoxesText);
+		}
+
+		// A consolation box after a lost level (KilledByEnemy), by the win boxes' rules; the last pick leads on to RealFail.
+		public void ContinueFail(int boxNumber)
+		{
+			OpenBox(boxNumber, lowsyBoxHolder, LanguageManager.openLowsyBoxesText);
+		}
+
+		void OpenBox(int boxNumber, GameObject boxHolder, string boxesText)
+		{
 			if (boxToOpen != 0) {
 				var coinsWon = 0;
 				var isExtraLife = false;
@@ -47,7 +58,7 @@ namespace MyNamespace
 						coinsWon = UnityEngine.Random.Range(7, 11) * 2;
 					} else {
 						coinsWon = UnityEngine.Random.Range(12, 15) * 2;
-						mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).GetChild(0).Image().enabled = true;
+						boxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).GetChild(0).Image().enabled = true;
 					}
 					coinsWon = (int)(coinsWon * multiplier);
 				} else {
@@ -58,19 +69,19 @@ namespace MyNamespace
 						coinsWon = UnityEngine.Random.Range(1, 5);
 					} else {
 						coinsWon = UnityEngine.Random.Range(5, 10);
-						mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).GetChild(0).Image().enabled = true;
+						boxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).GetChild(0).Image().enabled = true;
 					}
 				}
 
 				if (isExtraLife) {
-					mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).GetChild(0).Image().sprite = lifeSprite;
-					mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).Image().sprite = lifeSprite;
+					boxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).GetChild(0).Image().sprite = lifeSprite;
+					boxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).Image().sprite = lifeSprite;
 					LifeManager.activeObject.AddLife();
 					coinsWon = 1;
-					mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(1).Text().text = string.Empty;
+					boxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(1).Text().text = string.Empty;
 				} else if (!isCoins) {
-					mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).GetChild(0).Image().sprite = MapSceneScript.activeObject.ReturnLevelSprite(LoadLevel);
-					mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).Image().sprite = MapSceneScript.activeObject.ReturnLevelSprite(LoadLevel);
+					boxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).GetChild(0).Image().sprite = MapSceneScript.activeObject.ReturnLevelSprite(LoadLevel);
+					boxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(0).Image().sprite = MapSceneScript.activeObject.ReturnLevelSprite(LoadLevel);
 					ResourcesManager.activeObject.AddResources(ResourcesManager.activeObject.ResourcesNameForLevel(LoadLevel), coinsWon);
 					ResourcesManager.activeObject.AddResources(ResourcesManager.activeObject.ResourcesNameForLevel(LoadLevel), Mathf.CeilToInt(coinsWon * PlayerScript.extraResources));
 				} else {
@@ -81,21 +92,25 @@ namespace MyNamespace
 					}
 				}
 				boxToOpen--;
-				mysteryBoxHolder.transform.GetChild(1).GetChild(0).Text().text = LanguageManager.openBoxesText.Replace("#", boxToOpen.ToString());
-				mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(1).Text().text = coinsWon.ToString();
+				boxHolder.transform.GetChild(1).GetChild(0).Text().text = boxesText.Replace("#", boxToOpen.ToString());
+				boxHolder.transform.GetChild(2).GetChild(boxNumber - 1).GetChild(1).GetChild(1).Text().text = coinsWon.ToString();
 				if (boxToOpen == 0) {
-					for (var i = 0; i < mysteryBoxHolder.transform.GetChild(2).childCount; i++) {
+					for (var i = 0; i < boxHolder.transform.GetChild(2).childCount; i++) {
 						if (boxNumber - 1 == i) {
-							mysteryBoxHolder.transform.GetChild(2).GetChild(i).GetComponent<Animation>().Play("MisteryBoxOpen");
+							boxHolder.transform.GetChild(2).GetChild(i).GetComponent<Animation>().Play("MisteryBoxOpen");
 						} else {
-							if (mysteryBoxHolder.transform.GetChild(2).GetChild(i).GetComponent<CanvasGroup>().alpha != 0) {
-								mysteryBoxHolder.transform.GetChild(2).GetChild(i).GetComponent<Animation>().Play("MisteryBoxHide");
+							if (boxHolder.transform.GetChild(2).GetChild(i).GetComponent<CanvasGroup>().alpha != 0) {
+								boxHolder.transform.GetChild(2).GetChild(i).GetComponent<Animation>().Play("MisteryBoxHide");
 							}
 						}
 					}
-					StartCoroutine(ContinueWinCorutine());
+					if (boxHolder == mysteryBoxHolder) {
+						StartCoroutine(ContinueWinCorutine());
+					} else {
+						Invoke("RealFail", 0.7f);
+					}
 				} else {
-					((Component)mysteryBoxHolder.transform.GetChild(2).GetChild(boxNumber - 1)).GetComponent<Animation>().Play("MisteryBoxOpen");
+					((Component)boxHolder.transform.GetChild(2).GetChild(boxNumber - 1)).GetComponent<Animation>().Play("MisteryBoxOpen");
 				}
 			}
 		}

@@ -166,6 +166,21 @@ namespace FantasyJourney.Tests
         }
 
         [Fact]
+        public void OutOfMovesDeclinedTakesALifeAndTheConsolationBoxGivesItsRewardThenFailed()
+        {
+            using var game = Play.Level(4);
+            for (int i = 0; i < 5; i++) PlayAMove(game);
+            game.Run("button \"Main Camera\" CloseContinuePlaying", "wait 1");
+            Assert.Equal("LIVES_ignore_ = 4", game.Run("prefs LIVES_ignore_").Trim());
+            Assert.Equal("Pick 1 boxes", Play.Shown(game, "Canvas/lowsyBoxHolder/Child1/Child0"));
+            int Riches() => CoinsManager.Coins + ResourcesManager.activeObject.ResourcesNumberForLevel("Level_4");
+            int before = Riches();
+            game.Run("button \"Main Camera\" ContinueFail 1", "wait 2");
+            Assert.True(Riches() > before);
+            Assert.Equal("Failed!", Play.Shown(game, "Canvas/levelFinished/Child1/Child1/Child5"));
+        }
+
+        [Fact]
         public void LeavingTheAppInALevelTakesALifeAtTheNextStart()
         {
             string folder;

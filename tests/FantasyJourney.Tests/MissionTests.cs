@@ -144,6 +144,17 @@ namespace FantasyJourney.Tests
         }
 
         [Fact]
+        public void BattleOutOfMovesOffersToContinueAsOtherLevelsDo()
+        {
+            using var game = Level(19);
+            // a battle does not count its moves: they are run out here, and the move loop ends the level
+            Host.Run(() => typeof(InGameManager).GetField("movesRemaining", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0));
+            var screen = game.Run("wait 1", "screen");
+            Assert.Contains("PopUpGet5Turns/Child1/Child0/Child0/Child2: " + LanguageManager.movesEndGame, screen);
+            Assert.DoesNotContain("lowsyBoxHolder", screen);
+        }
+
+        [Fact]
         public void PowerUpsCostTheirPriceAndTooFewCoinsOpenTheShop()
         {
             using var game = Level(19);

@@ -739,7 +739,7 @@ namespace MyNamespace
 			}
 		}
 
-		// Level lost: battles end as the enemy's win, other levels offer to continue for coins (ContinuePlaying).
+		// Level lost: offers to continue for coins (ContinuePlaying) or to end it as failed (CloseContinuePlaying).
 		public void AnimateEndFail()
 		{
 			if (endOfGame || restarting)
@@ -749,11 +749,6 @@ namespace MyNamespace
 			StopCoroutine("GameCountDown");
 			soundCountDown.GetComponent<AudioSource>().Stop();
 			allowMove = false;
-			if (IsBattleLevel(false))
-			{
-				KilledByEnemy();
-				return;
-			}
 			endOfGame = true;
 			paused = true;
 

@@ -395,6 +395,14 @@ namespace MyNamespace
             }
         }
 
+        // The out-of-moves pop-up declined: the level is lost (a life, then the consolation boxes or "Failed!").
+        public void CloseContinuePlaying()
+        {
+            PopUpGet5Turns.Animator().SetBool("IsOpen", false);
+            endOfGame = false;
+            KilledByEnemy();
+        }
+
 		public bool LevelTypeContains(GameTypes tip)
 		{
 			for (int i = 0; i < numberOfMissions; i++)
