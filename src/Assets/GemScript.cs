@@ -1571,6 +1571,7 @@ public class GemScript : MonoBehaviour {
 		}
 		placeInMatrix=targetPlaceInMatrix;
 		InGameManager.movingGems.RemoveAll(gem => gem==this);
+		_root_.checkChains=true;
 	}
 
 	public void BreakStone(){

@@ -163,6 +163,16 @@ namespace FantasyJourney.Tests
             Assert.Contains("Canvas/inappHolder/Child1/Child0/Child0: Shop", screen);
         }
 
+        // Once the last shuffled gem has arrived the board is checked for lines, as after a fall: none is left standing.
+        [Fact]
+        public void AShuffleLeavesNoLineStanding()
+        {
+            using var game = Level(18);
+            game.Run("click -3 0", "wait 3");
+            Assert.DoesNotMatch(@"(\d)\1\1", string.Join(" ", Enumerable.Range(0, 18).Select(k => string.Concat(Enumerable.Range(0, 9)
+                .Select(i => (int)(k < 9 ? Board.mainMatrix[k, i] : Board.mainMatrix[i, k - 9]).typeOfGem.GemColor)))));
+        }
+
         static System.Collections.Generic.IEnumerable<GemScript> Gems() => Board.mainMatrix.Cast<GemScript>().Where(g => g != null);
         static string Colours() => string.Concat(Gems().Select(g => (int)g.typeOfGem.GemColor));
     }
