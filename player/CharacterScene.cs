@@ -40,7 +40,7 @@ namespace FantasyJourney.Player
         {
             var content = Child(view, name);
             content.AddComponent<RectTransform>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 11; i++)
             {
                 var card = Child(content.transform, "Card" + i, typeof(Image));
                 Child(card.transform, "Picture", typeof(Image));
@@ -56,7 +56,7 @@ namespace FantasyJourney.Player
         // The items' models (ArmoryScript's weapons and armor; an armor's helmet is its name with "h").
         static void Items()
         {
-            foreach (var weapon in new[] { "Weapon00", "Weapon01" })
+            foreach (var weapon in new[] { "Weapon00", "Weapon01", "Weapon02" })
                 Host.RegisterPrefab("Items/Weapons/" + weapon, p => { });
             foreach (var armor in new[] { "Armor00", "Armor00h" })
                 Host.RegisterPrefab("Items/Armor/" + armor, p => { });

@@ -42,6 +42,18 @@ namespace FantasyJourney.Tests
             }
         }
 
+        // Each effect PlayerScript applies has an item for sale: the life ring, bought and worn, makes room for a sixth life.
+        [Fact]
+        public void TheLifeRingBoughtOnTheScreenGivesASixthLife()
+        {
+            using var game = new Game();
+            game.ToMap();
+            Host.Run(() => { ArmoryScript.activeObject.CheckForUnHideItem("Level_7"); CoinsManager.activeObject.AddCoins(1770); });
+            ToRings(game);
+            game.Run("button \"Main Camera\" ItemClick LifeRing", "button \"Main Camera\" ReturnToMap", "wait 3", "button \"Main Camera\" BuyLife", "wait 1");
+            Assert.Equal("6", game.Pref("LIVES_ignore_"));
+        }
+
         [Fact]
         public void AnItemDearerThanTheCoinsOpensTheShopAndTakesNothing()
         {

@@ -27,6 +27,17 @@ public class ArmoryScript : MonoBehaviour
 		AddItem(new ItemScript("SuperMovesRing", ItemType.Ring, "WeeklyEventReward", -1, 1, new ItemEffect(ItemEffectType.Moves, 3)));
 		// +10% coins won; for sale once level 3 is won, or found in a chest
 		AddItem(new ItemScript("CoinsRing", ItemType.Ring, "Level_3", 1000, 1, new ItemEffect(ItemEffectType.CoinCollectBoost, 10)));
+		// for sale once their level is won: +10% coins bought, a sixth life, lives back 20% sooner, +20% resources won,
+		// +20% business income, the score of a won level doubled, one more key box on the board
+		AddItem(new ItemScript("DiscountRing", ItemType.Ring, "Level_5", 1500, 1, new ItemEffect(ItemEffectType.DiscountRing, 10)));
+		AddItem(new ItemScript("LifeRing", ItemType.Ring, "Level_7", 2000, 1, new ItemEffect(ItemEffectType.LifeCapacity, 1)));
+		AddItem(new ItemScript("RegenerationRing", ItemType.Ring, "Level_9", 1500, 1, new ItemEffect(ItemEffectType.LifeRegeneration, 20)));
+		AddItem(new ItemScript("ResourcesRing", ItemType.Ring, "Level_11", 1000, 1, new ItemEffect(ItemEffectType.ResourceCollectBoost, 0.2f)));
+		AddItem(new ItemScript("BusinessRing", ItemType.Ring, "Level_13", 1500, 1, new ItemEffect(ItemEffectType.ResourcesBusinessBoost, 0.2f)));
+		AddItem(new ItemScript("HighScoreRing", ItemType.Ring, "Level_15", 1000, 1, new ItemEffect(ItemEffectType.HighScoreMultiplier, 2)));
+		AddItem(new ItemScript("LuckRing", ItemType.Ring, "Level_17", 1500, 1, new ItemEffect(ItemEffectType.Luck, 1)));
+		// the sword that multiplies the base damage (x1.2); for sale once level 19 is won
+		AddItem(new ItemScript("Weapon02", ItemType.Weapon, "Level_19", 2500, 1, new ItemEffect(ItemEffectType.BaseDamage, 10), new ItemEffect(ItemEffectType.BaseDamagePercent, 1.2f)));
 
 		ReloadObjects();
 	}
