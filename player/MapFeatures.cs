@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using MyNamespace;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,9 @@ namespace FantasyJourney.Player
         static void MapFeatures(Transform map)
         {
             var script = GameObject.Find("Main Camera").GetComponent<MapSceneScript>();
+            // the boss on the map, whose first win shows the reward it unlocks (MapSceneScript.TellHimAboutRewards)
+            script.unlockablePositions = new List<string> { "19" };
+            script.unlockable = new List<Sprite> { Resources.Load<Sprite>("BossReward19") };
 
             // main levels beyond the first 19 that the teleports lead to
             MapLevel(map, "Level_20", new Vector3(57f, 0f, 0f));
@@ -100,15 +104,21 @@ namespace FantasyJourney.Player
             var king = hill.GetComponent<KingOfTheHillSingleScript>();
             king.startLevel = 1;
             king.lastLevel = 10;
-            // its pop-up: window/frame/board, the board's sixth child holds the list of ranking cards, of which the
-            // scene has the first
-            var popup = Host.MarkBlank(Root("PopUpKingOfTheHill"));
+            // its pop-up, MenuManager's disabledObjects[22]: window/frame/board, the board's sixth child holds the list
+            // of ranking cards, of which the scene has the first
+            var popup = GameObject.Find("Canvas").GetComponent<MenuManager>().disabledObjects[22];
+            popup.name = "PopUpKingOfTheHill";
             Path(popup.transform, "Shade");
             var board = Path(popup.transform, "Window/Frame/Board");
             for (int i = 0; i < 5; i++) Path(board.transform, "Part" + i);
             var cards = Path(board.transform, "Scroll/Cards");
             var card = Child(cards.transform, "Card", typeof(RectTransform));
             CardForHill(card);
+
+            // a sheep to tap (layer "Sheeps", 9)
+            var sheep = Child(map, "Sheep", typeof(BoxCollider), typeof(SpriteRenderer));
+            sheep.layer = 9;
+            sheep.transform.position = new Vector3(1.5f, -3f, 0f);
         }
 
         static GameObject MapLevel(Transform parent, string name, Vector3 position)

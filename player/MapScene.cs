@@ -9,9 +9,10 @@ namespace FantasyJourney.Player
     {
         static void MapScene()
         {
+            // the canvas comes alive before the map's script, whose Awake shows the first incoming gift's pop-up there
+            var canvas = Root("Canvas", typeof(MenuManager));
             var holder = Root("CameraHolder");
             var cam = Child(holder.transform, "Main Camera", typeof(Camera), typeof(Animation), typeof(ScriptMove), typeof(MapSceneScript));
-            var canvas = Root("Canvas", typeof(MenuManager));
             var map = cam.GetComponent<MapSceneScript>();
             // the map's edges, beyond which ScriptMove does not drag the camera: around the levels
             var move = cam.GetComponent<ScriptMove>();
@@ -23,6 +24,7 @@ namespace FantasyJourney.Player
             // the first visit's story ends with the camera's story animation
             AtClipEnd(cam, "KameraMapStory", () => cam.SendMessage("StoryFinished"));
             map.QuestsListHolder = Path(canvas.transform, "QuestLog/Window/Scroll/QuestsListHolder");
+            map.levelInfo = (GameObject)Resources.Load("levelInfo");
             Fields(map, canvas.transform, "levelInfo", "flagPrefab", "questPrefab");
             Fields(canvas.GetComponent<MenuManager>(), canvas.transform);
             TopInterface(canvas.transform);
@@ -42,6 +44,14 @@ namespace FantasyJourney.Player
             var edge = Child(edges.transform, name);
             edge.transform.position = new Vector3(x, y, 0);
             return edge.transform;
+        }
+
+        // a level's info badge (the map's levelInfo): its game type with the level's number, and its stars
+        static void LevelBadge(GameObject badge)
+        {
+            badge.AddComponent<LevelInfoScript>();
+            Child(Child(badge.transform, "Type", typeof(SpriteRenderer)).transform, "Number", typeof(TextMesh));
+            Child(badge.transform, "Stars", typeof(SpriteRenderer));
         }
     }
 }

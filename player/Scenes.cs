@@ -45,6 +45,7 @@ namespace FantasyJourney.Player
             Host.RegisterPrefab("CardForHill", CardForHill);
             Host.RegisterPrefab("Loptica", Gem);
             Host.RegisterPrefab("ScoreText", ScoreText);
+            Host.RegisterPrefab("levelInfo", LevelBadge);
             Items();
         }
 

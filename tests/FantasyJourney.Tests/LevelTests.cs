@@ -134,7 +134,7 @@ namespace FantasyJourney.Tests
             Assert.Equal("MapScene", Host.SceneName);
             var stars = GameObject.Find("Level_1").transform.Find("levelInfo(Clone)").GetChild(1).GetComponent<SpriteRenderer>().sprite;
             Assert.Same(MapSceneScript.activeObject.starSprites[1], stars);
-            Assert.Contains("Levels/Level_2/levelInfo(Clone)/Child0/Child0: 2", game.Screen());
+            Assert.Contains("Levels/Level_2/levelInfo(Clone)/Type/Number: 2", game.Screen());
         }
 
         [Fact]

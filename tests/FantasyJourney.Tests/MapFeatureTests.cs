@@ -60,7 +60,8 @@ namespace FantasyJourney.Tests
             Assert.Equal(100, CoinsManager.Coins);
         }
 
-        // A daily gate played fewer times than its price takes the player to its level instead.
+        // A daily gate played fewer times than its price takes the player to its level instead: the guard's day,
+        // which counts once won.
         [Fact]
         public void DailyGateNotYetPlayedEnoughLeadsToItsLevel()
         {
@@ -70,6 +71,16 @@ namespace FantasyJourney.Tests
             game.Run("button \"Main Camera\" OpenGate false", "wait 4");
             Assert.False(Gate("31"));
             Assert.Equal("Gate_31", MyNamespace.InGameManager.LoadLevel);
+            for (int i = 0; i < 12; i++)
+            {
+                var s = Play.Swap(true);
+                game.Run($"drag {s[0]} {s[1]} {s[2]} {s[3]}", "wait 2");
+            }
+            game.Run("wait 30");
+            Assert.True(MyNamespace.InGameManager.win);
+            Assert.True(int.Parse(Play.Shown(game, "scoreText")) >= 300);
+            game.Run("button \"Main Camera\" LoadNextScene", "wait 4");
+            Assert.Equal("5", game.Pref("Gate_31playedNumber"));
         }
 
         // Opening the cave's gate takes the player inside: the cave camera, the cave's first level unlocked; the cave
@@ -202,6 +213,28 @@ namespace FantasyJourney.Tests
             Assert.Contains("Cards/CardForHill(Clone)/StarsHolder/Stars: 4/10", screen);
             Assert.Contains("6/10", screen);
             Assert.Contains("4/10", screen);
+            Assert.DoesNotContain("Cards/", game.Run("button \"Main Camera\" CloseKingOfHill", "wait 1", "screen"));
+        }
+
+        // Every level that the map offers starts on its table: the main levels behind the teleports, the levels behind
+        // the gates and those inside the oblivion portal (whose camera takes the clicks there).
+        [Fact]
+        public void EveryLevelOnTheMapStarts()
+        {
+            var levels = new[] { "20", "39", "11_1", "11_2", "15_1", "15_2", "31_1", "31_2", "36_1", "36_2", "76_1", "76_2", "148_1", "148_2", "22_1", "22_2", "22_3" };
+            using var game = Game.With(levels.Select(l => ("levelData_StarsLevel_" + l, (object)0)).Append(("stoneNumber", 50)).ToArray());
+            game.ToMap();
+            foreach (var level in levels)
+            {
+                if (level.StartsWith("22_")) OpenGate(game, "Extra_Level_22#Portal", false);
+                var p = GameObject.Find("Level_" + level).transform.position;
+                if (level.StartsWith("22_")) p = Camera.main.ScreenToWorldPoint(GameObject.Find("OblivionKameraH").GetComponent<Camera>().WorldToScreenPoint(p));
+                game.Run($"click {p.x} {p.y}", "wait 1", "button \"Main Camera\" LoadNewLevel", "wait 4");
+                Assert.Equal("Level_" + level, MyNamespace.InGameManager.LoadLevel);
+                Assert.DoesNotContain("no board", game.Run("board"));
+                game.Run("button \"Main Camera\" BackButton", "wait 4");
+                Host.Run(() => LifeManager.activeObject.AddLife());   // the life that leaving the level took
+            }
         }
 
         static (string, object)[] Stars(int stars, params string[] levels) => levels.Select(l => ("levelData_StarsLevel_" + l, (object)stars)).ToArray();

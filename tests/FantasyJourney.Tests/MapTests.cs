@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +38,25 @@ namespace FantasyJourney.Tests
             Assert.False(MapSceneScript.zoomOutBool);
             Assert.Equal(target.x, cam.transform.position.x, 2);
             Assert.Equal(target.y, cam.transform.position.y, 2);
+        }
+
+        // A level's badge goes back to the pool when the level leaves the view, for the levels coming into it.
+        [Fact]
+        public void BadgesLeaveWithTheirLevels()
+        {
+            using var game = Game.With(Enumerable.Range(1, 8).Select(i => ("levelData_StarsLevel_" + i, (object)1)).ToArray());
+            Assert.Contains("Levels/Level_1/levelInfo(Clone)/Type/Number: 1", game.ToMap().Screen());
+            var screen = game.Run("drag 5 1 0 1", "wait 1", "drag 5 1 0 1", "wait 1", "drag 5 1 0 1", "wait 1", "screen");
+            Assert.DoesNotContain("Levels/Level_1/levelInfo(Clone)", screen);
+            Assert.Contains("Levels/Level_8/levelInfo(Clone)/Type/Number: 8", screen);
+        }
+
+        // A locked level (Level_5 on a fresh save) does not take a click.
+        [Fact]
+        public void ALockedLevelsClickOpensNothing()
+        {
+            using var game = Game.With();
+            Assert.DoesNotContain("Canvas/levelPopUp/", game.ToMap().Run("click 12 2", "wait 1", "screen"));
         }
     }
 }

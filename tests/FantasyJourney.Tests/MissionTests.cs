@@ -126,6 +126,9 @@ namespace FantasyJourney.Tests
             game.Run("button \"Main Camera\" LoadNextScene", "wait 8");
             Assert.Equal("MapScene", Host.SceneName);
             Assert.Equal("1", FantasyJourney.Player.GamePlayer.Pref("defeatBoss1"));
+            // then the reward that the boss unlocks
+            Assert.DoesNotContain("Exception", game.Run("wait 8"));
+            Assert.Contains(LanguageManager.extraStarsText, game.Screen());
         }
 
         [Fact]

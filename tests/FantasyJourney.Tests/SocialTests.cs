@@ -75,14 +75,15 @@ namespace FantasyJourney.Tests
         [Fact]
         public void InvitesAreSentAndKeptAndAnIncomingGiftGivesItsCoinsOnce()
         {
-            using var game = new Game(signIn: true);
+            using var game = Game.With(true);
             game.ToMainMenu();
             game.Run("button \"Main Camera\" FacebookLogin", "wait 2");
-            // a friend's gift waits in the saved requests
+            // a friend's gift waits in the saved requests: its pop-up shows on the map
             Host.Run(() => RequestManager.activeObject.AddRequest(true, "facebook", "r1", "100002", RequestType.Gift, "", "Ana"));
             game.ToMap();
             int gift = CoinsManager.Coins - 700;
             Assert.InRange(gift, 5, 15);
+            Assert.Contains("Canvas/disabledObjects23/Child1/Child0/Child0/Child0/Child0: " + gift, game.Screen());
             game.Run("button \"Main Camera\" CloseRequest", "wait 1");
             Assert.Empty(RequestManager.activeObject.IncomingRequestList);
             Assert.Equal(700 + gift, CoinsManager.Coins);
@@ -167,13 +168,8 @@ namespace FantasyJourney.Tests
         {
             using var game = new Game(signIn: true);
             game.ToMap();
-            Host.Run(() =>
-            {
-                var sheep = new GameObject("Sheep", typeof(BoxCollider));
-                sheep.layer = LayerMask.NameToLayer("Sheeps");
-                sheep.transform.position = new Vector3(1.5f, -3f, 0);
-            });
-            var tap = game.Run("click 1.5 -3");
+            var sheep = GameObject.Find("Sheep").transform.position;
+            var tap = game.Run($"click {sheep.x} {sheep.y}");
             Assert.Equal(1, GoogleManager.activeObject.sheepNumber);
             Assert.Equal("1", game.Pref("sheepNumber"));
             Assert.Contains(GlobalVariables.googleSheepString, tap);
