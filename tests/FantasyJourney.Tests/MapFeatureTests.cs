@@ -229,9 +229,9 @@ namespace FantasyJourney.Tests
                 if (level.StartsWith("22_")) OpenGate(game, "Extra_Level_22#Portal", false);
                 var p = GameObject.Find("Level_" + level).transform.position;
                 if (level.StartsWith("22_")) p = Camera.main.ScreenToWorldPoint(GameObject.Find("OblivionKameraH").GetComponent<Camera>().WorldToScreenPoint(p));
-                game.Run($"click {p.x} {p.y}", "wait 1", "button \"Main Camera\" LoadNewLevel", "wait 4");
+                var start = game.Run($"click {p.x} {p.y}", "wait 1", "button \"Main Camera\" LoadNewLevel", "wait 4");
                 Assert.Equal("Level_" + level, MyNamespace.InGameManager.LoadLevel);
-                Assert.DoesNotContain("no board", game.Run("board"));
+                Assert.DoesNotContain("InitializeTable", start);
                 game.Run("button \"Main Camera\" BackButton", "wait 4");
                 Host.Run(() => LifeManager.activeObject.AddLife());   // the life that leaving the level took
             }
