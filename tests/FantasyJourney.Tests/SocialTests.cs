@@ -83,7 +83,9 @@ namespace FantasyJourney.Tests
             game.ToMap();
             int gift = CoinsManager.Coins - 700;
             Assert.InRange(gift, 5, 15);
-            Assert.Contains("Canvas/disabledObjects23/Child1/Child0/Child0/Child0/Child0: " + gift, game.Screen());
+            var screen = game.Screen();
+            Assert.Contains("Canvas/disabledObjects23/Child1/Child0/Child0/Child0/Child0: " + gift, screen);
+            Assert.Contains("Canvas/disabledObjects23/Child1/Child0/Child0/Child3: Ana sent you a gift!", screen);
             game.Run("button \"Main Camera\" CloseRequest", "wait 1");
             Assert.Empty(RequestManager.activeObject.IncomingRequestList);
             Assert.Equal(700 + gift, CoinsManager.Coins);
