@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
@@ -29,8 +30,8 @@ namespace FantasyJourney.Tests
             SignOut();
             FB.SentRequests.Clear();
             FB.Shares.Clear();
-            // the cloud store, kept for the process as a server keeps it, emptied
-            ((System.Collections.IDictionary)typeof(Parse.ParseObject).GetField("Tables", flags).GetValue(null)).Clear();
+            // a cloud file of its own, shared by the test's games as a server is
+            Environment.SetEnvironmentVariable("FANTASY_JOURNEY_CLOUD", Path.Combine(Directory.CreateTempSubdirectory("fj-cloud").FullName, "cloud.json"));
         }
 
         static Parse.ParseObject Cloud(string table, string key, string id) =>

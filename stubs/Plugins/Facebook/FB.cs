@@ -220,34 +220,37 @@ namespace Facebook.Unity
         public static void AppRequest(string message, OGActionType actionType, string objectId, IEnumerable<string> to,
             string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
-            SendRequest(message, actionType, objectId, to, null, null, data, title, callback);
+            SendRequest(message, actionType, objectId, to, null, null, null, data, title, callback);
         }
 
         public static void AppRequest(string message, OGActionType actionType, string objectId,
             IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null,
             string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
-            SendRequest(message, actionType, objectId, null, excludeIds, maxRecipients, data, title, callback);
+            SendRequest(message, actionType, objectId, null, filters, excludeIds, maxRecipients, data, title, callback);
         }
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
             IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
             FacebookDelegate<IAppRequestResult> callback = null)
         {
-            SendRequest(message, null, null, to, excludeIds, maxRecipients, data, title, callback);
+            SendRequest(message, null, null, to, filters, excludeIds, maxRecipients, data, title, callback);
         }
 
         // The request dialog: given recipients are sent to; otherwise the friend picker picks every friend of the
-        // settings file that is not excluded, up to maxRecipients. Nobody to send to closes the dialog (cancelled).
+        // settings file that is not excluded, up to maxRecipients; the filter "app_non_users" leaves out friends who play
+        // (a user row under their Facebook id in the cloud store). Nobody to send to closes the dialog (cancelled).
         private static void SendRequest(string message, OGActionType? actionType, string objectId,
-            IEnumerable<string> to, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title,
-            FacebookDelegate<IAppRequestResult> callback)
+            IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients,
+            string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
             var recipients = to != null ? to.ToList() : new List<string>();
             if (to == null && player != null)
             {
                 var excluded = excludeIds ?? Enumerable.Empty<string>();
+                var nonUsers = filters != null && filters.Contains("app_non_users");
                 recipients = player.Friends.Select(f => f.Id).Where(id => !excluded.Contains(id))
+                    .Where(id => !nonUsers || !Parse.ParseObject.GetQuery("UserInfo").WhereEqualTo("faceBookID", id).FindAsync().Result.Any())
                     .Take(maxRecipients ?? int.MaxValue).ToList();
             }
             Result result;

@@ -1,14 +1,18 @@
-// Stand-in for the Parse SDK for Unity 1.x (Parse): there is no Parse server. Saved objects are kept in memory for
-// the life of the process, one table per class name, and queries are answered from what was saved, as fresh objects
-// whose numbers come back as long/double, as they do from the server. Every task is already complete when returned
-// (a query for one object that matches nothing is faulted with ParseException ObjectNotFound, as the SDK's is).
+// Stand-in for the Parse SDK for Unity 1.x (Parse): there is no Parse server. Saved objects are kept in a file that
+// outlives the run, as a server does (FANTASY_JOURNEY_CLOUD, else cloud.json in the saved-data folder; save folders
+// that name one file are devices of one server), one table per class name, and queries are answered from what was
+// saved, as fresh objects whose numbers come back as long/double, as they do from the server. Every task is already
+// complete when returned (a query for one object that matches nothing is faulted with ParseException ObjectNotFound,
+// as the SDK's is).
 // Continuations that the game adds with ContinueWith run on TaskScheduler.Current (the thread pool unless the host
 // runs the game on a scheduler of its own), as with the real SDK, so the store and each object lock their data.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -16,7 +20,7 @@ namespace Parse
 {
     public class ParseObject : IEnumerable<KeyValuePair<string, object>>
     {
-        // Saved rows per class name, in the order they were first saved.
+        // Saved rows per class name, in the order they were first saved, as last read from the file.
         private static readonly Dictionary<string, List<ParseObject>> Tables = new Dictionary<string, List<ParseObject>>();
         private static int lastObjectId;
 
@@ -77,6 +81,7 @@ namespace Parse
         {
             lock (Tables)
             {
+                Load();
                 if (ObjectId == null) ObjectId = "o" + (++lastObjectId).ToString("D9");
                 List<ParseObject> table;
                 if (!Tables.TryGetValue(className, out table)) Tables[className] = table = new List<ParseObject>();
@@ -87,8 +92,62 @@ namespace Parse
                     table.Add(row);
                 }
                 row.CopyFrom(this);
+                Store();
             }
             return Task.CompletedTask;
+        }
+
+        // The file: a list of rows, each its class name, its id and its values by kind, which come back as saved.
+        private sealed class Row
+        {
+            public string Class { get; set; }
+            public string Id { get; set; }
+            public Dictionary<string, long> Whole { get; set; }
+            public Dictionary<string, double> Real { get; set; }
+            public Dictionary<string, string> Text { get; set; }
+        }
+
+        private static string CloudFile
+        {
+            get
+            {
+                var file = Environment.GetEnvironmentVariable("FANTASY_JOURNEY_CLOUD");
+                if (!string.IsNullOrEmpty(file)) return file;
+                var dir = Environment.GetEnvironmentVariable("FANTASY_JOURNEY_DATA");
+                return Path.Combine(string.IsNullOrEmpty(dir) ? Path.Combine(AppContext.BaseDirectory, "save") : dir, "cloud.json");
+            }
+        }
+
+        private static void Load()
+        {
+            Tables.Clear();
+            lastObjectId = 0;
+            if (!File.Exists(CloudFile)) return;
+            foreach (var saved in JsonSerializer.Deserialize<List<Row>>(File.ReadAllText(CloudFile)))
+            {
+                var row = new ParseObject(saved.Class) { ObjectId = saved.Id };
+                foreach (var pair in saved.Whole) row.data[pair.Key] = pair.Value;
+                foreach (var pair in saved.Real) row.data[pair.Key] = pair.Value;
+                foreach (var pair in saved.Text) row.data[pair.Key] = pair.Value;
+                List<ParseObject> table;
+                if (!Tables.TryGetValue(row.className, out table)) Tables[row.className] = table = new List<ParseObject>();
+                table.Add(row);
+                lastObjectId = Math.Max(lastObjectId, int.Parse(row.ObjectId.Substring(1)));
+            }
+        }
+
+        private static void Store()
+        {
+            var rows = Tables.Values.SelectMany(table => table).Select(row => new Row
+            {
+                Class = row.className,
+                Id = row.ObjectId,
+                Whole = row.data.Where(p => p.Value is long).ToDictionary(p => p.Key, p => (long)p.Value),
+                Real = row.data.Where(p => p.Value is double).ToDictionary(p => p.Key, p => (double)p.Value),
+                Text = row.data.Where(p => !(p.Value is long || p.Value is double)).ToDictionary(p => p.Key, p => p.Value?.ToString())
+            }).ToList();
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(CloudFile)));
+            File.WriteAllText(CloudFile, JsonSerializer.Serialize(rows, new JsonSerializerOptions { WriteIndented = true }));
         }
 
         private void CopyFrom(ParseObject source)
@@ -113,6 +172,7 @@ namespace Parse
         {
             lock (Tables)
             {
+                Load();
                 List<ParseObject> table;
                 if (!Tables.TryGetValue(className, out table)) return new List<ParseObject>();
                 return table.Where(row => conditions.All(c => Equals(row.ValueOf(c.Key), AsFromServer(c.Value))))

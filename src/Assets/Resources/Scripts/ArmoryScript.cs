@@ -37,7 +37,7 @@ public class ArmoryScript : MonoBehaviour
 	}
 
 	// an item with nothing to wait for is owned from the start; the others stay hidden until then
-	void ReloadObjects()
+	public void ReloadObjects()
 	{
 		foreach (ItemScript item in items.Values)
 		{

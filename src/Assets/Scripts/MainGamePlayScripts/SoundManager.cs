@@ -26,11 +26,21 @@ public class SoundManager : MonoBehaviour
 		ReloadObjects();
 	}
 
-	// the switches are saved as "SoundOn"/"MusicOn" (1 on, 0 off); both are on until the player turns them off
+	// the switches are saved as "SoundOn"/"MusicOn" (1 on, 0 off); both are on until the player turns them off;
+	// after a cloud load (ParseManager) the managers that are up re-read what it wrote
 	public void ReloadObjects()
 	{
 		soundOn = !PlayerPrefs.HasKey("SoundOn") || PlayerPrefs.GetInt("SoundOn") == 1;
 		musicOn = !PlayerPrefs.HasKey("MusicOn") || PlayerPrefs.GetInt("MusicOn") == 1;
+
+		if (CoinsManager.activeObject != null) CoinsManager.activeObject.ReloadObjects();
+		if (LevelsManager.activeObject != null) LevelsManager.activeObject.ReloadObjects();
+		if (ResourcesManager.activeObject != null) ResourcesManager.activeObject.ReloadObjects();
+		if (LifeManager.activeObject != null) LifeManager.activeObject.ReloadObjects();
+		if (DailyReward.activeObject != null) DailyReward.activeObject.ReloadObjects();
+		if (EventManager.activeObject != null) EventManager.activeObject.ReloadObjects();
+		if (RequestManager.activeObject != null) RequestManager.activeObject.ReloadObjects();
+		if (ArmoryScript.activeObject != null) ArmoryScript.activeObject.ReloadObjects();
 	}
 
 	// the Options panel's two toggles show the switches and flip them
