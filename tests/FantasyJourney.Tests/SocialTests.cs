@@ -17,12 +17,14 @@ namespace FantasyJourney.Tests
 
         const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
 
-        // as a new device: signed out of Facebook, Google Play Games and the engine's Social
-        static void SignOut()
+        // as a new device: signed out of Facebook, Google Play Games and the engine's Social, the cloud's rows only
+        // in its file
+        internal static void SignOut()
         {
             FB.LogOut();
             typeof(GooglePlayGames.PlayGamesPlatform).GetField("instance", flags).SetValue(null, null);
             typeof(Social).GetField("active", flags).SetValue(null, null);
+            ((System.Collections.IDictionary)typeof(Parse.ParseObject).GetField("Tables", flags).GetValue(null)).Clear();
         }
 
         internal static void Reset()
@@ -122,6 +124,21 @@ namespace FantasyJourney.Tests
                 Assert.Equal(540, CoinsManager.Coins);
                 Assert.Equal("7", other.Pref("sheepNumber"));
             }
+        }
+
+        // A sign-in from the menu, with the managers up, shows at once what the cloud load brought from another device.
+        [Fact]
+        public void ACloudLoadFromTheMenuReachesTheManagersAtOnce()
+        {
+            using (var first = Game.With(true, ("coins_fast_", 1300)))
+                first.ToMainMenu();
+            SignOut();
+            using var game = new Game();
+            game.ToMainMenu();
+            Assert.Equal(300, CoinsManager.Coins);
+            Environment.SetEnvironmentVariable("FANTASY_JOURNEY_SIGNIN", null);
+            game.Run("button \"Main Camera\" GoogleLogin", "wait 3");
+            Assert.Equal(1500, CoinsManager.Coins);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
@@ -69,6 +70,48 @@ namespace FantasyJourney.Tests
             Assert.Equal("I got new score of " + Play.Shown(game, "scoreText") + " on level 1 on Fantasy Match 3", share.LinkDescription);
         }
 
+        // A friend who played level 1 on the same cloud file (a save folder of its own, signed in as the friend from
+        // the start) shows at the level on the map, in its pop-up, on the hill with the levels whose best score is the
+        // friend's and in the level-end ranking; a win that passes the friend offers the brag, which is posted (the
+        // player signs in with Facebook only: the brag is for Facebook friends).
+        [Fact]
+        public void AFriendWhoPlayedOnTheSameCloudShowsOnTheMapAndAtTheLevelEnd()
+        {
+            var ana = Path.Combine(Directory.CreateTempSubdirectory("fj-ana").FullName, "signin.json");
+            File.WriteAllText(ana, "{ \"id\": \"100002\", \"name\": \"Ana Friend\", \"friends\": [ { \"id\": \"100001\", \"name\": \"Local Player\" } ] }");
+            using (var friend = Game.With(true, ("tutorijalNivoLevel_1", 1)))
+            {
+                Environment.SetEnvironmentVariable("FANTASY_JOURNEY_SIGNIN", ana);
+                friend.ToMainMenu().Run("button \"Main Camera\" FacebookLogin", "wait 2");
+                WinLevelOne(friend.StartLevel(1));
+                friend.Run("button \"Main Camera\" LoadNextScene", "wait 4", "button \"Main Camera\" OpenCharacterScreen", "wait 2");
+            }
+            SocialTests.SignOut();
+            using var game = Game.With(("tutorijalNivoLevel_1", 1));
+            game.ToMainMenu();
+            Environment.SetEnvironmentVariable("FANTASY_JOURNEY_SIGNIN", null);
+            game.Run("button \"Main Camera\" FacebookLogin", "wait 4");
+            game.ToMap();
+            Host.Run(() => LevelsManager.activeObject.enemyScores[0] = 100);
+            var hill = GameObject.Find("KingOfTheHill_1").transform.position;
+            var map = game.Run($"click {hill.x} {hill.y}", "wait 1", "screen", "click 0 2", "wait 1", "screen");
+            Assert.Contains("Levels/Level_1/FriendForLevel(Clone)/Holder/Name: Ana", map);
+            Assert.Matches("CardForHill\\(Clone\\)/NameHolder/Name: Ana\\s.*Rank: 2\\s.*Stars: 1/10", map);
+            Assert.Contains("levelPopUp/Child1/Child0/Child0/Child0/Child0/Friend_1(Clone)/Name: Ana", map);
+            // the invite goes to the friends who do not play yet
+            game.Run("button \"Main Camera\" InviteFacebook");
+            Assert.Equal(new[] { "100003" }, FB.SentRequests.Single().To);
+            // another board than the friend's: a higher score
+            Host.Seed(4);
+            game.Run("button \"Main Camera\" LoadNewLevel", "wait 5");
+            WinLevelOne(game);
+            var end = game.Screen();
+            Assert.Contains("levelFinished/Child1/Child0/Child0/Child0/Child0/Friend_1(Clone)/Name: Ana", end);
+            Assert.Contains("Canvas/bragToFriendHolder/Child1/Child0/Child0/Child2/Child0/Child1: Ana", end);
+            game.Run("button \"Main Camera\" PublishBrag", "wait 1");
+            Assert.Equal("100002", FB.Shares.Single().ToId);
+        }
+
         [Fact]
         public void ValuesSetBeforeSignInReachTheCloudOnceSignedIn()
         {
@@ -78,6 +121,8 @@ namespace FantasyJourney.Tests
             // now the device has an account: Google Play Games' login button
             Environment.SetEnvironmentVariable("FANTASY_JOURNEY_SIGNIN", null);
             game.Run("button \"Main Camera\" GoogleLogin", "wait 3");
+            // its first sign-in reward at once
+            Assert.Equal(500, CoinsManager.Coins);
             // the progress is synced on the way to another scene
             game.ToMap().Run("button \"Main Camera\" OpenCharacterScreen", "wait 2");
             var user = CloudUser("100001");
