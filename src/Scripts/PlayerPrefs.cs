@@ -90,8 +90,6 @@ public class PlayerPrefs {
         {
             if (App42Manager.Instance != null && App42Manager.Instance.InUsage && Application.loadedLevelName != "IntroScene")
             {
-                App42Manager.Instance.SetValue(s, val);
-
                 if (toSave != null && toSave.Count > 0)
                 {
                     foreach (KeyValuePair<string, System.Object> keyVal in toSave)
@@ -99,6 +97,7 @@ public class PlayerPrefs {
                         App42Manager.Instance.SetValue(keyVal.Key, keyVal.Value);
                     }
                 }
+                App42Manager.Instance.SetValue(s, val);
                 if (toSave != null)
                 {
                     toSave.Clear();
