@@ -9,7 +9,15 @@ namespace FantasyJourney.Player
     {
         static void MapScene()
         {
+            // the weekly enemy, parked off the map as the level badges' pool parks it, clickable a unit above the level
+            // it is set on; the pool wakes before the map's script, which sets it there
+            var weekly = Root("Weekly", typeof(BoxCollider), typeof(LevelInfoScript));
+            weekly.layer = 10;
+            weekly.transform.position = Vector3.one * -50;
+            weekly.GetComponent<BoxCollider>().center = Vector3.up;
+            Root("LevelInfoPool", typeof(LevelInfoPoolManager)).GetComponent<LevelInfoPoolManager>().weekly = weekly;
             var holder = Root("CameraHolder");
+            holder.transform.position = Vector3.back * 10;   // in front of the map (the weekly enemy stands at z = -1)
             var cam = Child(holder.transform, "Main Camera", typeof(Camera), typeof(Animation), typeof(ScriptMove), typeof(MapSceneScript));
             var canvas = Root("Canvas", typeof(MenuManager));
             var map = cam.GetComponent<MapSceneScript>();
@@ -26,7 +34,6 @@ namespace FantasyJourney.Player
             Fields(map, canvas.transform, "levelInfo", "flagPrefab", "questPrefab");
             Fields(canvas.GetComponent<MenuManager>(), canvas.transform);
             TopInterface(canvas.transform);
-            Root("LevelInfoPool", typeof(LevelInfoPoolManager));
             var levels = Root("Levels");
             for (int i = 1; i <= 19; i++)
             {

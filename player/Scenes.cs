@@ -73,7 +73,7 @@ namespace FantasyJourney.Player
                 typeof(AdManager), typeof(ZenvirixCMS), typeof(TapjoyManager), typeof(OpenIABGoogleInappManager),
                 typeof(iOSInappManager), typeof(FaceBookManager), typeof(GoogleManager), typeof(GameCentarManager),
                 typeof(GoogleAdMobManager), typeof(FacebookAddManager), typeof(RequestManager), typeof(DailyReward),
-                typeof(EventManager) })
+                typeof(LevelsManager), typeof(EventManager) })
             {
                 Root(type.Name, type);
             }

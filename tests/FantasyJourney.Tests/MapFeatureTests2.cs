@@ -12,12 +12,13 @@ namespace FantasyJourney.Tests
     {
         // The boss (Level_19) won for the first time opens Level_20 and starts a daily event: replay the level after a
         // one-star level within 24 h for 50 coins. It shows in the quest log; winning that level pays, counts the daily
-        // and clears the quest; the 20th daily offers the super ring, which the claim button gives and equips.
+        // and clears the quest; the 20th daily offers the super ring, which the claim button gives and equips. This
+        // week's weekly is started already (else it would take Level_2, the only level after a one-star level).
         [Fact]
         public void DailyEventIsGeneratedAfterTheBossAndPaysWhenItsLevelIsWon()
         {
             using var game = Game.With(("levelData_StarsLevel_1", 1), ("levelData_MoreStarsLevel_1", 1), ("levelData_StarsLevel_2", 0),
-                ("levelData_StarsLevel_19", 0), ("tutorijalNivoLevel_2", 1), ("DailyLevelsNumber", 19));
+                ("levelData_StarsLevel_19", 0), ("tutorijalNivoLevel_2", 1), ("DailyLevelsNumber", 19), ("WeeklyEventStart", DateTime.Now.Ticks));
             game.ToMap();
             Assert.Null(EventManager.activeObject.activeEvents?.FirstOrDefault(e => e.eventType == GameEventTypeEnum.Daily));
             SkipLevel(game, "Level_19");
@@ -74,6 +75,65 @@ namespace FantasyJourney.Tests
             Assert.StartsWith("EnemyRat ", weekly.whatsNeeded);
             Assert.Equal(("Coins", 250, 7 * 86400), (weekly.rewardType, weekly.rewardNumber, weekly.duration));
             Assert.True(long.Parse(game.Pref("WeeklyEventStart")) > start);
+        }
+
+        // A save past the boss: levels 1-19 won with one star (more to win), Level_20 open.
+        static readonly (string, object)[] PastTheBoss = Enumerable.Range(1, 19)
+            .SelectMany(i => new (string, object)[] { ("levelData_StarsLevel_" + i, 1), ("levelData_MoreStarsLevel_" + i, 1) })
+            .Append(("levelData_StarsLevel_20", 0)).ToArray();
+
+        // A start past the boss makes the week's and the day's events as the services wake (the saved progress read
+        // before them), with no error, and the quest log lists both.
+        [Fact]
+        public void AStartPastTheBossMakesAWeeklyAndADailyListedInTheQuestLog()
+        {
+            using var game = Game.With(PastTheBoss);
+            game.ToMap();
+            Assert.DoesNotContain("GenerateWeeklyEvent error", game.Output.ToString());
+            Assert.DoesNotContain("Error neuhvacen Event", game.Output.ToString());
+            var weekly = EventManager.activeObject.activeEvents.Single(e => e.eventType == GameEventTypeEnum.Weekly);
+            var daily = EventManager.activeObject.activeEvents.Single(e => e.eventType == GameEventTypeEnum.Daily);
+            var screen = game.Screen();
+            Assert.Contains("questPrefab(Clone)/Child2: Defeat the enemy at level " + weekly.objectName.Split('_')[1], screen);
+            Assert.Contains("questPrefab(Clone)/Child2: Pass level " + daily.objectName.Split('_')[1], screen);
+        }
+
+        // The week's and the day's quests take the lowest free id, as the other quests do, not the counter's: a saved
+        // main quest holding id 1 (the counter at 1) keeps it, and the quest log lists all three.
+        [Fact]
+        public void TheStartsEventsTakeIdsThatNoListedQuestHolds()
+        {
+            using var game = Game.With(PastTheBoss.Concat(new (string, object)[] { ("eventID", 1), ("activeEvents", "1"),
+                ("event1", "True#False#Main#1#0#0#0#Main#1#saveYourDogText#Main#MinionsMap_1") }).ToArray());
+            game.ToMainMenu();
+            Assert.Equal("1#2#3", game.Pref("activeEvents"));
+            var screen = game.ToMap().Screen();
+            foreach (var quest in new[] { "Save your dog", "Defeat the enemy at level ", "Pass level " })
+                Assert.Contains("questPrefab(Clone)/Child2: " + quest, screen);
+        }
+
+        // The weekly enemy stands a unit above its level: clicked, fought and beaten, it pays 250 coins and counts the
+        // week; on the fifth week the claim button gives and equips the super moves ring.
+        [Fact]
+        public void WeeklyEnemyIsClickedFoughtAndBeatenAndTheFifthGivesTheRing()
+        {
+            using var game = Game.With(PastTheBoss.Append(("WeeklyLevelsNumber", 4)).ToArray());
+            game.ToMap();
+            var weekly = EventManager.activeObject.activeEvents.Single(e => e.eventType == GameEventTypeEnum.Weekly);
+            var p = GameObject.Find(weekly.objectName).transform.position + Vector3.up;
+            game.Run($"click {p.x} {p.y}", "wait 1", "button \"Main Camera\" LoadNewLevel", "wait 4");
+            Assert.Equal(weekly.whatsNeeded + "#" + weekly.objectName, InGameManager.LoadLevel);
+            var coins = CoinsManager.Coins;
+            for (int i = 0; i < 10 && !InGameManager.win; i++) PlayAMove(game);
+            game.Run("wait 30");
+            Assert.True(InGameManager.win);
+            game.Run("button \"Main Camera\" LoadNextScene", "wait 6");
+            Assert.Equal(coins + 250, CoinsManager.Coins);
+            Assert.Equal("5", game.Pref("WeeklyLevelsNumber"));
+            Assert.DoesNotContain(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Weekly);
+            Assert.Contains("levelPopUpWeeklyFinish/Child1/Child0/Child1/Child1/Child1: Claim", game.Screen());
+            game.Run("button \"Main Camera\" ClaimWeeklySupperRing", "wait 1");
+            Assert.Equal(("1", "0"), (game.Pref("SuperMovesRingunlocked"), game.Pref("SuperMovesRinghidden")));
         }
 
         // The first map visit plays the story: it is saved as seen, the main quest is given, the skip button speeds the

@@ -64,11 +64,11 @@ namespace FantasyJourney.Tests
         }
 
         // A quest row of the quest log (a fixed event here) takes the camera to the quest's place on the map when that
-        // lies more than 80 units away, and leaves it where it is when nearer.
+        // lies more than 80 units away, and leaves it where it is when nearer (today's daily made already).
         [Fact]
         public void QuestRowTakesTheCameraToAFarQuestsPlace()
         {
-            using var game = Game.With(false, ("levelData_StarsLevel_13", 1), ("levelData_StarsLevel_20", 1));
+            using var game = Game.With(false, ("levelData_StarsLevel_13", 1), ("levelData_StarsLevel_20", 1), ("DailyEventStart", DateTime.Now.Ticks));
             game.ToMap().Run("wait 10");
             var camera = GameObject.Find("Main Camera").transform;
             var start = camera.position;

@@ -286,7 +286,7 @@ public class EventManager : MonoBehaviour {
 			newEvent.passed = false;
 			newEvent.eventType = GameEventTypeEnum.Weekly;
 			newEvent.objectName = "Level_" + playThisLevel;
-			newEvent.id = "" + eventID++;
+			newEvent.id = ReturnID (); eventID++;
 			PlayerPrefs.SetInt ("eventID", eventID);
 			PlayerPrefs.Save ();
 			newEvent.numberToComplete = 1;
@@ -411,7 +411,7 @@ public class EventManager : MonoBehaviour {
 			newEvent.passed = false;
 			newEvent.eventType = GameEventTypeEnum.Daily;
 			newEvent.objectName = "Level_" + playThisLevel;
-			newEvent.id = "" + eventID++;
+			newEvent.id = ReturnID (); eventID++;
 			PlayerPrefs.SetInt ("eventID", eventID);
 			PlayerPrefs.Save ();
 			newEvent.numberToComplete = 1;
