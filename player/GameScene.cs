@@ -18,6 +18,7 @@ namespace FantasyJourney.Player
             Fields(game, Root("Canvas").transform, "gemObject", "chameleonMarkPrefab", "dropDownElement", "frozenLayer",
                 "jumperPrefab", "keyObject", "killerBomb", "medKitObject", "regularBomb", "resourcesNumber", "rocketPrefab",
                 "specialAnimation");
+            FriendsList(game.levelFinished);
             // the top bar with lives and coins (the fail, pause and continue paths update it)
             TopInterface(GameObject.Find("Canvas").transform);
             Root("Camera", typeof(Camera));

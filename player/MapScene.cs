@@ -34,6 +34,7 @@ namespace FantasyJourney.Player
             map.QuestsListHolder = Path(canvas.transform, "QuestLog/Window/Scroll/QuestsListHolder");
             map.levelInfo = (GameObject)Resources.Load("levelInfo");
             Fields(map, canvas.transform, "levelInfo", "flagPrefab", "questPrefab");
+            FriendsList(map.levelPopUp);
             Fields(canvas.GetComponent<MenuManager>(), canvas.transform);
             TopInterface(canvas.transform);
             var levels = Root("Levels");
