@@ -42,7 +42,8 @@ namespace FantasyJourney.Tests
             }
         }
 
-        // Each effect PlayerScript applies has an item for sale: the life ring, bought and worn, makes room for a sixth life.
+        // Each effect PlayerScript applies has an item for sale: the life ring, bought and worn, makes room for a sixth life;
+        // taken off, no more.
         [Fact]
         public void TheLifeRingBoughtOnTheScreenGivesASixthLife()
         {
@@ -52,6 +53,10 @@ namespace FantasyJourney.Tests
             ToRings(game);
             game.Run("button \"Main Camera\" ItemClick LifeRing", "button \"Main Camera\" ReturnToMap", "wait 3", "button \"Main Camera\" BuyLife", "wait 1");
             Assert.Equal("6", game.Pref("LIVES_ignore_"));
+            // a worn ring clicked again is taken off, and its room with it
+            ToRings(game).Run("button \"Main Camera\" ItemClick LifeRing");
+            Assert.Equal(0, PlayerScript.extraLifeCapacity);
+            Assert.DoesNotContain("LifeRing", game.Pref("EquippedItems"));
         }
 
         [Fact]

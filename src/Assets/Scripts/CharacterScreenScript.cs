@@ -482,6 +482,8 @@ public class CharacterScreenScript : MonoBehaviour {
 	}
 	public void UnequipItem(string item) {
 		if(ArmoryScript.activeObject.items[item].itemType == ItemType.Ring) {
+			PlayerScript.activeObject.UnequipRing(ArmoryScript.activeObject.items[item]);
+			PopulateInvertoryRings(true);
 		}
 	}
 	private void BuyItem(string item) {
