@@ -87,7 +87,7 @@ namespace FantasyJourney.Tests
     public class LevelTests
     {
         // a swap that makes a line, dragged as the player would; then the board is let to settle
-        static string PlayAMove(Game game)
+        internal static string PlayAMove(Game game)
         {
             var s = Play.Swap(true);
             return game.Run($"drag {s[0]} {s[1]} {s[2]} {s[3]}", "wait 2");

@@ -71,11 +71,7 @@ namespace FantasyJourney.Tests
             game.Run("button \"Main Camera\" OpenGate false", "wait 4");
             Assert.False(Gate("31"));
             Assert.Equal("Gate_31", MyNamespace.InGameManager.LoadLevel);
-            for (int i = 0; i < 12; i++)
-            {
-                var s = Play.Swap(true);
-                game.Run($"drag {s[0]} {s[1]} {s[2]} {s[3]}", "wait 2");
-            }
+            for (int i = 0; i < 12; i++) LevelTests.PlayAMove(game);
             game.Run("wait 30");
             Assert.True(MyNamespace.InGameManager.win);
             Assert.True(int.Parse(Play.Shown(game, "scoreText")) >= 300);

@@ -30,10 +30,7 @@ namespace FantasyJourney.Tests
 
             var coins = CoinsManager.Coins;
             game.StartLevel(2);
-            for (int i = 0; i < 6 && !InGameManager.win; i++) PlayAMove(game);
-            game.Run("wait 30");
-            Assert.True(InGameManager.win);
-            game.Run("button \"Main Camera\" LoadNextScene", "wait 6");
+            WinAndReturn(game, 6);
             Assert.Equal(coins + 50, CoinsManager.Coins);
             Assert.Equal("20", game.Pref("DailyLevelsNumber"));
             Assert.DoesNotContain(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Daily);
@@ -124,10 +121,7 @@ namespace FantasyJourney.Tests
             game.Run($"click {p.x} {p.y}", "wait 1", "button \"Main Camera\" LoadNewLevel", "wait 4");
             Assert.Equal(weekly.whatsNeeded + "#" + weekly.objectName, InGameManager.LoadLevel);
             var coins = CoinsManager.Coins;
-            for (int i = 0; i < 10 && !InGameManager.win; i++) PlayAMove(game);
-            game.Run("wait 30");
-            Assert.True(InGameManager.win);
-            game.Run("button \"Main Camera\" LoadNextScene", "wait 6");
+            WinAndReturn(game, 10);
             Assert.Equal(coins + 250, CoinsManager.Coins);
             Assert.Equal("5", game.Pref("WeeklyLevelsNumber"));
             Assert.DoesNotContain(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Weekly);
@@ -198,10 +192,13 @@ namespace FantasyJourney.Tests
             Assert.Equal("MapScene", Host.SceneName);
         }
 
-        static void PlayAMove(Game game)
+        // moves that make lines until the level is won, then back to the map
+        static void WinAndReturn(Game game, int moves)
         {
-            var s = Play.Swap(true);
-            game.Run($"drag {s[0]} {s[1]} {s[2]} {s[3]}", "wait 2");
+            for (int i = 0; i < moves && !InGameManager.win; i++) LevelTests.PlayAMove(game);
+            game.Run("wait 30");
+            Assert.True(InGameManager.win);
+            game.Run("button \"Main Camera\" LoadNextScene", "wait 6");
         }
 
 

@@ -17,14 +17,12 @@ namespace FantasyJourney.Tests
 
         const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
 
-        // as a new device: signed out of Facebook, Google Play Games and the engine's Social, the cloud's rows only
-        // in its file
+        // as a new device: signed out of Facebook, Google Play Games and the engine's Social
         internal static void SignOut()
         {
             FB.LogOut();
             typeof(GooglePlayGames.PlayGamesPlatform).GetField("instance", flags).SetValue(null, null);
             typeof(Social).GetField("active", flags).SetValue(null, null);
-            ((System.Collections.IDictionary)typeof(Parse.ParseObject).GetField("Tables", flags).GetValue(null)).Clear();
         }
 
         internal static void Reset()

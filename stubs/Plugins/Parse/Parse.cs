@@ -83,8 +83,7 @@ namespace Parse
             {
                 Load();
                 if (ObjectId == null) ObjectId = "o" + (++lastObjectId).ToString("D9");
-                List<ParseObject> table;
-                if (!Tables.TryGetValue(className, out table)) Tables[className] = table = new List<ParseObject>();
+                var table = Table(className);
                 var row = table.FirstOrDefault(r => r.ObjectId == ObjectId);
                 if (row == null)
                 {
@@ -129,11 +128,17 @@ namespace Parse
                 foreach (var pair in saved.Whole) row.data[pair.Key] = pair.Value;
                 foreach (var pair in saved.Real) row.data[pair.Key] = pair.Value;
                 foreach (var pair in saved.Text) row.data[pair.Key] = pair.Value;
-                List<ParseObject> table;
-                if (!Tables.TryGetValue(row.className, out table)) Tables[row.className] = table = new List<ParseObject>();
-                table.Add(row);
+                Table(row.className).Add(row);
                 lastObjectId = Math.Max(lastObjectId, int.Parse(row.ObjectId.Substring(1)));
             }
+        }
+
+        // A class's rows, a new table on its first row.
+        private static List<ParseObject> Table(string className)
+        {
+            List<ParseObject> table;
+            if (!Tables.TryGetValue(className, out table)) Tables[className] = table = new List<ParseObject>();
+            return table;
         }
 
         private static void Store()
