@@ -193,7 +193,7 @@ namespace FantasyJourney.Player
 
         // A ranking's list of friends (Child1/Child0/Child0/Child0/Child0 of its pop-up): its last row, the invite button,
         // stands in the scene, so the friends' rows go before it.
-        static void FriendsList(GameObject popUp) => Path(popUp.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(0).GetChild(0), "Invite");
+        static void FriendsList(GameObject popUp) => Path(popUp.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(0).GetChild(0), "FriendInvite");
 
         // A chain of blank objects under `parent`, for a reference that the code reaches through its parents.
         static GameObject Path(Transform parent, string path)

@@ -51,12 +51,16 @@ namespace FantasyJourney.Tests
             Assert.Contains("Levels/Level_8/levelInfo(Clone)/Type/Number: 8", screen);
         }
 
-        // A locked level (Level_5 on a fresh save) does not take a click.
+        // A locked main level (Level_5 on a fresh save) does not take a click; a locked level behind a gate
+        // (Level_9_1) shows its gate's pop-up instead of the level's.
         [Fact]
-        public void ALockedLevelsClickOpensNothing()
+        public void ALockedLevelsClickOpensNothingAndOneBehindAGateShowsItsGate()
         {
             using var game = Game.With();
             Assert.DoesNotContain("Canvas/levelPopUp/", game.ToMap().Run("click 12 2", "wait 1", "screen"));
+            var screen = game.Run("drag 0 -6 0 -1", "wait 1", "click 0 -7", "wait 1", "screen");
+            Assert.Contains("Child3/Child1: Finish level 9 first", screen);
+            Assert.DoesNotContain("Canvas/levelPopUp/", screen);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Facebook.Unity;
 using UnityEngine;
 using Xunit;
@@ -106,7 +107,10 @@ namespace FantasyJourney.Tests
             game.Run("button \"Main Camera\" LoadNewLevel", "wait 5");
             WinLevelOne(game);
             var end = game.Screen();
-            Assert.Contains("levelFinished/Child1/Child0/Child0/Child0/Child0/Friend_1(Clone)/Name: Ana", end);
+            // the ranking's rows by score (the player, the friend, the sheep), then the one invite row, named as the code reads it
+            Assert.Matches("(?s)levelFinished/Child1/Child0/Child0/Child0/Child0/Friend_1\\(Clone\\)/Name: Local\\s.*Friend_1\\(Clone\\)/Name: Ana\\s.*"
+                + "Friend_1\\(Clone\\)/Name: Gary\\s+Canvas/levelFinished/Child1/Child0/Child0/Child0/Child0/FriendInvite/Child0/Child0: Invite\\s", end);
+            Assert.Single(Regex.Matches(end, "levelFinished/.*Invite"));
             Assert.Contains("Canvas/bragToFriendHolder/Child1/Child0/Child0/Child2/Child0/Child1: Ana", end);
             game.Run("button \"Main Camera\" PublishBrag", "wait 1");
             Assert.Equal("100002", FB.Shares.Single().ToId);

@@ -13,7 +13,7 @@ public class SingleLevelInfo : MonoBehaviour
 	void Start()
 	{
 		enabled = LevelsManager.activeObject.levelsList.ContainsKey(name) && LevelsManager.activeObject.levelsList[name].unlocked;
-		GetComponent<Collider>().enabled = enabled;
+		GetComponent<Collider>().enabled = enabled || name.Split('_').Length == 3;
 	}
 
 	void Update()
