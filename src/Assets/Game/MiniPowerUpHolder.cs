@@ -82,7 +82,7 @@ namespace MyNamespace
                                                         gemScriptNested.moving = true;
                                                         gemScriptNested.numberInChain = counterNested++;
                                                         gemScriptNested.chainSuccessful = true;
-                                                        if (gemScript.typeOfGem.GemType == GemTypeEnum.Contagious)
+                                                        if (gemScriptNested.typeOfGem.GemType == GemTypeEnum.Contagious)
                                                         {
                                                             destroyedContagious = true;
                                                         }
@@ -205,7 +205,7 @@ namespace MyNamespace
                                                         gemScriptNested.numberInChain = counterNested++;
                                                         gemScriptNested.chainSuccessful = true;
                                                         movingGems.Add(gemScriptNested);
-                                                        if (gemScript.typeOfGem.GemType == GemTypeEnum.Contagious)
+                                                        if (gemScriptNested.typeOfGem.GemType == GemTypeEnum.Contagious)
                                                         {
                                                             destroyedContagious = true;
                                                         }
@@ -335,7 +335,7 @@ namespace MyNamespace
                                                         gemScriptNested.numberInChain = counterNested++;
                                                         gemScriptNested.chainSuccessful = true;
                                                         movingGems.Add(gemScriptNested);
-                                                        if (gemScript.typeOfGem.GemType == GemTypeEnum.Contagious)
+                                                        if (gemScriptNested.typeOfGem.GemType == GemTypeEnum.Contagious)
                                                         {
                                                             destroyedContagious = true;
                                                         }
@@ -457,7 +457,7 @@ namespace MyNamespace
                                                         gemScriptNested.numberInChain = counterNested++;
                                                         gemScriptNested.chainSuccessful = true;
                                                         movingGems.Add(gemScriptNested);
-                                                        if (gemScript.typeOfGem.GemType == GemTypeEnum.Contagious)
+                                                        if (gemScriptNested.typeOfGem.GemType == GemTypeEnum.Contagious)
                                                         {
                                                             destroyedContagious = true;
                                                         }
