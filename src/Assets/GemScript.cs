@@ -202,6 +202,13 @@ public class GemScript : MonoBehaviour {
 				if(!gemToJumpOn.markedForDestroy){
 				
 					StartCoroutine(JumpOnNextOne(gemToJumpOn));		
+			} else {
+				jumpThisTurn=false;
+				_root_.jumping-=1;
+				NowhereToJump();
+				InGameManager.movingGems.Remove(this);
+				InGameManager.allowMove=true;
+				_root_.gameObject.SendMessage("CheckMovingGems");
 			}
 		} else {
 			found=false;
@@ -244,7 +251,10 @@ public class GemScript : MonoBehaviour {
 			} else {
 				_root_.jumping--;
 				jumpThisTurn=false;
-				JumpOnNext(null,null);
+				NowhereToJump();
+				InGameManager.movingGems.Remove(this);
+				InGameManager.allowMove=true;
+				_root_.gameObject.SendMessage("CheckMovingGems");
 			}
 		}
 	}
@@ -412,6 +422,7 @@ public class GemScript : MonoBehaviour {
 		yield return null;
 		int boja=Random.Range(0,_root_.numberOfDifferentColors);
 		int nadjeno;
+		List<int> probane=new List<int>();
 		do{
 			nadjeno=0;
 			boja=Random.Range(0,_root_.numberOfDifferentColors);
@@ -474,7 +485,10 @@ public class GemScript : MonoBehaviour {
 					}
 				}
 			}
-		}while(nadjeno>=2);
+			if(!probane.Contains(boja)){
+				probane.Add(boja);
+			}
+		}while(nadjeno>=2 && probane.Count<_root_.numberOfDifferentColors);
 		sprtRenderer.sprite=_root_.Sprites[boja];
 		typeOfGem.SetValue(boja,typeOfGem.gemType);
 	}
