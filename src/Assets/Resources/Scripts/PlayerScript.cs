@@ -48,6 +48,14 @@ public class PlayerScript : MonoBehaviour
 		elementalDamage [7] = 0;
 		elementalPercentDamage [7] = 1;
 
+		totalArmor = 0;
+		baseDamage = 0;
+		basePercentDamage = 0.0f;
+		extraBussines = 0.0f;
+		extraKey = false;
+		extraShuffle = false;
+		extraSpecial = false;
+		discountRing = false;
 		extraLifeCapacity = 0;
 		lifeRegeneration = 0.0f;
 
@@ -99,6 +107,10 @@ public class PlayerScript : MonoBehaviour
 				ArmoryScript.activeObject.items [items [i]].equipped = true;
 			}
 
+
+			if (ArmoryScript.activeObject.items [items [i]].stolen) {
+				continue;
+			}
 
 			for (int j = 0; j < ArmoryScript.activeObject.items [items [i]].itemEffects.Count; j++) {
 				if (ArmoryScript.activeObject.items [items [i]].itemEffects [j].type == ItemEffectType.Armor) {
@@ -196,7 +208,7 @@ public class PlayerScript : MonoBehaviour
 
 	public void EquipWeapon (ItemScript itemScript)
 	{
-		for (int j = 0; j < weapon.itemEffects.Count; j++) {
+		for (int j = 0; !weapon.stolen && j < weapon.itemEffects.Count; j++) {
 			if (weapon.itemEffects [j].type == ItemEffectType.Armor) {
 				totalArmor -= (int)weapon.itemEffects [j].value;
 			}
@@ -262,7 +274,7 @@ public class PlayerScript : MonoBehaviour
 			}
 
 			if (weapon.itemEffects [j].type == ItemEffectType.HighScoreMultiplier) {
-				highScoreMultiplier -= (int)weapon.itemEffects [j].value;
+				highScoreMultiplier -= weapon.itemEffects [j].value;
 			}
 
 			if (weapon.itemEffects [j].type == ItemEffectType.Moves) {
@@ -271,7 +283,9 @@ public class PlayerScript : MonoBehaviour
 
 		}
 
-		basePercentDamage = 0;
+		if (basePercentDamage == 1.0f) {
+			basePercentDamage = 0;
+		}
 
 		weapon.equipped = false;
 
