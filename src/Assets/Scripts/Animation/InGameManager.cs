@@ -82,12 +82,12 @@ namespace MyNamespace
 									if(j == 0 || j == 8)
 									{
 										int count = 0;
-										if(i + 1 < numberOfColumns && mainMatrix[i + 1, j].typeOfGem.IsDead())
+										if(i + 1 < numberOfColumns && mainMatrix[i + 1, j] != null && mainMatrix[i + 1, j].typeOfGem.IsDead())
 										{
 											count++;
 										}
 										
-										if(i - 1 >= 0 && mainMatrix[i - 1, j].typeOfGem.IsDead())
+										if(i - 1 >= 0 && mainMatrix[i - 1, j] != null && mainMatrix[i - 1, j].typeOfGem.IsDead())
 										{
 											count ++;
 										}
@@ -103,7 +103,7 @@ namespace MyNamespace
 										GameObject.Find("DeadHolder" + ((i) + (j) * (numberOfRows))).SpriteRenderer().sprite = deadAngleEdgesSprite[UnityEngine.Random.Range(0, deadAngleEdgesSprite.Length)];
 										
 										int rotateBy = 0;
-										if(i - 1 >= 0 && mainMatrix[i - 1, j].typeOfGem.IsDead())
+										if(i - 1 >= 0 && mainMatrix[i - 1, j] != null && mainMatrix[i - 1, j].typeOfGem.IsDead())
 										{
 											if(j + 1 < numberOfRows)
 											{
@@ -121,7 +121,7 @@ namespace MyNamespace
 												rotateBy = 270;
 											}
 										}
-										if(i + 1 < numberOfColumns && mainMatrix[i + 1, j].typeOfGem.IsDead())
+										if(i + 1 < numberOfColumns && mainMatrix[i + 1, j] != null && mainMatrix[i + 1, j].typeOfGem.IsDead())
 										{
 											if(j + 1 < numberOfRows)
 											{
@@ -410,7 +410,7 @@ namespace MyNamespace
 							{
 								rotar = 90;
 							}
-							else if(!mainMatrix[i, j + 1].typeOfGem.IsDead())
+							else if(mainMatrix[i, j + 1] == null || !mainMatrix[i, j + 1].typeOfGem.IsDead())
 							{
 								rotar = 90;
 							}
@@ -633,7 +633,7 @@ namespace MyNamespace
 						{
 							rotar = 180;
 						}
-						else if(!mainMatrix[i - 1, j].typeOfGem.IsDead())
+						else if(mainMatrix[i - 1, j] == null || !mainMatrix[i - 1, j].typeOfGem.IsDead())
 						{
 							rotar = 180;
 						}
@@ -642,7 +642,7 @@ namespace MyNamespace
 						{
 							rotar = 90;
 						}
-						else if(!mainMatrix[i, j + 1].typeOfGem.IsDead())
+						else if(mainMatrix[i, j + 1] == null || !mainMatrix[i, j + 1].typeOfGem.IsDead())
 						{
 							rotar = 90;
 						}
