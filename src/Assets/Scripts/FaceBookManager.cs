@@ -257,7 +257,7 @@ public class FaceBookManager : MonoBehaviour
         var txtSplit = PlayerPrefs.GetString("invitedFriendsForUnlock").Split('#');
         var toRemove = new List<int>();
         var index = 0;
-        if (txtSplit[0] != string.Empty && txtSplit.Length != 1)
+        if (txtSplit[0] != string.Empty || txtSplit.Length != 1)
             foreach (var str in txtSplit)
             {
                 if (str.Split('|')[0] == friendIDToCheck)
@@ -284,9 +284,19 @@ public class FaceBookManager : MonoBehaviour
                     {
                     }
                 }
+                index++;
             }
-        index++;
-        SaveInvitedFriendsForUnlock();
+        var remaining = string.Empty;
+        for (var i = 0; i < txtSplit.Length; i++)
+        {
+            if (toRemove.Contains(i))
+                continue;
+            if (remaining != string.Empty)
+                remaining += "#";
+            remaining += txtSplit[i];
+        }
+        PlayerPrefs.SetString("invitedFriendsForUnlock", remaining);
+        SaveInvitedFriends();
     }
 
     private void SaveInvitedFriendsForUnlock()
@@ -364,7 +374,8 @@ public class FaceBookManager : MonoBehaviour
     private void NameCallback(IGraphResult result)
     {
         var dict = result.ResultDictionary as Dictionary<string, object>;
-        username = dict["first_name"].ToString();
+        if (dict != null && dict.ContainsKey("first_name"))
+            username = dict["first_name"].ToString();
         wait = false;
     }
 
