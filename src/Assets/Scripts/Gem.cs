@@ -461,6 +461,8 @@ public class Gem
 	//Operator '==' - compares two Gems
 	public static bool operator == (Gem gem1,Gem gem2)
 	{
+		if(ReferenceEquals(gem1, null) || ReferenceEquals(gem2, null))
+			return ReferenceEquals(gem1, gem2);
 		if(gem1.gemType==GemTypeEnum.DeadMoveThrough||gem1.gemType==GemTypeEnum.Dead||gem1.gemType==GemTypeEnum.Contagious || gem1.gemType==GemTypeEnum.Stone||gem1.gemType==GemTypeEnum.Stone2 || gem1.gemType==GemTypeEnum.Stone3||gem1.gemType==GemTypeEnum.MagicBreaker||gem1.gemType==GemTypeEnum.ResourcesDrop||gem1.gemType==GemTypeEnum.Key||gem1.gemType==GemTypeEnum.MedKit||gem1.gemType==GemTypeEnum.SaveThings || gem1.gemType==GemTypeEnum.Jumper)
 			return false;
 		if(gem2.gemType==GemTypeEnum.DeadMoveThrough||gem2.gemType==GemTypeEnum.Dead || gem2.gemType==GemTypeEnum.Contagious || gem2.gemType==GemTypeEnum.Stone||gem2.gemType==GemTypeEnum.Stone2 || gem2.gemType==GemTypeEnum.Stone3||gem2.gemType==GemTypeEnum.MagicBreaker||gem2.gemType==GemTypeEnum.ResourcesDrop||gem2.gemType==GemTypeEnum.Key||gem2.gemType==GemTypeEnum.MedKit||gem2.gemType==GemTypeEnum.SaveThings|| gem2.gemType==GemTypeEnum.Jumper)
