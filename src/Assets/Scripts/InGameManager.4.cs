@@ -240,6 +240,8 @@ namespace MyNamespace
 									//izbaciti nizove jer su uspesno matchovali L ili T oblik
 									arrayOfChains.Remove(tempList1);
 									arrayOfChains.Remove(tempList2);
+									seCounter = -1;
+									break;
 								}
 								else if(sameIndex !=-42)
 								{
@@ -326,7 +328,7 @@ namespace MyNamespace
 											if(!mainMatrix[(int)tempList2[j].x,(int)tempList2[j].y].markedForDestroy)
 											{
 												tempGemScriptt = mainMatrix[(int)tempList2[j].x,(int) tempList2[j].y];
-												if(!tempGemScriptt.alreadyChecked && tempList2[j]!= tempList2[sameIndex])
+												if(!tempGemScriptt.alreadyChecked && tempList2[j]!= tempList1[sameIndex])
 												{
 													if(!tempGemScriptt.dontDestroyThisTurn)
 													{
@@ -342,6 +344,8 @@ namespace MyNamespace
 																		}
 									arrayOfChains.Remove(tempList1);
 									arrayOfChains.Remove(tempList2);
+									seCounter = -1;
+									break;
 								}
 							}
 						}
@@ -399,7 +403,7 @@ namespace MyNamespace
 										{
 											specialS2 = false;
 
-											if(arrayOfChains[uniqueI][j].x == arrayOfChains[uniqueI][j-1].x )
+											if(arrayOfChains[uniqueI][j].x == arrayOfChains[uniqueI][j == 0 ? j+1 : j-1].x )
 											{
 												tempGemScript.switchToSpecialHorizontal();
 											}
