@@ -230,7 +230,7 @@ namespace MyNamespace
 					}
 					if (shuffling)
 					{
-						Invoke("EnemyAction", 0.5f);
+						Invoke("EnemyActionDelayed", 0.5f);
 						return;
 					}
 					if (enemyAbility[i].effect.Contains("Heal"))
@@ -721,11 +721,16 @@ namespace MyNamespace
 			delayedParticle.Play();
 		}
 
+		private void EnemyActionDelayed()
+		{
+			EnemyAction();
+		}
+
 		private void CreateNewBomb(string eff)
 		{
 			int randX = UnityEngine.Random.Range(0, numberOfColumns);
 			int randY = UnityEngine.Random.Range(0, numberOfRows);
-			while (true)
+			for (int tries = 0; tries < numberOfColumns * numberOfRows; tries++)
 			{
 				if (!(mainMatrix[randX, randY] == null) && !mainMatrix[randX, randY].markedForDestroy && mainMatrix[randX, randY].typeOfGem.CanBeContagious())
 				{
@@ -748,8 +753,11 @@ namespace MyNamespace
 					Invoke("PlayParticleDelayed", 0.2f);
 					break;
 				}
-				randX = UnityEngine.Random.Range(0, numberOfColumns);
-				randY = UnityEngine.Random.Range(0, numberOfRows);
+				randY = (randY + 1) % numberOfRows;
+				if (randY == 0)
+				{
+					randX = (randX + 1) % numberOfColumns;
+				}
 			}
 			if (andAttackEnemy)
 			{
@@ -782,25 +790,39 @@ namespace MyNamespace
 				Invoke("EnemyInfectNew", 0.5f);
 				return;
 			}
-			while (true)
+			bool foundInfect = false;
+			for (int tries = 0; tries < numberOfColumns * numberOfRows; tries++)
 			{
 				if (!(mainMatrix[randX1, randY1] == null) && !mainMatrix[randX1, randY1].markedForDestroy && mainMatrix[randX1, randY1].typeOfGem.CanBeContagious())
 				{
+					foundInfect = true;
 					break;
 				}
-				randX1 = UnityEngine.Random.Range(0, numberOfColumns);
-				randY1 = UnityEngine.Random.Range(0, numberOfRows);
+				randY1 = (randY1 + 1) % numberOfRows;
+				if (randY1 == 0)
+				{
+					randX1 = (randX1 + 1) % numberOfColumns;
+				}
+			}
+			if (!foundInfect)
+			{
+				andAttackEnemy = false;
+				EnemyAttackPlayer();
+				return;
 			}
 			int randX2 = UnityEngine.Random.Range(0, numberOfColumns);
 			int randY2 = UnityEngine.Random.Range(0, numberOfRows);
-			while (true)
+			for (int tries = 0; tries < numberOfColumns * numberOfRows; tries++)
 			{
 				if (!(mainMatrix[randX2, randY2] == null) && !mainMatrix[randX2, randY2].markedForDestroy && mainMatrix[randX2, randY2].typeOfGem.CanBeContagious())
 				{
 					break;
 				}
-				randX2 = UnityEngine.Random.Range(0, numberOfColumns);
-				randY2 = UnityEngine.Random.Range(0, numberOfRows);
+				randY2 = (randY2 + 1) % numberOfRows;
+				if (randY2 == 0)
+				{
+					randX2 = (randX2 + 1) % numberOfColumns;
+				}
 			}
 			throwInfected1.transform.rotation = Quaternion.identity;
 			JumpToPosition iceThrow1 = throwInfected1.GetComponent<JumpToPosition>();
