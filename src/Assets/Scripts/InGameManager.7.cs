@@ -760,10 +760,6 @@ namespace MyNamespace
 									if (!int.TryParse(lines[lineIndex++], out this.bombDefault))
 									{
 										this.bombDefault = 0;
-										this.restarting = false;
-										InGameManager.allowMove = true;
-										InGameManager.endOfGame = false;
-										yield break;
 									}
 									if (lines.Length > lineIndex)
 									{
