@@ -365,7 +365,7 @@ namespace MyNamespace
                 else if (IsTimeMission() && secondsRemaining == 0)
                 {
                     secondsRemaining += 15;
-                    StartCoroutine(GameCountDown());
+                    StartCoroutine("GameCountDown");
                 }
 
                 if (IsBattleLevel(false))
