@@ -53,7 +53,7 @@ namespace MyNamespace
 					_idle = float.PositiveInfinity;
 					idleStart = Time.time;
 				}
-				else if(idleStart + 4 < Time.time)
+				else if(_idle == float.PositiveInfinity && idleStart + 4 < Time.time)
 				{
 					CheckForRandomMove();
 					_idle = float.PositiveInfinity;
@@ -249,7 +249,6 @@ namespace MyNamespace
 									{
 										HolderKill.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<SpriteRenderer>().enabled = true;
 										HolderKill.transform.GetChild(0).GetChild(1).GetComponent<TextMesh>().text = GlobalVariables.killPowerPrice.ToString();
-										hammerTutorial = false;
 									}
 									
 									//activate power, play sound
@@ -799,6 +798,7 @@ namespace MyNamespace
 		{
 			
 			yield return new WaitForSeconds(0.31f);
+			GameObject clickedOn = kill;
 			
 			if(clickedOn != null && clickedOn.GetComponent<GemScript>() != null)
 			{
