@@ -125,10 +125,18 @@ namespace FantasyJourney.Tests
             Assert.Equal(800, CoinsManager.Coins);
         }
 
-        // A chest of a passed side level gives its reward once and stays opened after a restart.
+        // A chest of a side level not yet passed shows what to pass (its reward is coins, not an item); once the level is
+        // passed, it gives its reward once and stays opened after a restart.
         [Fact]
         public void ChestGivesItsRewardOnceAndStaysOpened()
         {
+            using (var locked = Game.With(("sideReward", "Level_9_2"), ("levelData_StarsLevel_9_2", 0), ("coins_fast_", 500)))
+            {
+                locked.ToMap();
+                Click(locked, "Chest#9_2");
+                Assert.Contains("Canvas/disabledObjects30/Child1/Child0/Child2: Pass level 9/2", locked.Screen());
+                Assert.Equal(500, CoinsManager.Coins);
+            }
             var game = Game.With(("sideReward", "Level_9_2"), ("levelData_StarsLevel_9_2", 1), ("coins_fast_", 500));
             game.ToMap();
             Assert.True(GameObject.Find("Chest#9_2").GetComponent<Collider>().enabled);

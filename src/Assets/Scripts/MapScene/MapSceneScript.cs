@@ -104,7 +104,7 @@ public partial class MapSceneScript : MonoBehaviour
 			count++;
 		}
 
-		for (; count < listeHolder.childCount - 1; count++)
+		for (count = Mathf.Max(count, 1); count < listeHolder.childCount; count++)
 			Destroy(listeHolder.GetChild(count).gameObject);
 	}
 
