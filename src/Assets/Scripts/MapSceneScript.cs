@@ -482,12 +482,16 @@ public partial class MapSceneScript : MonoBehaviour
 							var spriteRenderer = LevelsManager.activeObject.ReturnSideRewardText(newClickedOn.name);
 							if(LevelsManager.activeObject.levelsList[levelKey].starsNumber <= 0) //locked chest
 							{
-								var weaponText = ArmoryScript.activeObject.items[spriteRenderer];
 								var effectString = string.Empty;
 
-								foreach(var effect in weaponText.itemEffects)
+								if(ArmoryScript.activeObject.items.ContainsKey(spriteRenderer))
 								{
-									effectString += ItemScript.EffectText(effect.type).Replace("#",effect.value.ToString())+"\n";
+									var weaponText = ArmoryScript.activeObject.items[spriteRenderer];
+
+									foreach(var effect in weaponText.itemEffects)
+									{
+										effectString += ItemScript.EffectText(effect.type).Replace("#",effect.value.ToString())+"\n";
+									}
 								}
 								effectString= effectString.TrimEnd();
 
