@@ -101,7 +101,7 @@ public class RequestManager : MonoBehaviour
 
                     DateTime dt = new DateTime(Int64.Parse(r.extraData));
 
-                    if(dt.AddDays(2) < System.DateTime.Now)
+                    if(dt.AddDays(2) > System.DateTime.Now)
                     sentRequestList.Add(r);
                 }
             }
