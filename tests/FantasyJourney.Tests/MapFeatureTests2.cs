@@ -10,27 +10,35 @@ namespace FantasyJourney.Tests
     // and tutorial, and the SkipLevel button, each from the player on the map.
     public class MapFeatureTests2
     {
-        // The boss (Level_19) won for the first time opens Level_20 and starts a daily event: replay the level after a
-        // one-star level within 24 h for 50 coins. It shows in the quest log; winning that level pays, counts the daily
-        // and clears the quest; the 20th daily offers the super ring, which the claim button gives and equips. This
-        // week's weekly is started already (else it would take Level_2, the only level after a one-star level).
+        // The boss (Level_19) won for the first time opens Level_20 and starts a daily event: replay a one-star level
+        // (the first one, Level_6, its jelly for a second star) within 24 h for 50 coins. It shows in the quest log;
+        // winning that level pays, counts the daily and clears the quest; the 20th daily offers the super ring, which
+        // the claim button gives and equips. This week's weekly is started already (else it would take Level_6).
         [Fact]
         public void DailyEventIsGeneratedAfterTheBossAndPaysWhenItsLevelIsWon()
         {
-            using var game = Game.With(("levelData_StarsLevel_1", 1), ("levelData_MoreStarsLevel_1", 1), ("levelData_StarsLevel_2", 0),
-                ("levelData_StarsLevel_19", 0), ("tutorijalNivoLevel_2", 1), ("DailyLevelsNumber", 19), ("WeeklyEventStart", DateTime.Now.Ticks));
+            using var game = Game.With(Enumerable.Range(1, 5).SelectMany(i => new (string, object)[] { ("levelData_StarsLevel_" + i, 3),
+                ("levelData_MoreStarsLevel_" + i, 1) }).Concat(new (string, object)[] { ("levelData_StarsLevel_6", 1), ("levelData_MoreStarsLevel_6", 1),
+                ("levelData_StarsLevel_7", 0), ("levelData_StarsLevel_19", 0), ("tutorijalNivoLevel_6", 1), ("DailyLevelsNumber", 19),
+                ("WeeklyEventStart", DateTime.Now.Ticks), ("unlockedBusiness_5", 1) }).ToArray());
             game.ToMap();
             Assert.Null(EventManager.activeObject.activeEvents?.FirstOrDefault(e => e.eventType == GameEventTypeEnum.Daily));
             SkipLevel(game, "Level_19");
             var daily = EventManager.activeObject.activeEvents.Single(e => e.eventType == GameEventTypeEnum.Daily);
-            Assert.Equal("Level_2", daily.whatsNeeded);
+            Assert.Equal("Level_6", daily.whatsNeeded);
             Assert.Equal(("Coins", 50, 86400), (daily.rewardType, daily.rewardNumber, daily.duration));
             Assert.NotEqual("(none)", game.Pref("DailyEventStart"));
-            Assert.Contains("QuestsListHolder/questPrefab(Clone)/Child2: Pass level 2", game.Screen());
+            Assert.Contains("QuestsListHolder/questPrefab(Clone)/Child2: Pass level 6", game.Screen());
 
             var coins = CoinsManager.Coins;
-            game.StartLevel(2);
-            WinAndReturn(game, 6);
+            game.StartLevel(6);
+            game.Run("wait 1");
+            // lines over the four jelly cells (3-6 of row 4), as the jelly mission's test makes them
+            MissionTests.Paint(MissionTests.RedLine(3, 4));
+            MissionTests.Swap(game, 5, 4, 6, 4);
+            MissionTests.Paint((6, 3, MissionTests.Red), (6, 5, MissionTests.Red), (7, 4, MissionTests.Red));
+            MissionTests.Swap(game, 7, 4, 6, 4);
+            WinAndReturn(game, 0);
             Assert.Equal(coins + 50, CoinsManager.Coins);
             Assert.Equal("20", game.Pref("DailyLevelsNumber"));
             Assert.DoesNotContain(EventManager.activeObject.activeEvents, e => e.eventType == GameEventTypeEnum.Daily);
@@ -46,12 +54,13 @@ namespace FantasyJourney.Tests
         }
 
         // The weekly event is started with the daily only once its saved start is a week old; the two are then set on
-        // different levels (the level after each one-star level), the weekly a battle with a rat for 250 coins.
+        // different one-star levels (not Level_1, the last one loaded), the weekly a battle with a rat for 250 coins.
         [Fact]
         public void WeeklyEventStartsAWeekAfterTheLastOneOnAnotherLevelThanTheDaily()
         {
             var oneStarLevels = new (string, object)[] { ("levelData_StarsLevel_1", 1), ("levelData_MoreStarsLevel_1", 1), ("levelData_StarsLevel_2", 1),
-                ("levelData_MoreStarsLevel_2", 1), ("levelData_StarsLevel_3", 0), ("levelData_StarsLevel_19", 0) };
+                ("levelData_MoreStarsLevel_2", 1), ("levelData_StarsLevel_3", 1), ("levelData_MoreStarsLevel_3", 1), ("levelData_StarsLevel_4", 0),
+                ("levelData_StarsLevel_19", 0) };
             using (var early = Game.With(oneStarLevels))
             {
                 early.ToMap();
@@ -74,10 +83,10 @@ namespace FantasyJourney.Tests
             Assert.True(long.Parse(game.Pref("WeeklyEventStart")) > start);
         }
 
-        // A save past the boss: levels 1-19 won with one star (more to win), Level_20 open.
+        // A save past the boss: levels 1-19 won with one star (more to win), Level_20 open, Level_5's building unlocked.
         static readonly (string, object)[] PastTheBoss = Enumerable.Range(1, 19)
             .SelectMany(i => new (string, object)[] { ("levelData_StarsLevel_" + i, 1), ("levelData_MoreStarsLevel_" + i, 1) })
-            .Append(("levelData_StarsLevel_20", 0)).ToArray();
+            .Append(("levelData_StarsLevel_20", 0)).Append(("unlockedBusiness_5", 1)).ToArray();
 
         // A start past the boss makes the week's and the day's events as the services wake (the saved progress read
         // before them), with no error, and the quest log lists both.

@@ -7,7 +7,7 @@ namespace FantasyJourney.Tests
 {
     public class MissionTests
     {
-        const int Red = 0, Blue = 1;
+        internal const int Red = 0, Blue = 1;
 
         // The saved progress of a player who has won the levels before n (and so seen their tutorials and been given
         // the power-ups they bring) and seen level n's own tutorial; then the level through the map's pop-up, and the

@@ -262,13 +262,13 @@ public class EventManager : MonoBehaviour {
 
 			if (oneStarLevels.Count > 0) {
 				do {
-					playThisLevel = oneStarLevels [UnityEngine.Random.Range (0, oneStarLevels.Count)] + 1;
-				} while (InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == dailyPlay);
+					playThisLevel = oneStarLevels [UnityEngine.Random.Range (0, oneStarLevels.Count)];
+				} while ((InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == dailyPlay) && oneStarLevels.Exists (l => InGameManager.LoadLevel != "Level_" + l && l != dailyPlay));
 
 			}else if (twoStarLevels.Count > 0) {
 				do {
-					playThisLevel = twoStarLevels [UnityEngine.Random.Range (0, twoStarLevels.Count)] + 1;
-				} while (InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == dailyPlay);
+					playThisLevel = twoStarLevels [UnityEngine.Random.Range (0, twoStarLevels.Count)];
+				} while ((InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == dailyPlay) && twoStarLevels.Exists (l => InGameManager.LoadLevel != "Level_" + l && l != dailyPlay));
 			} else {
 				LevelInfo currentLevel;
 
@@ -387,13 +387,13 @@ public class EventManager : MonoBehaviour {
 
 			if (oneStarLevels.Count > 0) {
 				do {
-					playThisLevel = oneStarLevels [UnityEngine.Random.Range (0, oneStarLevels.Count)] + 1;
-				} while (InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == weeklyPlay);
+					playThisLevel = oneStarLevels [UnityEngine.Random.Range (0, oneStarLevels.Count)];
+				} while ((InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == weeklyPlay) && oneStarLevels.Exists (l => InGameManager.LoadLevel != "Level_" + l && l != weeklyPlay));
 
 			}else if (twoStarLevels.Count > 0) {
 				do {
-					playThisLevel = twoStarLevels [UnityEngine.Random.Range (0, twoStarLevels.Count)] + 1;
-				} while (InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == weeklyPlay);
+					playThisLevel = twoStarLevels [UnityEngine.Random.Range (0, twoStarLevels.Count)];
+				} while ((InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == weeklyPlay) && twoStarLevels.Exists (l => InGameManager.LoadLevel != "Level_" + l && l != weeklyPlay));
 			} else {
 				LevelInfo currentLevel;
 
