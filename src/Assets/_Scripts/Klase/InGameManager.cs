@@ -315,7 +315,7 @@ namespace MyNamespace
                 numberOfBlowUpsInThisTurn++;
                 AddPoints(
                     pozition,
-                    mainMatrix[(int)pozition.x, (int)pozition.y].pointValue,
+                    collectedPoints,
                     mainMatrix[(int)pozition.x, (int)pozition.y].typeOfGem.GemColor,
                     true,
                     true,
