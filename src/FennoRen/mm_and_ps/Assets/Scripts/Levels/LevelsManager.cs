@@ -778,9 +778,20 @@ public class LevelsManager : MonoBehaviour {
 
         int lineHeight = int.Parse(lines[next++]);
 
+        next ++;
+
+        int numberOfT = 1;
+
+        if (lines[next].Contains("#"))
+        {
+            numberOfT = int.Parse(lines[next].Remove(0, 1));
+            next ++;
+        }
+
         next += lineHeight;
 
-        next ++;
+        if (numberOfT > 1)
+            return "Multiple";
 
         return lines[next++];
     }
