@@ -189,6 +189,18 @@ internal static class AnimationExtensions
 				onComplete(true);
 			}
 		}
+		else
+		{
+			animation.PlayFromEnd(clipName);
+			while (animation.IsPlaying(clipName))
+			{
+				yield return null;
+			}
+			if (onComplete != null)
+			{
+				onComplete(true);
+			}
+		}
 
 	}
 }
