@@ -9,7 +9,15 @@ public class DisableOnPlatform : MonoBehaviour
 
 	void Awake()
 	{
-		if (disableOnAndroid)
+		bool disable = false;
+#if UNITY_ANDROID
+		disable = disableOnAndroid;
+#elif UNITY_IOS
+		disable = disableOnIOS;
+#elif UNITY_STANDALONE_WIN || UNITY_WSA
+		disable = disableOnWindows;
+#endif
+		if (disable)
 		{
 			this.gameObject.SetActive(false);
 		}
