@@ -86,6 +86,10 @@ public class PlayerPrefs {
         {
             return;
         }
+        if (toDelete != null)
+        {
+            toDelete.Remove(s);
+        }
         try
         {
             if (App42Manager.Instance != null && App42Manager.Instance.InUsage && Application.loadedLevelName != "IntroScene")
