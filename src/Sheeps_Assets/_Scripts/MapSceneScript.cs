@@ -327,7 +327,11 @@ public partial class MapSceneScript : MonoBehaviour
                     }
                     else
                     {
-                        GameObject.Find("Extra_Level_" + gateToOpen + "#Portal").SendMessage("UnlockedGate");
+                        GameObject portalObject = GameObject.Find("Extra_Level_" + gateToOpen + "#Portal");
+                        if (portalObject != null)
+                        {
+                            portalObject.SendMessage("UnlockedGate");
+                        }
                     }
                 }
 
