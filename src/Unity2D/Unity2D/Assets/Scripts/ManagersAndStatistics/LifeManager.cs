@@ -339,6 +339,10 @@ public class LifeManager: MonoBehaviour
 				}
 				else
 				{
+					int ostatak = (int)razlika % lifeCoolDown;
+					if (ostatak > 0) {
+						startCount = ostatak;
+					}
 					razlika=0;
 				}
 				
