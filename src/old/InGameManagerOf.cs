@@ -522,7 +522,7 @@ namespace MyNamespace
 					{
 						collectCandy2[br].number -= (helpPlak / BalanceMult(collectCandy2[br]));
 						
-						helpPlak -= (helpPlak / BalanceMult(collectCandy2[br]));
+						helpPlak -= (helpPlak / BalanceMult(collectCandy2[br])) * BalanceMult(collectCandy2[br]);
 						break;
 					}
 					
@@ -551,7 +551,7 @@ namespace MyNamespace
 					if (collectCandy1[br].number * BalanceMult(collectCandy1[br])  > helpPlak)
 					{
 						collectCandy1[br].number -= (helpPlak / BalanceMult(collectCandy1[br]));
-						helpPlak -= (helpPlak / BalanceMult(collectCandy1[br]));
+						helpPlak -= (helpPlak / BalanceMult(collectCandy1[br])) * BalanceMult(collectCandy1[br]);
 						break;
 					}
 					
@@ -565,9 +565,9 @@ namespace MyNamespace
 				totalRemainingBalance += d;
 				while ( d > 0 )
 				{
-					collectCandy2[br].number += BalanceMult(collectCandy2[br]);
+					collectCandy2[br].number ++;
 				
-					d --;
+					d -= BalanceMult(collectCandy2[br]);
 					br = ((br+1) % collectCandy2.Length);
 				}
 			}
