@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FantasyJourney.Tests
 {
-    // The board rules of InGameManager as GameScene runs them, through the player's drags (issue 5).
+    // The board rules of InGameManager as GameScene runs them, through the player's drags.
     public class BoardTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace FantasyJourney.Tests
 {
-    // Lives, coins, in-app purchases, the daily reward and resources (issue 8).
+    // Lives, coins, in-app purchases, the daily reward and resources.
     public class EconomyTests
     {
         // A start with saved data written beforehand, as a player's earlier runs would have left it.

@@ -83,7 +83,7 @@ namespace FantasyJourney.Tests
         });
     }
 
-    // The jobs of a level from the player (issue 6, jobs 6-9).
+    // The jobs of a level from the player.
     public class LevelTests
     {
         // a swap that makes a line, dragged as the player would; then the board is let to settle

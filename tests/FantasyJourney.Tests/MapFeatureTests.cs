@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FantasyJourney.Tests
 {
-    // The map's features (issue 9): gates, caves and portals, teleports, chests, quests and events, fixed events,
+    // The map's features: gates, caves and portals, teleports, chests, quests and events, fixed events,
     // buildings, the king of the hill and the first visit's story, each from the player on the map.
     public class MapFeatureTests
     {

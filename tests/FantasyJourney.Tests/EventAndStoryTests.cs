@@ -6,9 +6,9 @@ using Xunit;
 
 namespace FantasyJourney.Tests
 {
-    // The rest of the map's features (issue 9): the daily and weekly events with their quests, the first visit's story
+    // The rest of the map's features: the daily and weekly events with their quests, the first visit's story
     // and tutorial, and the SkipLevel button, each from the player on the map.
-    public class MapFeatureTests2
+    public class EventAndStoryTests
     {
         // The boss (Level_19) won for the first time opens Level_20 and starts a daily event: replay a one-star level
         // (the first one, Level_6, its jelly for a second star) within 24 h for 50 coins. It shows in the quest log;

@@ -6,12 +6,12 @@ using Xunit;
 
 namespace FantasyJourney.Tests
 {
-    // Issue 9's remaining map features: the collaboration gate, the oblivion portal and the quest log's way to a
+    // The remaining map features: the collaboration gate, the oblivion portal and the quest log's way to a
     // quest's place on the map, each from the player on the map.
-    public class MapFeatureTests3 : IDisposable
+    public class CollaborationAndPortalTests : IDisposable
     {
         // the sign-in stand-ins keep their state for the process: each test starts and ends signed out
-        public MapFeatureTests3() => SocialTests.Reset();
+        public CollaborationAndPortalTests() => SocialTests.Reset();
         public void Dispose() => SocialTests.Reset();
 
         // The collaboration gate (148) has three slots: a mercenary hired for 100 coins takes one, and is refused with

@@ -8,11 +8,11 @@ using Xunit;
 
 namespace FantasyJourney.Tests
 {
-    // The rest of issue 10: brag and share, cloud save of what was set before sign-in, achievements after a win.
+    // The rest of the social jobs: brag and share, cloud save of what was set before sign-in, achievements after a win.
     // Each test begins signed out with the stand-ins' kept requests, shares and cloud store emptied (SocialTests.Reset).
-    public class SocialTests2 : IDisposable
+    public class ShareAndCloudTests : IDisposable
     {
-        public SocialTests2() => SocialTests.Reset();
+        public ShareAndCloudTests() => SocialTests.Reset();
         public void Dispose() => SocialTests.Reset();
 
         // one swap that makes a line: level 1 (60 points in 5 moves) is won, and the end screen is let to open

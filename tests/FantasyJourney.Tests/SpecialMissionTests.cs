@@ -6,7 +6,7 @@ using static FantasyJourney.Tests.MissionTests;
 
 namespace FantasyJourney.Tests
 {
-    public class MissionTests2
+    public class SpecialMissionTests
     {
         const int Red = 0, Blue = 1;
 

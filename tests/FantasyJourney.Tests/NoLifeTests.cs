@@ -3,8 +3,8 @@ using Xunit;
 
 namespace FantasyJourney.Tests
 {
-    // Choosing a level with no life left (issue 6, job 6's last part).
-    public class LevelTests2
+    // Choosing a level with no life left.
+    public class NoLifeTests
     {
         [Fact]
         public void WithNoLifeLeftLevelOneShowsTheBuyLifePopUpUntilALifeIsBought()
