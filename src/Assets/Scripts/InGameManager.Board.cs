@@ -8,7 +8,7 @@ namespace MyNamespace
 {
 	// The level loader and the helpers the move loop and the gems call.
 	//
-	// The level table, Resources "Tables/Table<LoadLevel>" (LF lines), in the layout RestartBoard (InGameManager.7.cs)
+	// The level table, Resources "Tables/Table<LoadLevel>" (LF lines), in the layout RestartBoard (InGameManager.RestartBoard.cs)
 	// re-reads; "moves" is seconds for the ...InTime types, and a value given per star is that of the star being played:
 	//   0 columns, 1 rows,
 	//   2 teleports, "x:y:x1:y1$" each: a gem leaving the board at x1:y1 falls into x:y, a fireball climbing into x:y
