@@ -241,7 +241,7 @@ namespace MyNamespace
                                                     gemScriptB.chainSuccessful = true;
                                                     movingGems.Add(gemScriptB);
                                                     if (
-                                                        gemScriptA.typeOfGem.GemType
+                                                        gemScriptB.typeOfGem.GemType
                                                         == GemTypeEnum.Contagious
                                                     )
                                                     {
@@ -422,7 +422,7 @@ namespace MyNamespace
                                                     gemScriptB.chainSuccessful = true;
                                                     movingGems.Add(gemScriptB);
                                                     if (
-                                                        gemScriptA.typeOfGem.GemType
+                                                        gemScriptB.typeOfGem.GemType
                                                         == GemTypeEnum.Contagious
                                                     )
                                                     {
@@ -564,7 +564,7 @@ namespace MyNamespace
                                                     gemScriptB.chainSuccessful = true;
                                                     movingGems.Add(gemScriptB);
                                                     if (
-                                                        gemScriptA.typeOfGem.GemType
+                                                        gemScriptB.typeOfGem.GemType
                                                         == GemTypeEnum.Contagious
                                                     )
                                                     {
