@@ -651,7 +651,7 @@ public class PlayerScript : MonoBehaviour
 			}
 
 			if (weapon.itemEffects [j].type == ItemEffectType.HighScoreMultiplier) {
-				highScoreMultiplier -= (int)weapon.itemEffects [j].value;
+				highScoreMultiplier -= weapon.itemEffects [j].value;
 			}
 
 			if (weapon.itemEffects [j].type == ItemEffectType.Moves) {
