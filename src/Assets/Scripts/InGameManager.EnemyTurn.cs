@@ -726,38 +726,47 @@ namespace MyNamespace
 			EnemyAction();
 		}
 
+		// From (x, y) on, cell by cell through the board, the first gem that can be made contagious; false if none.
+		private bool FindContagiousCell(ref int x, ref int y)
+		{
+			for (int tries = 0; tries < numberOfColumns * numberOfRows; tries++)
+			{
+				if (!(mainMatrix[x, y] == null) && !mainMatrix[x, y].markedForDestroy && mainMatrix[x, y].typeOfGem.CanBeContagious())
+				{
+					return true;
+				}
+				y = (y + 1) % numberOfRows;
+				if (y == 0)
+				{
+					x = (x + 1) % numberOfColumns;
+				}
+			}
+			return false;
+		}
+
 		private void CreateNewBomb(string eff)
 		{
 			int randX = UnityEngine.Random.Range(0, numberOfColumns);
 			int randY = UnityEngine.Random.Range(0, numberOfRows);
-			for (int tries = 0; tries < numberOfColumns * numberOfRows; tries++)
+			if (FindContagiousCell(ref randX, ref randY))
 			{
-				if (!(mainMatrix[randX, randY] == null) && !mainMatrix[randX, randY].markedForDestroy && mainMatrix[randX, randY].typeOfGem.CanBeContagious())
+				int index = 8;
+				if (andAttackEnemy)
 				{
-					int index = 8;
-					if (andAttackEnemy)
-					{
-						index += 9;
-					}
-					if (andTwiceAttackEnemy)
-					{
-						index += 14;
-					}
-					int timer = int.Parse(eff.Remove(0, index));
-					mainMatrix[randX, randY].OfarbajSe((int)mainMatrix[randX, randY].typeOfGem.gemColor, 17);
-					mainMatrix[randX, randY].ActivateBomb(timer);
-					mainMatrix[randX, randY].transform.GetChild(0).GetComponent<Animation>().Play("EnemyDrop");
-					ParticleSystem particlesToPlay = particleCorrupt;
-					particlesToPlay.transform.position = mainMatrix[randX, randY].transform.position + Vector3.back * 9f;
-					delayedParticle = particleCorrupt;
-					Invoke("PlayParticleDelayed", 0.2f);
-					break;
+					index += 9;
 				}
-				randY = (randY + 1) % numberOfRows;
-				if (randY == 0)
+				if (andTwiceAttackEnemy)
 				{
-					randX = (randX + 1) % numberOfColumns;
+					index += 14;
 				}
+				int timer = int.Parse(eff.Remove(0, index));
+				mainMatrix[randX, randY].OfarbajSe((int)mainMatrix[randX, randY].typeOfGem.gemColor, 17);
+				mainMatrix[randX, randY].ActivateBomb(timer);
+				mainMatrix[randX, randY].transform.GetChild(0).GetComponent<Animation>().Play("EnemyDrop");
+				ParticleSystem particlesToPlay = particleCorrupt;
+				particlesToPlay.transform.position = mainMatrix[randX, randY].transform.position + Vector3.back * 9f;
+				delayedParticle = particleCorrupt;
+				Invoke("PlayParticleDelayed", 0.2f);
 			}
 			if (andAttackEnemy)
 			{
@@ -790,21 +799,7 @@ namespace MyNamespace
 				Invoke("EnemyInfectNew", 0.5f);
 				return;
 			}
-			bool foundInfect = false;
-			for (int tries = 0; tries < numberOfColumns * numberOfRows; tries++)
-			{
-				if (!(mainMatrix[randX1, randY1] == null) && !mainMatrix[randX1, randY1].markedForDestroy && mainMatrix[randX1, randY1].typeOfGem.CanBeContagious())
-				{
-					foundInfect = true;
-					break;
-				}
-				randY1 = (randY1 + 1) % numberOfRows;
-				if (randY1 == 0)
-				{
-					randX1 = (randX1 + 1) % numberOfColumns;
-				}
-			}
-			if (!foundInfect)
+			if (!FindContagiousCell(ref randX1, ref randY1))
 			{
 				andAttackEnemy = false;
 				EnemyAttackPlayer();
@@ -812,18 +807,7 @@ namespace MyNamespace
 			}
 			int randX2 = UnityEngine.Random.Range(0, numberOfColumns);
 			int randY2 = UnityEngine.Random.Range(0, numberOfRows);
-			for (int tries = 0; tries < numberOfColumns * numberOfRows; tries++)
-			{
-				if (!(mainMatrix[randX2, randY2] == null) && !mainMatrix[randX2, randY2].markedForDestroy && mainMatrix[randX2, randY2].typeOfGem.CanBeContagious())
-				{
-					break;
-				}
-				randY2 = (randY2 + 1) % numberOfRows;
-				if (randY2 == 0)
-				{
-					randX2 = (randX2 + 1) % numberOfColumns;
-				}
-			}
+			FindContagiousCell(ref randX2, ref randY2);
 			throwInfected1.transform.rotation = Quaternion.identity;
 			JumpToPosition iceThrow1 = throwInfected1.GetComponent<JumpToPosition>();
 			throwInfected2.transform.rotation = Quaternion.identity;
