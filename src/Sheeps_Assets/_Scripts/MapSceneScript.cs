@@ -325,14 +325,6 @@ public partial class MapSceneScript : MonoBehaviour
                         GameObject.Find("OblivionKameraH").GetComponent<ScriptMove>().ivicaGore = GameObject.Find("up" + s).transform;
 
                     }
-                    else
-                    {
-                        GameObject portalObject = GameObject.Find("Extra_Level_" + gateToOpen + "#Portal");
-                        if (portalObject != null)
-                        {
-                            portalObject.SendMessage("UnlockedGate");
-                        }
-                    }
                 }
 
                 GameObject.Find("Level_" + gateToOpen + "_1").SendMessage("Start");
