@@ -195,6 +195,16 @@ public class EventManager : MonoBehaviour {
 		}
 	}
 
+	// A level of the list at random: not the level last loaded nor the other event's level, while the list holds another.
+	int PickLevel (List<int> levels, int otherEventLevel)
+	{
+		List<int> free = levels.FindAll (l => InGameManager.LoadLevel != "Level_" + l && l != otherEventLevel);
+		if (free.Count == 0) {
+			free = levels;
+		}
+		return free [UnityEngine.Random.Range (0, free.Count)];
+	}
+
 	public void GenerateWeeklyEvent()
 	{
 
@@ -261,14 +271,10 @@ public class EventManager : MonoBehaviour {
 			}
 
 			if (oneStarLevels.Count > 0) {
-				do {
-					playThisLevel = oneStarLevels [UnityEngine.Random.Range (0, oneStarLevels.Count)];
-				} while ((InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == dailyPlay) && oneStarLevels.Exists (l => InGameManager.LoadLevel != "Level_" + l && l != dailyPlay));
+				playThisLevel = PickLevel (oneStarLevels, dailyPlay);
 
 			}else if (twoStarLevels.Count > 0) {
-				do {
-					playThisLevel = twoStarLevels [UnityEngine.Random.Range (0, twoStarLevels.Count)];
-				} while ((InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == dailyPlay) && twoStarLevels.Exists (l => InGameManager.LoadLevel != "Level_" + l && l != dailyPlay));
+				playThisLevel = PickLevel (twoStarLevels, dailyPlay);
 			} else {
 				LevelInfo currentLevel;
 
@@ -386,14 +392,10 @@ public class EventManager : MonoBehaviour {
 			}
 
 			if (oneStarLevels.Count > 0) {
-				do {
-					playThisLevel = oneStarLevels [UnityEngine.Random.Range (0, oneStarLevels.Count)];
-				} while ((InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == weeklyPlay) && oneStarLevels.Exists (l => InGameManager.LoadLevel != "Level_" + l && l != weeklyPlay));
+				playThisLevel = PickLevel (oneStarLevels, weeklyPlay);
 
 			}else if (twoStarLevels.Count > 0) {
-				do {
-					playThisLevel = twoStarLevels [UnityEngine.Random.Range (0, twoStarLevels.Count)];
-				} while ((InGameManager.LoadLevel == "Level_" + playThisLevel || playThisLevel == weeklyPlay) && twoStarLevels.Exists (l => InGameManager.LoadLevel != "Level_" + l && l != weeklyPlay));
+				playThisLevel = PickLevel (twoStarLevels, weeklyPlay);
 			} else {
 				LevelInfo currentLevel;
 
