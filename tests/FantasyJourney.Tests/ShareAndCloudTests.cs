@@ -133,6 +133,26 @@ namespace FantasyJourney.Tests
             Assert.Equal(4L, user["sheepNumber"]);
         }
 
+        // Google Play Games friends who play get their stars from their level tables, read as far as they are kept:
+        // a friend whose table holds no level yet does not stop the friends after it.
+        [Fact]
+        public void GoogleFriendsGetTheirStarsPastAFriendWhoseLevelTableIsEmpty()
+        {
+            foreach (var (id, stars) in new[] { ("100002", 0), ("100003", 2) })
+            {
+                var user = new Parse.ParseObject("UserInfo");
+                user["googleId"] = id;
+                user.SaveAsync().Wait();
+                var levels = new Parse.ParseObject("LevelDataTable");
+                levels["key"] = user.ObjectId;
+                if (stars > 0) (levels["levelData_StarsLevel_1"], levels["levelData_HighScoreLevel_1"]) = (stars, 900);
+                levels.SaveAsync().Wait();
+            }
+            using var game = new Game(signIn: true);
+            game.ToMainMenu().Run("wait 3");
+            Assert.Equal(new[] { 0, 2 }, App42Manager.Instance.FriendsList.Select(friend => friend.stars));
+        }
+
         // Back on the map after a win: the first-ten-levels stars achievement and the leaderboard get the new stars.
         [Fact]
         public void AWinReportsTheStarsAchievementAndTheLeaderboardOnReturnToTheMap()

@@ -142,6 +142,24 @@ namespace FantasyJourney.Tests
             Assert.Equal(1500, CoinsManager.Coins);
         }
 
+        // Gates opened on either device stay open once the sign-in merges the cloud's gates with the device's.
+        [Fact]
+        public void ASignInKeepsTheGatesOpenedOnEitherDevice()
+        {
+            string gates;
+            using (var first = new Game(signIn: true))
+                gates = first.ToMainMenu().Pref("unlockedGates");
+            SignOut();
+            var user = Cloud("UserInfo", "googleId", "100001");
+            user["unlockedGates"] = gates.Replace("Gate_9|Locked", "Gate_9|Open");
+            user.SaveAsync().Wait();
+            using var game = Game.With(("unlockedGates", gates.Replace("Gate_11|Locked", "Gate_11|Open")));
+            game.ToMainMenu();
+            Environment.SetEnvironmentVariable("FANTASY_JOURNEY_SIGNIN", null);
+            game.Run("button \"Main Camera\" GoogleLogin", "wait 3");
+            Assert.Matches("^Gate_9\\|Open#Gate_11\\|Open#Gate_15\\|Locked#", game.Pref("unlockedGates"));
+        }
+
         [Fact]
         public void WithNoAdTheGameGoesOnAndRemovedAdsStayRemoved()
         {

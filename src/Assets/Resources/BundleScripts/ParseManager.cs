@@ -120,7 +120,7 @@ public class ParseManager : MonoBehaviour
             bool finish = false;
             query.FindAsync().ContinueWith(t =>
                 {
-                    if (t.IsCompleted)
+                    if (t.IsCompleted && !t.IsFaulted && !t.IsCanceled)
                     {
                         var result = t.Result;
                         if (result != null && result.Count() > 0 && result.ElementAt(0) != null)
@@ -168,7 +168,7 @@ public class ParseManager : MonoBehaviour
             bool finish2 = false;
             levelQuery.FindAsync().ContinueWith(tt =>
                 {
-                    if (tt.IsCompleted)
+                    if (tt.IsCompleted && !tt.IsFaulted && !tt.IsCanceled)
                     {
                         var levelResult = tt.Result;
                         if (levelResult.Count() > 0 && levelResult.ElementAt(0) != null)
@@ -182,7 +182,7 @@ public class ParseManager : MonoBehaviour
 
                                 for (int i = 1; i <= GlobalVariables.lockedLevel; i++)
                                 {
-                                    int st = fastTable.Get<int>("levelData_StarsLevel_" + i);
+                                    int st = fastTable.ContainsKey("levelData_StarsLevel_" + i) ? fastTable.Get<int>("levelData_StarsLevel_" + i) : 0;
                                     if (st > 0)
                                     {
                                         stars += st;
@@ -279,7 +279,7 @@ public class ParseManager : MonoBehaviour
 
                     Debug.Log("ASSS2 " + t.Exception.Message);
 
-                    if (((ParseException)t.Exception.InnerExceptions[0]).Code == ParseException.ErrorCode.ObjectNotFound)
+                    if (t.Exception.InnerExceptions[0] is ParseException && ((ParseException)t.Exception.InnerExceptions[0]).Code == ParseException.ErrorCode.ObjectNotFound)
                     {
                         Debug.Log("asdasda");
 
@@ -427,7 +427,7 @@ public class ParseManager : MonoBehaviour
 
                     Debug.Log("ASSS2");
 
-                    if (((ParseException)t.Exception.InnerExceptions[0]).Code == ParseException.ErrorCode.ObjectNotFound)
+                    if (t.Exception.InnerExceptions[0] is ParseException && ((ParseException)t.Exception.InnerExceptions[0]).Code == ParseException.ErrorCode.ObjectNotFound)
                     {
                         Debug.Log("asdasda");
 
@@ -990,7 +990,7 @@ public class ParseManager : MonoBehaviour
                     try
                     {
 
-                        if (((ParseException)t.Exception.InnerExceptions[0]).Code == ParseException.ErrorCode.ObjectNotFound)
+                        if (t.Exception.InnerExceptions[0] is ParseException && ((ParseException)t.Exception.InnerExceptions[0]).Code == ParseException.ErrorCode.ObjectNotFound)
                         {
                             Debug.Log("asdasda");
 
@@ -1772,6 +1772,25 @@ public class ParseManager : MonoBehaviour
                     }
                 }
             }
+            if (fromLocal != null)
+            {
+                foreach (var pair in fromLocal)
+                {
+                    string type = pair.Value;
+                    if (type == "string")
+                    {
+                        levelDataTable[pair.Key] = PlayerPrefs.GetString(pair.Key);
+                    }
+                    else if (type == "int")
+                    {
+                        levelDataTable[pair.Key] = PlayerPrefs.GetInt(pair.Key);
+                    }
+                    else if (type == "float")
+                    {
+                        levelDataTable[pair.Key] = PlayerPrefs.GetFloat(pair.Key);
+                    }
+                }
+            }
         }
         levelDataTable["Platform"] = "ANDROID";
         if (!error)
@@ -1877,14 +1896,13 @@ public class ParseManager : MonoBehaviour
             {
 
                 rt = "";
-                rt = rt.Remove(rt.Length - 1);
                 string[] actEquip = val1.Split('#');
                 string[] wErEquip = val2.Split('#');
 
                 for (int i = 0; i < actEquip.Length; i++)
                 {
                     string[] splitVal = actEquip[i].Split('|');
-                    string[] splitVal2 = actEquip[i].Split('|');
+                    string[] splitVal2 = wErEquip[i].Split('|');
                     if (actEquip[i].Contains("Open"))
                     {
                         rt = rt + splitVal[0] + "|Open#";
@@ -1901,14 +1919,13 @@ public class ParseManager : MonoBehaviour
             else if (key == "unlockedTeleports")
             {
                 rt = "";
-                rt = rt.Remove(rt.Length - 1);
                 string[] actEquip = val1.Split('#');
                 string[] wErEquip = val2.Split('#');
 
                 for (int i = 0; i < actEquip.Length; i++)
                 {
                     string[] splitVal = actEquip[i].Split('|');
-                    string[] splitVal2 = actEquip[i].Split('|');
+                    string[] splitVal2 = wErEquip[i].Split('|');
                     if (actEquip[i].Contains("Open"))
                     {
                         rt = rt + splitVal[0] + "|Open#";
@@ -2238,10 +2255,10 @@ public class ParseManager : MonoBehaviour
                             Debug.Log("Save Respones IsFaulted " + t.Exception.InnerExceptions.Count);
                             foreach (var e in t.Exception.InnerExceptions)
                             {
-                                ParseException fe = (ParseException)e;
+                                ParseException fe = e as ParseException;
                                 Debug.Log("Error message1 " + t.Exception.Message);
-                                Debug.Log("Error message " + fe.Message);
-                                Debug.Log("Error code: " + fe.Code);
+                                Debug.Log("Error message " + e.Message);
+                                Debug.Log("Error code: " + (fe != null ? fe.Code.ToString() : e.GetType().Name));
                                 Debug.Log("Save Respones IsFaulted " + e.Message + "\n  " + e.HelpLink + "#########" + e.StackTrace);
                             }
                             foreach (var item in userInfo)
@@ -2263,8 +2280,7 @@ public class ParseManager : MonoBehaviour
                                     Debug.Log("Save Respones IsFaulted " + t2.Exception.InnerExceptions.Count);
                                     foreach (var e in t2.Exception.InnerExceptions)
                                     {
-                                        ParseException fe = (ParseException)e;
-                                        Debug.Log("Error message " + fe.Message);
+                                        Debug.Log("Error message " + e.Message);
                                         Debug.Log("Save Respones IsFaulted " + e.Message + "\n  " + e.HelpLink + "#########" + e.StackTrace);
                                     }
                                 }
@@ -2319,11 +2335,11 @@ public class ParseManager : MonoBehaviour
             }
             if (val == string.Empty)
             {
-                help["incomingRequests"] = val + n.ToString() + "#";
+                help["incomingRequests"] = n.ToString();
             }
             else
             {
-                help["incomingRequests"] = n.ToString();
+                help["incomingRequests"] = val + "#" + n.ToString();
             }
 
             help.SaveAsync();
@@ -2397,7 +2413,7 @@ public class ParseManager : MonoBehaviour
             bool finish = false;
 
             ParseQuery<ParseObject> query = ParseObject.GetQuery("UserInfo")
-                                                          .WhereEqualTo("objectId", objectID);
+                                                          .WhereEqualTo("objectId", toSingle);
             query.FindAsync().ContinueWith(t =>
                 {
                     if (t.IsCanceled)
@@ -2418,24 +2434,26 @@ public class ParseManager : MonoBehaviour
                                 ParseObject info = result.ElementAt(0);
                                 if (info != null)
                                 {
-                                    Request c = new Request(true, "1", "parse", objectID, tt, data, this.name);
+                                    Request c = new Request(true, "1", "parse", objectID, tt, data, userName);
                                     string val = string.Empty;
-                                    if (info.Get<string>("incomingRequests") == string.Empty)
+                                    if (!info.ContainsKey("incomingRequests"))
+                                    {
+                                        info["incomingRequests"] = string.Empty;
+                                    }
+                                    if (info.Get<string>("incomingRequests") != string.Empty)
                                     {
                                         val = "#";
                                     }
                                     info["incomingRequests"] = info.Get<string>("incomingRequests") + val + c.ToString();
 
                                     info.SaveAsync();
-
-
-                                    finish = true;
                                 }
                             }
                         }
+                        finish = true;
                     }
                 });
-            while (finish)
+            while (!finish)
             {
                 yield return null;
             }
@@ -2539,7 +2557,7 @@ public class ParseManager : MonoBehaviour
             bool finish = false;
             query.FindAsync().ContinueWith(t =>
                 {
-                    if (t.IsCompleted)
+                    if (t.IsCompleted && !t.IsFaulted && !t.IsCanceled)
                     {
                         Debug.Log("AddFriendsFromFacebook compleatReq");
 
@@ -2588,7 +2606,7 @@ public class ParseManager : MonoBehaviour
             bool finish2 = false;
             levelQuery.FindAsync().ContinueWith(tt =>
                 {
-                    if (tt.IsCompleted)
+                    if (tt.IsCompleted && !tt.IsFaulted && !tt.IsCanceled)
                     {
                         var levelResult = tt.Result;
                         if (levelResult.Count() > 0 && levelResult.ElementAt(0) != null)
@@ -2700,7 +2718,7 @@ public class ParseManager : MonoBehaviour
             bool finish = false;
             query.FindAsync().ContinueWith(t =>
                 {
-                    if (t.IsCompleted)
+                    if (t.IsCompleted && !t.IsFaulted && !t.IsCanceled)
                     {
                         var result = t.Result;
                         if (result != null && result.Count() > 0 && result.ElementAt(0) != null)
@@ -2747,7 +2765,7 @@ public class ParseManager : MonoBehaviour
             bool finish2 = false;
             levelQuery.FindAsync().ContinueWith(tt =>
                 {
-                    if (tt.IsCompleted)
+                    if (tt.IsCompleted && !tt.IsFaulted && !tt.IsCanceled)
                     {
                         var levelResult = tt.Result;
                         if (levelResult.Count() > 0 && levelResult.ElementAt(0) != null)
@@ -2761,7 +2779,7 @@ public class ParseManager : MonoBehaviour
 
                                 for (int i = 1; i <= GlobalVariables.lockedLevel; i++)
                                 {
-                                    int st = fastTable.Get<int>("levelData_StarsLevel_" + i);
+                                    int st = fastTable.ContainsKey("levelData_StarsLevel_" + i) ? fastTable.Get<int>("levelData_StarsLevel_" + i) : 0;
                                     if (st > 0)
                                     {
                                         stars += st;
