@@ -43,6 +43,18 @@ namespace FantasyJourney.Tests
             Assert.Contains("Gate_148|Open", game.Pref("unlockedGates"));
         }
 
+        // A slot whose friend is not among the loaded friends (signed out here) shows no friend in it, and the pop-up opens.
+        [Fact]
+        public void ASlotWhoseFriendIsNotLoadedShowsNoFriend()
+        {
+            using var game = Game.With(("levelData_StarsLevel_148", 1), ("Gate_148Slot1", Friend("100002")));
+            game.ToMap();
+            var screen = Click(game, "Extra_Level_148#Gate") + game.Screen();
+            Assert.DoesNotContain("Exception", screen);
+            Assert.DoesNotContain("disabledObjects20/Child1/Child0/Child0/Child5/Child1:", screen);
+            Assert.Contains("Canvas/disabledObjects20/Child1/Child0/Child0/Child6/Child1: " + LanguageManager.emptyText, screen);
+        }
+
         // Gate 22 is an oblivion portal paid in stone: opened, it takes the player inside (the oblivion camera between
         // the portal's edges, the map camera stopped) and its first level unlocks.
         [Fact]

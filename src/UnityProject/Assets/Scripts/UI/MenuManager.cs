@@ -862,9 +862,9 @@ public class MenuManager : MonoBehaviour
         }
         else
         {
-            int number = 0;
+            int number = -1;
 
-            for (int i = 0; i < App42Manager.Instance.FriendsList.Count; i++)
+            for (int i = 0; App42Manager.Instance.FriendsList != null && i < App42Manager.Instance.FriendsList.Count; i++)
             {
                 if (App42Manager.Instance.FriendsList[i].objectID == slot1)
                 {
@@ -874,7 +874,7 @@ public class MenuManager : MonoBehaviour
             }
 
 
-            GameUser user = App42Manager.Instance.FriendsList[number];
+            GameUser user = number >= 0 ? App42Manager.Instance.FriendsList[number] : new GameUser { name = string.Empty, sprite = MapSceneScript.activeObject.emptyFriendIcon };
             CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(5).GetChild(1).GetComponent<Text>().text = user.name;
             CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(5).GetChild(0).GetComponent<Image>().sprite = user.sprite;
         }
@@ -891,9 +891,9 @@ public class MenuManager : MonoBehaviour
         }
         else
         {
-            int number = 0;
+            int number = -1;
 
-            for (int i = 0; i < App42Manager.Instance.FriendsList.Count; i++)
+            for (int i = 0; App42Manager.Instance.FriendsList != null && i < App42Manager.Instance.FriendsList.Count; i++)
             {
                 if (App42Manager.Instance.FriendsList[i].objectID == slot2)
                 {
@@ -903,7 +903,7 @@ public class MenuManager : MonoBehaviour
             }
 
 
-            GameUser user = App42Manager.Instance.FriendsList[number];
+            GameUser user = number >= 0 ? App42Manager.Instance.FriendsList[number] : new GameUser { name = string.Empty, sprite = MapSceneScript.activeObject.emptyFriendIcon };
             CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(6).GetChild(1).GetComponent<Text>().text = user.name;
             CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(6).GetChild(0).GetComponent<Image>().sprite = user.sprite;
         }
@@ -920,9 +920,9 @@ public class MenuManager : MonoBehaviour
         }
         else
         {
-            int number = 0;
+            int number = -1;
 
-            for (int i = 0; i < App42Manager.Instance.FriendsList.Count; i++)
+            for (int i = 0; App42Manager.Instance.FriendsList != null && i < App42Manager.Instance.FriendsList.Count; i++)
             {
                 if (App42Manager.Instance.FriendsList[i].objectID == slot3)
                 {
@@ -932,7 +932,7 @@ public class MenuManager : MonoBehaviour
             }
 
 
-            GameUser user = App42Manager.Instance.FriendsList[number];
+            GameUser user = number >= 0 ? App42Manager.Instance.FriendsList[number] : new GameUser { name = string.Empty, sprite = MapSceneScript.activeObject.emptyFriendIcon };
             CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(7).GetChild(1).GetComponent<Text>().text = user.name;
             CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(7).GetChild(0).GetComponent<Image>().sprite = user.sprite;
         }
@@ -1080,9 +1080,9 @@ public class MenuManager : MonoBehaviour
             }
             else
             {
-                int number = 0;
+                int number = -1;
 
-                for (int i = 0; i < App42Manager.Instance.FriendsList.Count; i++)
+                for (int i = 0; App42Manager.Instance.FriendsList != null && i < App42Manager.Instance.FriendsList.Count; i++)
                 {
                     if (App42Manager.Instance.FriendsList[i].objectID == slot1)
                     {
@@ -1092,7 +1092,7 @@ public class MenuManager : MonoBehaviour
                 }
 
 
-                GameUser user = App42Manager.Instance.FriendsList[number];
+                GameUser user = number >= 0 ? App42Manager.Instance.FriendsList[number] : new GameUser { name = string.Empty, sprite = MapSceneScript.activeObject.emptyFriendIcon };
                 CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(5).GetChild(1).GetComponent<Text>().text = user.name;
                 CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(5).GetChild(0).GetComponent<Image>().sprite = user.sprite;
             }
@@ -1109,9 +1109,9 @@ public class MenuManager : MonoBehaviour
             }
             else
             {
-                int number = 0;
+                int number = -1;
 
-                for (int i = 0; i < App42Manager.Instance.FriendsList.Count; i++)
+                for (int i = 0; App42Manager.Instance.FriendsList != null && i < App42Manager.Instance.FriendsList.Count; i++)
                 {
                     if (App42Manager.Instance.FriendsList[i].objectID == slot2)
                     {
@@ -1121,7 +1121,7 @@ public class MenuManager : MonoBehaviour
                 }
 
 
-                GameUser user = App42Manager.Instance.FriendsList[number];
+                GameUser user = number >= 0 ? App42Manager.Instance.FriendsList[number] : new GameUser { name = string.Empty, sprite = MapSceneScript.activeObject.emptyFriendIcon };
                 CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(6).GetChild(1).GetComponent<Text>().text = user.name;
                 CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(6).GetChild(0).GetComponent<Image>().sprite = user.sprite;
             }
@@ -1138,9 +1138,9 @@ public class MenuManager : MonoBehaviour
             }
             else
             {
-                int number = 0;
+                int number = -1;
 
-                for (int i = 0; i < App42Manager.Instance.FriendsList.Count; i++)
+                for (int i = 0; App42Manager.Instance.FriendsList != null && i < App42Manager.Instance.FriendsList.Count; i++)
                 {
                     if (App42Manager.Instance.FriendsList[i].objectID == slot3)
                     {
@@ -1150,7 +1150,7 @@ public class MenuManager : MonoBehaviour
                 }
 
 
-                GameUser user = App42Manager.Instance.FriendsList[number];
+                GameUser user = number >= 0 ? App42Manager.Instance.FriendsList[number] : new GameUser { name = string.Empty, sprite = MapSceneScript.activeObject.emptyFriendIcon };
                 CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(7).GetChild(1).GetComponent<Text>().text = user.name;
                 CurrentMenu.gameObject.transform.GetChild(1).GetChild(0).GetChild(0).GetChild(7).GetChild(0).GetComponent<Image>().sprite = user.sprite;
             }
