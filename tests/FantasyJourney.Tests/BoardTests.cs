@@ -41,6 +41,21 @@ namespace FantasyJourney.Tests
             Assert.True(int.Parse(Play.Shown(game, "scoreText")) >= 30);
         }
 
+        // The gems that fall in to refill the board can be MagicBreakers, at the level's rate, or, past level 6, drops
+        // of the level's resource, the likelier the fewer the player has.
+        [Theory]
+        [InlineData(4, "gemFallProbability", GemTypeEnum.MagicBreaker)]
+        [InlineData(7, "percentOfRes", GemTypeEnum.ResourcesDrop)]
+        public void RefillDropsTheLevelsSpecialGems(int level, string rate, GemTypeEnum type)
+        {
+            using var game = Play.Level(level);
+            var g = InGameManager.activeObject;
+            Host.Run(() => typeof(InGameManager).GetField(rate, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(g, 1000f));
+            var s = Play.Swap(true);
+            game.Run($"drag {s[0]} {s[1]} {s[2]} {s[3]}", "wait 2");
+            Assert.Contains(Enumerable.Range(0, g.numberOfColumns * g.numberOfRows), i => g.mainMatrix[i % g.numberOfColumns, i / g.numberOfColumns]?.typeOfGem.GemType == type);
+        }
+
         [Fact]
         public void SwapThatMakesNoLineGoesBackAndCostsNoMove()
         {

@@ -290,6 +290,16 @@ namespace MyNamespace
                                             tempGemScript.ActivateChameleon();
                                             break;
                                         }
+                                    case GemTypeEnum.MagicBreaker:
+                                        {
+                                            tempGemScript.OfarbajSe(0, 19);
+                                            break;
+                                        }
+                                    case GemTypeEnum.ResourcesDrop:
+                                        {
+                                            tempGemScript.OfarbajSe(UnityEngine.Random.Range(0, numberOfDifferentColors), 23);
+                                            break;
+                                        }
                                     case GemTypeEnum.Key:
                                         {
                                             int stars = 1;
@@ -441,6 +451,16 @@ namespace MyNamespace
                                         {
                                             tempGemScript.OfarbajSe(UnityEngine.Random.Range(0, numberOfDifferentColors), 20);
                                             tempGemScript.ActivateChameleon();
+                                            break;
+                                        }
+                                    case GemTypeEnum.MagicBreaker:
+                                        {
+                                            tempGemScript.OfarbajSe(0, 19);
+                                            break;
+                                        }
+                                    case GemTypeEnum.ResourcesDrop:
+                                        {
+                                            tempGemScript.OfarbajSe(UnityEngine.Random.Range(0, numberOfDifferentColors), 23);
                                             break;
                                         }
                                     case GemTypeEnum.Key:
