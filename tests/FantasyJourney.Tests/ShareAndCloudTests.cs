@@ -136,17 +136,17 @@ namespace FantasyJourney.Tests
         // Google Play Games friends who play get their stars from their level tables, read as far as they are kept:
         // a friend whose table holds no level yet does not stop the friends after it.
         [Fact]
-        public void GoogleFriendsGetTheirStarsPastAFriendWhoseLevelTableIsEmpty()
+        public async System.Threading.Tasks.Task GoogleFriendsGetTheirStarsPastAFriendWhoseLevelTableIsEmpty()
         {
             foreach (var (id, stars) in new[] { ("100002", 0), ("100003", 2) })
             {
                 var user = new Parse.ParseObject("UserInfo");
                 user["googleId"] = id;
-                user.SaveAsync().Wait();
+                await user.SaveAsync();
                 var levels = new Parse.ParseObject("LevelDataTable");
                 levels["key"] = user.ObjectId;
                 if (stars > 0) (levels["levelData_StarsLevel_1"], levels["levelData_HighScoreLevel_1"]) = (stars, 900);
-                levels.SaveAsync().Wait();
+                await levels.SaveAsync();
             }
             using var game = new Game(signIn: true);
             game.ToMainMenu().Run("wait 3");

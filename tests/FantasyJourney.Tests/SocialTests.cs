@@ -144,7 +144,7 @@ namespace FantasyJourney.Tests
 
         // Gates opened on either device stay open once the sign-in merges the cloud's gates with the device's.
         [Fact]
-        public void ASignInKeepsTheGatesOpenedOnEitherDevice()
+        public async System.Threading.Tasks.Task ASignInKeepsTheGatesOpenedOnEitherDevice()
         {
             string gates;
             using (var first = new Game(signIn: true))
@@ -152,7 +152,7 @@ namespace FantasyJourney.Tests
             SignOut();
             var user = Cloud("UserInfo", "googleId", "100001");
             user["unlockedGates"] = gates.Replace("Gate_9|Locked", "Gate_9|Open");
-            user.SaveAsync().Wait();
+            await user.SaveAsync();
             using var game = Game.With(("unlockedGates", gates.Replace("Gate_11|Locked", "Gate_11|Open")));
             game.ToMainMenu();
             Environment.SetEnvironmentVariable("FANTASY_JOURNEY_SIGNIN", null);
